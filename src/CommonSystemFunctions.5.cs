@@ -1,0 +1,304 @@
+namespace BeltaVan {
+    using Microsoft.Win32;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using BeltaVan.Operations;
+    using BeltaVan.Windows;
+
+    internal partial class CommonSystemFunctions
+    {
+        /// <summary>
+        /// Returns the names of subkeys for which the test below finds a match. When the caller
+        /// passes a non-null strManRegPath, it is overwritten with the key path that was searched;
+        /// passing null leaves it null.
+        /// </summary>
+        public string[] EnumUSBRegistryDevices(ref string strManRegPath)
+        {
+            List<string> list = new List<string>();
+            string[] strArray = RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(2, 2010724244, null));
+            for (int num = 0; num < strArray.Length; num++)
+            {
+                if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(strArray[num], 530, 'Ʉ'), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478437, 1), 'Ë', '\u0080') != -1)
+                {
+                    list.Add(strArray[num]);
+                }
+            }
+            // A null argument means the caller does not want the path, so it stays null.
+            if (strManRegPath != null)
+            {
+                strManRegPath = BeltaVan.Multilang.BaseTabControlColor.Ⴀ(2, 2010724244, null);
+            }
+            return list.ToArray();
+        }
+
+        /// <summary>
+        /// Finds the first device whose registry value contains strDeviceInstanceId and returns its
+        /// container ID. Returns null when nothing matches or the value cannot be read.
+        /// </summary>
+        public string GetContainerID(string strDeviceInstanceId)
+        {
+            IntPtr zero = IntPtr.Zero;
+            string str = null;
+            string enumerator = BeltaVan.Multilang.BaseMenuStrip.Ⴓ(1852472248, 8, typeof(Win32.SP_DEVICE_INTERFACE_DATA), null);
+            IntPtr enumeratorPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(enumerator, 329, 353);
+            // Returns before any device list is opened, so the finally block below never runs for
+            // this input.
+            if (BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(strDeviceInstanceId, 'Ǽ', 'ǡ'))
+            {
+                return null;
+            }
+            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 1, 1796419836), strDeviceInstanceId, 'ǔ', 479));
+            try
+            {
+                // Flag 4 is DIGCF_ALLCLASSES, so devices of every setup class are listed, whether
+                // or not they are present.
+                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
+                Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
+                // SetupAPI rejects SP_DEVINFO_DATA unless cbSize is set before the first
+                // SetupDiEnumDeviceInfo call.
+                sp_data.cbSize = (uint) BeltaVan.Multilang.BaseTabControlColor.ႳႷ<object>(sp_data, 641, 694);
+                // SetupDiEnumDeviceInfo returns false once the index passes the last device, which
+                // ends the loop.
+                for (int index = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) index, ref sp_data); index++)
+                {
+                    int requiredSize = 0;
+                    string buffer = new string('0', 259);
+                    IntPtr bufferPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(buffer, 1016, 976);
+                    // Devices whose instance ID cannot be read are skipped rather than ending the
+                    // scan.
+                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, BeltaVan.Multilang.BaseDataGridView.Ⴓ<string>(buffer, 134, 194), ref requiredSize))
+                    {
+                        continue;
+                    }
+                    buffer = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(buffer, 168, 'þ');
+                    buffer = BeltaVan.Multilang.BaseMenuStrip.ႣႥ(bufferPtr, '̜', 856);
+
+                    string item = null;
+                    // A failed registry read leaves item null, and the device is skipped.
+                    try
+                    {
+                        item = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609), buffer, 'ƍ', 390), BeltaVan.Multilang.BaseMenuStrip.ႳႰ(0, null, 10, 244860571), null, 973, 977);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    if (item == null)
+                    {
+                        continue;
+                    }
+                    if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(strDeviceInstanceId, 1001, 'ο'), BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(item, 64, '\u0016'), 'Α', 'Ϛ') == -1)
+                    {
+                        continue;
+                    }
+
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseMenuStrip.ႳႰ(3, null, 5, 244860498), buffer, '!', 42));
+                    // A failed or missing container value still stops the scan, and str stays
+                    // null.
+                    try
+                    {
+                        str = (string) Registry.GetValue(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609) + buffer, BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(9L, 993478417, 8), null);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    // Only the first matching device is used, even if later devices would also
+                    // match.
+                    break;
+                }
+            }
+            finally
+            {
+                Win32.SetupDiDestroyDeviceInfoList(zero);
+            }
+            return str;
+        }
+
+        /// <summary>
+        /// Removes container IDs used by installed printers or listed in CONTAINERSIDTOIGNORE. Each
+        /// listed ID removes only one occurrence, so an ID given twice in strContainerIDs, e.g.
+        /// ["A","A"], comes back once. The order of the rest is kept.
+        /// </summary>
+        public string[] RemoveUsedContainerIDsByPrinters(string[] strContainerIDs)
+        {
+            List<string> list = new List<string>();
+            List<string> list2 = new List<string>();
+            // A null strContainerIDs makes AddRange throw ArgumentNullException.
+            list2.AddRange(strContainerIDs);
+            PrinterInformations[] printers = this.EnumPrinter();
+            for (int num = 0; num < printers.Length; num++)
+            {
+                string text = this.GetDeviceInstanceId(printers[num].PrinterName);
+                string text2 = this.GetContainerID(text);
+                if (!BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(text2, 'Ê', '×'))
+                {
+                    list.Add(text2);
+                }
+            }
+            if (Consts.CONTAINERSIDTOIGNORE != null)
+            {
+                list.AddRange(Consts.CONTAINERSIDTOIGNORE);
+            }
+            if (list.Count > 0)
+            {
+                for (int num2 = 0; num2 < list.Count; num2++)
+                {
+                    // Array.IndexOf uses default string equality, which is ordinal and
+                    // case-sensitive.
+                    int index = Array.IndexOf<string>(list2.ToArray(), list[num2]);
+                    if (index >= 0)
+                    {
+                        list2.RemoveAt(index);
+                    }
+                }
+            }
+            return list2.ToArray();
+        }
+
+        /// <summary>
+        /// Same removal as above, but the used IDs come from USB devices other than printers.
+        /// </summary>
+        public string[] RemoveUsedContainerIDsNotPrinters(string[] strContainerIDs)
+        {
+            List<string> list = new List<string>();
+            List<string> list2 = new List<string>();
+            list2.AddRange(strContainerIDs);
+            list.AddRange(this.EnumUSBDevicesNotPrinter(true));
+            if (Consts.CONTAINERSIDTOIGNORE != null)
+            {
+                list.AddRange(Consts.CONTAINERSIDTOIGNORE);
+            }
+            if (list.Count > 0)
+            {
+                for (int num = 0; num < list.Count; num++)
+                {
+                    int index = Array.IndexOf<string>(list2.ToArray(), list[num]);
+                    if (index >= 0)
+                    {
+                        list2.RemoveAt(index);
+                    }
+                }
+            }
+            return list2.ToArray();
+        }
+
+        /// <summary>
+        /// Collects container IDs of devices under each enumerator in ENUMDEVICES. A device
+        /// qualifies if its instance ID matches an ENUMCESIGNS entry or its manufacturer matches an
+        /// ENUMCEMFG entry. An empty ENUMDEVICES gives an empty array.
+        /// </summary>
+        public string[] EnumDevicesContainerIDs()
+        {
+            string[] strArray = Consts.ENUMDEVICES;
+            List<string> list = new List<string>();
+            for (int index = 0; index < strArray.Length; index++)
+            {
+                IntPtr zero = IntPtr.Zero;
+                IntPtr enumeratorPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(strArray[index], 48, 24);
+                try
+                {
+                    zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
+                    Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
+                    sp_data.cbSize = (uint) BeltaVan.Multilang.BaseTabControlColor.ႳႷ<object>(sp_data, 41, 30);
+                    for (int num4 = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) num4, ref sp_data); num4++)
+                    {
+                        int requiredSize = 0;
+                        string item = new string('0', 259);
+                        IntPtr bufferPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(item, 1005, 965);
+                        if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, BeltaVan.Multilang.BaseDataGridView.Ⴓ<string>(item, 801, 869), ref requiredSize))
+                        {
+                            continue;
+                        }
+                        item = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(item, 523, 'ɝ');
+                        item = BeltaVan.Multilang.BaseMenuStrip.ႣႥ(bufferPtr, 'Ώ', 971);
+
+                        bool flag = false;
+                        for (int num5 = 0; num5 < Consts.ENUMCESIGNS.Length; num5++)
+                        {
+                            if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(item, BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(Consts.ENUMCESIGNS[num5], 308, 'Ţ'), 'β', 'Ϲ') != -1)
+                            {
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseGroupBox.ႣႳ<string, string, string, string>(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.ႳႰ(2, null, 15, 244860607), item, 58, 40));
+                                flag = true;
+                                break;
+                            }
+                        }
+
+                        // The manufacturer is read only when no signature matched, which saves a
+                        // registry read per device.
+                        if (!flag)
+                        {
+                            string manufacturer = null;
+                            try
+                            {
+                                manufacturer = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 7, 1796419612), item, 'Ϣ', 1001), BeltaVan.Multilang.BaseMenuStrip.Ⴓ(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null, 196, 216);
+                                manufacturer = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(manufacturer, 982, '\u0380');
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            if (!BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(manufacturer, 'C', '^'))
+                            {
+                                for (int num6 = 0; num6 < Consts.ENUMCEMFG.Length; num6++)
+                                {
+                                    // A result of 0 counts as a match for this manufacturer entry.
+                                    if (BeltaVan.Multilang.BaseTabPage.Ⴃ<string, string>(manufacturer, BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(Consts.ENUMCEMFG[num6], 703, '˩'), 'ͬ', 794) == 0)
+                                    {
+                                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseGroupBox.Ⴜ(new string[] { BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(13L, 993478411, 0), Consts.ENUMCEMFG[num6], BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724303, null), item, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724318, null), manufacturer }, 465, 423));
+                                        flag = true;
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+
+                        if (!flag)
+                        {
+                            continue;
+                        }
+
+                        string tempstr = BeltaVan.Multilang.BaseMenuStrip.ႳႰ(5, null, 14, 244860339);
+                        try
+                        {
+                            tempstr = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 5, 1796419614), item, ';', 48), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478424, 1), null, 796, 768);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        // Empty or null values are left out of the result.
+                        if (!string.IsNullOrEmpty(tempstr))
+                        {
+                            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseMenuStrip.ႳႰ(5, null, 3, 244860630) + tempstr);
+                            list.Add(tempstr);
+                        }
+                    }
+                }
+                finally
+                {
+                    Win32.SetupDiDestroyDeviceInfoList(zero);
+                }
+            }
+            // The HashSet drops duplicates with case-sensitive comparison, and the result order is
+            // not defined.
+            HashSet<string> distinct = new HashSet<string>(list.ToArray());
+            return distinct.ToArray<string>();
+        }
+
+        /// <summary>
+        /// Wraps one container ID for the array overload and returns its first entry. Returns null
+        /// when the ID fails the check or the overload returns null.
+        /// </summary>
+        public DeviceContainersInformations EnumDevicesFromContainerID(string strContainerID, WaitingWindow ww = null, bool bDeleteItems = false)
+        {
+            if (BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(strContainerID, 'Ì', 'Ñ'))
+            {
+                return null;
+            }
+            DeviceContainersInformations[] result = this.EnumDevicesFromContainerID(new string[] { strContainerID }, ww, bDeleteItems);
+            if (result == null)
+            {
+                return null;
+            }
+            return result[0];
+        }
+    }
+}

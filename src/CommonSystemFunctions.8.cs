@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using BeltaVan.Multilang;
+using BeltaVan.OperationForms;
+using BeltaVan.Operations;
+using Microsoft.Win32;
+
+namespace BeltaVan
+{
+    internal partial class CommonSystemFunctions
+    {
+        /// <summary>
+        /// Returns unique registry values for the matching devices. The result can hold one null
+        /// entry when a lookup fails.
+        /// </summary>
+        public string[] EnumUSBDevicesNotPrinter(bool bFilter)
+        {
+            string enumerator = BaseMenuStrip.Ⴓ(1852472246, 6, typeof(UCOperationClean.f), null);
+            string str2 = BaseTabControlColor.Ⴀ(3, 2010724139, null);
+            string str = BaseTabControlColor.Ⴀ(8, 2010724315, null);
+            List<string> list = new List<string>();
+            IntPtr zero = IntPtr.Zero;
+            IntPtr enumeratorPtr = BaseCheckBox.ႨႣ<string>(enumerator, 849, 889);
+            try
+            {
+                // Flag 4 requests devices of all setup classes. Without the present-only flag, the
+                // list is not limited to devices currently attached.
+                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
+                Win32.SP_DEVINFO_DATA devinfoData = new Win32.SP_DEVINFO_DATA();
+                // SetupAPI rejects the structure unless cbSize is set before the first
+                // SetupDiEnumDeviceInfo call.
+                devinfoData.cbSize = (uint)BaseTabControlColor.ႳႷ<object>(devinfoData, 581, 626);
+                // Enumeration stops at the first index for which SetupDiEnumDeviceInfo returns
+                // false.
+                for (uint index = 0; Win32.SetupDiEnumDeviceInfo(zero, index, ref devinfoData); index++)
+                {
+                    int num5 = 0;
+                    string str5 = new string('0', 259);
+                    IntPtr instanceId = BaseCheckBox.ႨႣ<string>(str5, 308, 284);
+                    // A failed instance ID lookup skips only this device. The rest of the
+                    // enumeration continues.
+                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref devinfoData, instanceId, BaseDataGridView.Ⴓ<string>(str5, 251, 191), ref num5))
+                    {
+                        continue;
+                    }
+                    str5 = BaseMenuStrip.ႣႥ(instanceId, 'ʈ', 716);
+                    if (BaseRadioButton.Ⴈ<string>(str5, 'Ò', 'Ï'))
+                    {
+                        continue;
+                    }
+                    // With bFilter set, a device is kept only if its ID matches one of the
+                    // ENUMCESIGNS entries. Only the first match is logged.
+                    if (bFilter)
+                    {
+                        bool flag = false;
+                        for (int num6 = 0; num6 < Consts.ENUMCESIGNS.Length; num6++)
+                        {
+                            if (BaseMenu.Ⴐ<string, string>(str5, BaseMaskedBox.Ⴀ<string>(Consts.ENUMCESIGNS[num6], 956, 'Ϫ'), 'ʰ', '˻') != -1)
+                            {
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseGroupBox.ႣႳ<string, string, string, string>(BaseComboBoxColumns.Ⴀ(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.ႳႰ(8, null, 5, 244860597), str5, 252, 238));
+                                flag = true;
+                                break;
+                            }
+                        }
+                        if (!flag)
+                        {
+                            continue;
+                        }
+                    }
+                    string deviceId = BaseMaskedBox.Ⴀ<string>(str5, 429, 'ǻ');
+                    // A null str or str2 turns off that test. str must match (a -1 result skips
+                    // the device), while a match on str2 skips it.
+                    if ((str != null) && (BaseMenu.Ⴐ<string, string>(deviceId, BaseMaskedBox.Ⴀ<string>(str, 566, 'ɠ'), '͵', '\u033E') == -1))
+                    {
+                        continue;
+                    }
+                    if ((str2 != null) && (BaseMenu.Ⴐ<string, string>(deviceId, str2, '\u0365', '\u032E') != -1))
+                    {
+                        continue;
+                    }
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseMenuStrip.Ⴓ(1852472159, 0, typeof(AboutBox), null) + str5);
+                    string str6 = null;
+                    try
+                    {
+                        // A failed lookup leaves str6 null, and that null is still added to the
+                        // list.
+                        str6 = (string)Registry.GetValue(BaseComboBox.Ⴈ(null, 1, 1796419610) + str5, BaseComboBoxColumns.Ⴀ(9L, 993478426, 3), null);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    list.Add(str6);
+                }
+            }
+            catch (Exception exception)
+            {
+                throw exception;
+            }
+            finally
+            {
+                Win32.SetupDiDestroyDeviceInfoList(zero);
+            }
+            // Duplicates collapse into one entry, and so do repeated nulls from failed lookups.
+            return new HashSet<string>(list.ToArray()).ToArray<string>();
+        }
+        public bool DeleteTMPFolders()
+        {
+            // Each folder is tried independently. A failure is logged, and the loop moves on to
+            // the next folder.
+            for (int i = 0; i < Consts.TMPDRVFOLDERS.Length; i++)
+            {
+                string str = Consts.TMPDRVFOLDERS[i];
+                if (BaseRadioButton.Ⴈ<string>(str, '˫', '˵'))
+                {
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseComboBox.Ⴈ(null, 5, 1796419977) + str);
+                    try
+                    {
+                        GenericFunctions.ClearFolder(str);
+                        LogOperations.Write(BaseMenuStrip.ႳႰ(2, null, 1, 244860646) + str + BaseTabControlColor.Ⴀ(8, 2010723731, null));
+                    }
+                    catch (Exception)
+                    {
+                        LogOperations.Write(BaseTabControlColor.Ⴀ(4, 2010723884, null) + str + BaseTabControlColor.Ⴀ(1, 2010723738, null));
+                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseMenuStrip.ႳႰ(2, null, 2, 244859160) + str);
+                    }
+                }
+            }
+            // Always true, even when clearing a folder failed.
+            return true;
+        }
+        /// <summary>
+        /// Returns false only when at least one IsLMDriver driver exists and neither current-user
+        /// key is present.
+        /// </summary>
+        public bool IsPossibleDeleteFacilityTool()
+        {
+            PrinterDriverInformations[] printerDriversInformations = EnumPrintersDrivers(false);
+            if (printerDriversInformations == null || printerDriversInformations.Length == 0)
+            {
+                return true;
+            }
+            int num = 0;
+            for (int index = 0; index < printerDriversInformations.Length; index++)
+            {
+                if (printerDriversInformations[index].IsLMDriver)
+                {
+                    num++;
+                }
+            }
+            if (num == 0)
+            {
+                return true;
+            }
+            if (RegistryKeys.KeyExists(RegistryHive.CurrentUser, BaseComboBoxColumns.Ⴀ(11L, 993478626, 6)))
+            {
+                return true;
+            }
+            return RegistryKeys.KeyExists(RegistryHive.CurrentUser, BaseTabControlColor.Ⴀ(5, 2010723851, null));
+        }
+        public bool DeleteFacilityTool()
+        {
+            // Used as the fallback when the uninstall value cannot be read below.
+            string uninstallString = BaseMenuStrip.ႳႰ(7, null, 13, 244860337);
+            string str = BaseMenuStrip.Ⴓ(1852472127, 0, typeof(Win32.PRINTER_INFO_2), null);
+            // Falls back to the second LocalMachine key when the first is absent.
+            if (!RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
+            {
+                str = BaseMenuStrip.ႳႰ(2, null, 13, 244859191);
+            }
+            if (RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
+            {
+                string keyName = BaseComboBoxColumns.Ⴀ(12L, 993478606, 4) + str;
+                try
+                {
+                    ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseMenuStrip.ႳႰ(6, null, 9, 244859284), null, 452, 472);
+                }
+                catch (Exception)
+                {
+                }
+                try
+                {
+                    uninstallString = (string)ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseComboBox.Ⴈ(null, 0, 1796419985), null, 820, 808);
+                }
+                catch (Exception)
+                {
+                }
+                string fileName = BaseMenuStrip.ႳႰ(2, null, 10, 244860340);
+                string str2 = BaseMenuStrip.ႳႰ(2, null, 9, 244860340);
+                GenericFunctions.SplitCommandArguments(uninstallString, ref fileName, ref str2);
+                string processName = BaseMaskedBox.Ⴀ<string>(fileName, 405, 'Ǎ');
+                GenericFunctions.CallShellExecute(fileName, str2, false, false);
+                DateTime mark = DateTime.Now;
+                // Blocks with no time limit until no process with this name is running, checking
+                // every 300 ms.
+                while (GenericFunctions.ProcessIsRunning(processName))
+                {
+                    if (DateTime.Now.Subtract(mark).TotalMilliseconds > 1000.0)
+                    {
+                        mark = DateTime.Now;
+                    }
+                    Thread.Sleep(300);
+                }
+                // If the key is still present, the uninstall counts as failed, and the per-user
+                // keys below are left in place.
+                if (RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
+                {
+                    LogOperations.Write(BaseComboBox.Ⴈ(null, 1, 1796420002));
+                    return false;
+                }
+                LogOperations.Write(BaseMenuStrip.ႳႰ(2, null, 4, 244859270));
+            }
+            // This runs both after a successful uninstall and when neither uninstall key existed.
+            RegistryKeys.DeleteKeysForAllUsers(BaseComboBoxColumns.Ⴀ(1L, 993478630, 2));
+            RegistryKeys.DeleteKeysForAllUsers(BaseTabControlColor.Ⴀ(4, 2010723850, null));
+            return true;
+        }
+        public string[] DevicesUsingService(string strServiceName)
+        {
+            List<string> list = new List<string>();
+            int num = 0;
+            string keyName = BaseRadioButton.Ⴅ<object, string>(BaseTabControlColor.Ⴀ(4, 2010723950, strServiceName), strServiceName, 852, 788);
+            try
+            {
+                // A missing value, or one that is not an int, leaves num at 0, so an empty array
+                // is returned.
+                num = (int)ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseComboBoxColumns.Ⴀ(2L, 993478582, 2), null, 96, 124);
+            }
+            catch (Exception)
+            {
+            }
+            if (num == 0)
+            {
+                return list.ToArray();
+            }
+            // Entries 0 to num-1 are read one by one. An entry that fails to read is skipped, so
+            // the result can be shorter than num.
+            for (int num2 = 0; num2 < num; num2++)
+            {
+                try
+                {
+                    string str2 = BaseRadioButton.Ⴅ<object, string>(BaseMenuStrip.Ⴓ(1852471974, 6, typeof(BaseTextBox), null), num2, 939, 1003);
+                    string str = (string)ProgressBarColor.Ⴈ<string, string, object>(keyName, str2, null, 657, 653);
+                    list.Add(str);
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return list.ToArray();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Management;
+using System.Windows.Forms;
+using BeltaVan.Resources;
+
+namespace BeltaVan
+{
+	internal class GetSystemInfo
+	{
+		/// <summary>
+		/// The private constructor stops code outside this class from creating instances.
+		/// </summary>
+		private GetSystemInfo() { }
+	}
+}

@@ -1,0 +1,637 @@
+using BeltaVan.Multilang;
+using BeltaVan.OperationForms;
+using BeltaVan.Operations;
+using BeltaVan.Windows;
+using Jobs;
+using OSManager;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Win32;
+
+namespace BeltaVan
+{
+    /// <summary>
+    /// Handles the command-line mode. It recognizes help, display and operation switches, runs the
+    /// selected removal or cleaning operation, and reports through CmdConsole and a small result
+    /// file.
+    /// </summary>
+    public static class ManageCommandLine
+    {
+        private static readonly string CMDLINE_HELPCOMPLETE = BaseTabControlColor.Ⴀ(1, 2010722502, null);
+
+        private static readonly string CMDLINE_HELP = BaseTabControlColor.Ⴀ(5, 2010722520, null);
+
+        private static readonly string CMDLINE_SHOWLOGMENU = BaseTabControlColor.Ⴀ(4, 2010722516, null);
+
+        private static readonly string CMDLINE_ADVANCEDMODE = BaseTabControlColor.Ⴀ(8, 2010723111, null);
+
+        private static readonly string CMDLINE_SHOWVIDEOLOG = BaseTabControlColor.Ⴀ(0, 2010723108, null);
+
+        private static readonly string CMDLINE_FORCEEVERYTHING = BaseTabControlColor.Ⴀ(7, 2010723131, null);
+
+        private static readonly string CMDLINE_CLEANSYSTEM = BaseTabControlColor.Ⴀ(1, 2010723122, null);
+
+        private static readonly string CMDLINE_DELETE_PRINTER = BaseTabControlColor.Ⴀ(5, 2010723087, null);
+
+        private static readonly string CMDLINE_DELETE_PDRIVER = BaseTabControlColor.Ⴀ(6, 2010723074, null);
+
+        private static readonly string CMDLINE_DELETE_CECDCVUC = BaseTabControlColor.Ⴀ(7, 2010723094, null);
+
+        private static readonly string CMDLINE_DELETE_CESCANIO = BaseTabControlColor.Ⴀ(0, 2010723183, null);
+
+        private static readonly string CMDLINE_DELETE_CESIUSB = BaseTabControlColor.Ⴀ(8, 2010723188, null);
+
+        /// <summary>
+        /// These texts are looked up through Re6Cache once, when the type initializes. A later
+        /// language change does not update them.
+        /// </summary>
+        private static string CMDLINERET_OK_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010723151, null));
+
+        private static string CMDLINERET_PARAMNOTOK_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(3, 2010723153, null));
+
+        private static string CMDLINERET_PRNNOTFOUND_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(7, 2010723253, null));
+
+        private static string CMDLINERET_DRVNOTFOUND_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(1, 2010723220, null));
+
+        /// <summary>
+        /// These values must match the codes passed to File_CreateOutputFile and assigned to
+        /// exitcode: 0 for success, 1 for a missing name, 2 for a printer not found, 3 for a driver
+        /// not found.
+        /// </summary>
+        private const int CMDLINERET_OK = 0;
+
+        private const int CMDLINERET_PARAMNOTOK = 1;
+
+        private const int CMDLINERET_PRNNOTFOUND = 2;
+
+        private const int CMDLINERET_DRVNOTFOUND = 3;
+
+        private const string FILENAME_CMDOUTPUT = "output.txt";
+
+        /// <summary>
+        /// Guards File_CreateOutputFile so that two writes of the result file cannot interleave.
+        /// </summary>
+        private static object thisLock = new object();
+
+        public static string[] GetHeader()
+        {
+            List<string> list = new List<string>();
+            list.Add(BaseMenuStrip.ႳႰ(3, null, 7, 244860341));
+            string text = string.Concat(new object[]
+            {
+                BaseTabControlColor.Ⴀ(2, 2010722367, null),
+                BaseListView.Ⴃ(748, 703).GetName().Version
+            });
+            AssemblyCopyrightAttribute custom = ((IEnumerable)BaseDataGridView.ႭႭ<Type, Assembly>(BaseListView.Ⴃ(893, 814), typeof(AssemblyCopyrightAttribute), false, 3, 0)).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
+            string text2 = BaseListView.ႷႤ<AssemblyCopyrightAttribute>(custom, 507, 493);
+            text2 = BaseMenu.ႰႠ<string, string, string>(text2, BaseMenuStrip.ႳႰ(4, null, 10, 244859525), BaseMenuStrip.ႳႰ(8, null, 2, 244859533), 'ͱ', '͇');
+            list.Add(text2);
+            list.Add(text);
+            list.Add(BaseMenuStrip.ႳႰ(6, null, 6, 244859533));
+            return list.ToArray();
+        }
+
+        /// <summary>
+        /// Help text always starts with the header. completehelp swaps only the three lines in the
+        /// middle.
+        /// </summary>
+        public static string[] GetHelpMessage(bool completehelp)
+        {
+            List<string> list = new List<string>();
+            list.AddRange(ManageCommandLine.GetHeader());
+            list.Add(BaseMenuStrip.ႳႰ(8, null, 14, 244860350));
+            list.Add(BaseComboBox.Ⴈ(null, 0, 1796421471));
+            list.Add(BaseMenuStrip.ႳႰ(8, null, 0, 244860350));
+            list.Add(BaseMenuStrip.ႳႰ(1, null, 0, 244859608));
+            list.Add(BaseMenuStrip.Ⴓ(1852472477, 0, typeof(BaseCheckBox), null));
+            list.Add(BaseComboBoxColumns.Ⴀ(9L, 993478102, 7));
+            list.Add(BaseComboBox.Ⴈ(null, 8, 1796420845));
+            list.Add(BaseTabControlColor.Ⴀ(3, 2010722409, null));
+            list.Add(BaseMenuStrip.ႳႰ(8, null, 0, 244859620));
+            list.Add(BaseMenuStrip.Ⴓ(1852472399, 8, typeof(BaseComboBox), null));
+            if (completehelp)
+            {
+                list.Add(BaseMenuStrip.ႳႰ(7, null, 1, 244862245));
+                list.Add(BaseMenuStrip.Ⴓ(1852472375, 6, typeof(UCOperationDeleteDevice.k), null));
+                list.Add(BaseComboBoxColumns.Ⴀ(0L, 993478040, 3));
+            }
+            else
+            {
+                list.Add(BaseMenuStrip.ႳႰ(6, null, 3, 244862244));
+                list.Add(BaseMenuStrip.Ⴓ(1852472377, 8, typeof(OS), null));
+                list.Add(BaseComboBoxColumns.Ⴀ(5L, 993477755, 2));
+            }
+            list.Add(BaseMenuStrip.ႳႰ(7, null, 9, 244860337));
+            list.Add(BaseTabControlColor.Ⴀ(2, 2010722389, null));
+            list.Add(BaseMenuStrip.ႳႰ(7, null, 13, 244862332));
+            list.Add(BaseMenuStrip.Ⴓ(1852473293, 8, typeof(SPDRP), null));
+            list.Add(BaseMenuStrip.ႳႰ(1, null, 4, 244860343));
+            return list.ToArray();
+        }
+
+        /// <summary>
+        /// True if either help switch is present. A null or empty array gives false.
+        /// </summary>
+        public static bool IsCmdLineOnlyParam(string[] cmdLineArgs)
+        {
+            if (cmdLineArgs != null
+                && cmdLineArgs.Length != 0
+                && GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_HELPCOMPLETE, false) != -1)
+            {
+                return true;
+            }
+            return cmdLineArgs != null
+                && cmdLineArgs.Length != 0
+                && GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_HELP, false) != -1;
+        }
+
+        /// <summary>
+        /// checkcompletehelp chooses which of the two help switches to look for.
+        /// </summary>
+        public static bool IsHelpParam(string[] cmdLineArgs, bool checkcompletehelp)
+        {
+            int num;
+
+            if (checkcompletehelp)
+            {
+                num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_HELPCOMPLETE, false);
+            }
+            else
+            {
+                num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_HELP, false);
+            }
+            return num != -1;
+        }
+
+        /// <summary>
+        /// Parses the command line, runs at most one operation and reports the result on the
+        /// console and in the output file. Returns true when an operation switch was found or a
+        /// required name was missing, so the caller can treat the command line as handled. Returns
+        /// false when only display flags were given or the array is null or empty. exitcode is set
+        /// only when an operation branch ran or an early error return happened.
+        /// </summary>
+        public static bool GestCommandLineParams(string[] cmdLineArgs, ref int exitcode)
+        {
+            string text = null;
+            string text2 = null;
+            bool result = false;
+            bool CreateOutputFile = true;
+            string strOutputFileName = BaseComboBoxColumns.Ⴀ(4L, 993477716, 3);
+            // Returns before any flag is touched, so an empty command line leaves ShowToVideo and
+            // the other switches at their current values.
+            if (cmdLineArgs == null || cmdLineArgs.Count<string>() == 0)
+            {
+                return result;
+            }
+            // Console echo is off unless its switch is present.
+            CmdConsole.ShowToVideo = false;
+            // The flag switches below only set options. They never select an operation, so result
+            // stays false for them.
+            int num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_SHOWLOGMENU, false);
+            if (num != -1)
+            {
+                CommandLineVars.ShowLogMenu = true;
+                result = false;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_ADVANCEDMODE, false);
+            if (num != -1)
+            {
+                CommandLineVars.AdvancedMode = true;
+                result = false;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_SHOWVIDEOLOG, false);
+            if (num != -1)
+            {
+                CmdConsole.ShowToVideo = true;
+                result = false;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_FORCEEVERYTHING, false);
+            if (num != -1)
+            {
+                CommandLineVars.ForceEverything = true;
+                result = false;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_CLEANSYSTEM, false);
+            // The operation checks run in a fixed order and each match overwrites
+            // CommandLineVars.Operation. When several operation switches are given, the last one
+            // checked wins: printer driver, then printer, then the three device switches, then
+            // clean system.
+            if (num != -1)
+            {
+                CommandLineVars.Operation = Jobs.Operations.CleanSystem;
+                result = true;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CECDCVUC, false);
+            if (num != -1)
+            {
+                CommandLineVars.Operation = Jobs.Operations.UninstallVirtualSerialUSB;
+                result = true;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CESCANIO, false);
+            if (num != -1)
+            {
+                CommandLineVars.Operation = Jobs.Operations.UninstallCeScanIO;
+                result = true;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CESIUSB, false);
+            if (num != -1)
+            {
+                CommandLineVars.Operation = Jobs.Operations.UninstallCesiUsb;
+                result = true;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_PRINTER, false);
+            if (num != -1)
+            {
+                // The name must be the argument right after the switch. For example, with { "a",
+                // switch, "P1" } the switch is at index 1 and the name at 2. The name is left null
+                // only when the switch is the last argument.
+                if (num + 1 < cmdLineArgs.Count<string>())
+                {
+                    try
+                    {
+                        text2 = cmdLineArgs[num + 1];
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                // A missing name still writes code 1 and ends the console. It then returns true,
+                // which tells the caller the command line was handled. This check also runs when
+                // the driver switch is present too and will later replace the operation.
+                if (text2 == null)
+                {
+                    if (CreateOutputFile)
+                    {
+                        ManageCommandLine.File_CreateOutputFile(1, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
+                    }
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)), BaseTabControlColor.Ⴀ(2, 2010723737, null), ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, 'ŷ', 301), false);
+                    CmdConsole.EndConsole();
+                    exitcode = 1;
+                    return true;
+                }
+                CommandLineVars.Operation = Jobs.Operations.UninstallPrinter;
+                result = true;
+            }
+            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_PDRIVER, false);
+            if (num != -1)
+            {
+                if (num + 1 < cmdLineArgs.Count<string>())
+                {
+                    try
+                    {
+                        text = cmdLineArgs[num + 1];
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                if (text == null)
+                {
+                    if (CreateOutputFile)
+                    {
+                        ManageCommandLine.File_CreateOutputFile(1, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
+                    }
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 3, 1796420653)), BaseTabControlColor.Ⴀ(1, 2010723738, null), ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, 'ˀ', 666), false);
+                    CmdConsole.EndConsole();
+                    exitcode = 1;
+                    return true;
+                }
+                CommandLineVars.Operation = Jobs.Operations.UninstallPrinterDrivers;
+                result = true;
+            }
+            // Once an operation has been chosen, exactly one branch below runs. The method returns
+            // early only for a missing name (code 1), an unknown printer (code 2) or an unknown
+            // driver (code 3).
+            if (CommandLineVars.Operation == Jobs.Operations.UninstallPrinter)
+            {
+                // The log-menu switch also raises logging to maximum verbosity for the run.
+                if (CommandLineVars.ShowLogMenu)
+                {
+                    Log.BLogVerbosity = Log.VERBOSITY_MAX;
+                }
+                PrinterInformations printerInformations = null;
+                CommonSystemFunctions commonSystemFunctions = CommonSystemFunctions.GetClass();
+                CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(8, null, 4, 244860350), false);
+                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473224, 8, typeof(UsbDeviceToRemove), null)), BaseMenuStrip.Ⴓ(1852473244, 3, typeof(PrintProcessorInformations), null), text2, BaseComboBoxColumns.Ⴀ(4L, 993477708, 6), 295, 309), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(1, null, 0, 244860343), false);
+                PrinterInformations[] array = commonSystemFunctions.EnumPrinter();
+                // The first printer whose name compares equal is used. Later printers with the
+                // same name are ignored.
+                for (int i = 0; i < array.Length; i++)
+                {
+                    if (BaseTabPage.Ⴃ<string, string>(BaseMaskedBox.Ⴀ<string>(array[i].PrinterName, 617, 'ȿ'), BaseMaskedBox.Ⴀ<string>(text2, 394, 'ǜ'), '\'', 81) == 0)
+                    {
+                        printerInformations = array[i];
+                        break;
+                    }
+                }
+                if (printerInformations == null)
+                {
+                    if (CreateOutputFile)
+                    {
+                        ManageCommandLine.File_CreateOutputFile(2, ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, strOutputFileName);
+                    }
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseRadioButton.Ⴅ<object, string>(BaseTabControlColor.Ⴀ(5, 2010722474, null), text2, 760, 696));
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 4, 1796420650)), BaseTabControlColor.Ⴀ(7, 2010723740, null), ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, '¬', 246), false);
+                    CmdConsole.EndConsole();
+                    exitcode = 2;
+                    return true;
+                }
+                ConsoleWaitingWindow consoleWaitingWindow = new ConsoleWaitingWindow();
+                UCOperationDeleteDevice ucoperationDeleteDevice = new UCOperationDeleteDevice();
+                // Uninstall reads these entries by position: the operation, the matched printer, a
+                // fixed true, then whether this printer is the only one using its driver. Keep
+                // this order if entries are added.
+                List<object> list = new List<object>();
+                list.Add(CommandLineVars.Operation);
+                list.Add(printerInformations);
+                list.Add(true);
+                // Value is read directly. The HasValue check is left to what EnumPrinter fills in.
+                if (printerInformations.IsTheOnlyPrinterWithThisDriver.Value)
+                {
+                    list.Add(true);
+                }
+                else
+                {
+                    list.Add(false);
+                }
+                ReturnFunc returnFunc = ucoperationDeleteDevice.Uninstall(list.ToArray(), consoleWaitingWindow);
+                if (returnFunc.Return)
+                {
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(2, 2010722485, null)), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(6, null, 1, 244860336), false);
+                }
+                else
+                {
+                    string text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473188, 0, typeof(UCOperationDeleteDevice), null)), BaseTabControlColor.Ⴀ(6, 2010723617, null), 'à', 235);
+                    if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc.Object, 864, '̛'), typeof(OperationException), 774, '̊'))
+                    {
+                        // A generic error description already carries the full text and replaces
+                        // the prefix. Every other error code is turned into its description and
+                        // appended to the prefix.
+                        if (((OperationException)returnFunc.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        {
+                            text3 = ((OperationException)returnFunc.Object).errorDescription;
+                        }
+                        else
+                        {
+                            text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text3, GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode), 'ʞ', 661);
+                        }
+                    }
+                    else
+                    {
+                        text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text3, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477699, 1)), '˲', 761);
+                    }
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(1L, 993477581, 2)), BaseTabControlColor.Ⴀ(4, 2010723743, null), text3, '¢', 248), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(8, null, 8, 244860350), false);
+                }
+            }
+            else if (CommandLineVars.Operation == Jobs.Operations.UninstallPrinterDrivers)
+            {
+                if (CommandLineVars.ShowLogMenu)
+                {
+                    Log.BLogVerbosity = Log.VERBOSITY_MAX;
+                }
+                CommonSystemFunctions commonSystemFunctions2 = CommonSystemFunctions.GetClass();
+                CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 14, 244860337), false);
+                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.ႳႰ(4, null, 12, 244862395)), BaseMenuStrip.Ⴓ(1852473246, 1, typeof(DM), null), text, BaseComboBoxColumns.Ⴀ(14L, 993477706, 0), 973, 991), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 14, 244860337), false);
+                // This only confirms that a driver with the given name exists. The name string is
+                // passed on, not the matched entry, so Uninstall performs its own lookup.
+                PrinterDriverInformations[] array2 = commonSystemFunctions2.EnumPrintersDrivers(true);
+                bool flag = false;
+                for (int i = 0; i < array2.Length; i++)
+                {
+                    if (BaseTabPage.Ⴃ<string, string>(BaseMaskedBox.Ⴀ<string>(array2[i].DriverName, 2, 'T'), BaseMaskedBox.Ⴀ<string>(text, 924, 'ϊ'), 'Ʌ', 563) == 0)
+                    {
+                        flag = true;
+                        break;
+                    }
+                }
+                if (!flag)
+                {
+                    if (CreateOutputFile)
+                    {
+                        ManageCommandLine.File_CreateOutputFile(3, ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, strOutputFileName);
+                    }
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseRadioButton.Ⴅ<object, string>(BaseTabControlColor.Ⴀ(8, 2010722449, null), text, 153, 217));
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)), BaseTabControlColor.Ⴀ(7, 2010723740, null), ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, '̸', 866), false);
+                    CmdConsole.EndConsole();
+                    exitcode = 3;
+                    return true;
+                }
+                ConsoleWaitingWindow consoleWaitingWindow2 = new ConsoleWaitingWindow();
+                UCOperationDeleteDevice ucoperationDeleteDevice2 = new UCOperationDeleteDevice();
+                List<object> list2 = new List<object>();
+                list2.Add(CommandLineVars.Operation);
+                list2.Add(text);
+                ReturnFunc returnFunc2 = ucoperationDeleteDevice2.Uninstall(list2.ToArray(), consoleWaitingWindow2);
+                if (returnFunc2.Return)
+                {
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010722482, null)), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(0, null, 5, 244860342), false);
+                }
+                else
+                {
+                    string text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)), BaseTabControlColor.Ⴀ(2, 2010723621, null), '\u0095', 158);
+                    if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc2.Object, 840, '̳'), typeof(OperationException), 284, 'Đ'))
+                    {
+                        if (((OperationException)returnFunc2.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        {
+                            text4 = ((OperationException)returnFunc2.Object).errorDescription;
+                        }
+                        else
+                        {
+                            text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text4, GenericFunctions.ToDescription(((OperationException)returnFunc2.Object).OErrorCode), 'ɱ', 634);
+                        }
+                    }
+                    else
+                    {
+                        text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text4, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477697, 3)), 'v', 125);
+                    }
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477576, 7)), BaseTabControlColor.Ⴀ(2, 2010723737, null), text4, '˱', 683), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(2, null, 13, 244860340), false);
+                }
+            }
+            else if (CommandLineVars.Operation == Jobs.Operations.UninstallVirtualSerialUSB
+                || CommandLineVars.Operation == Jobs.Operations.UninstallCeScanIO
+                || CommandLineVars.Operation == Jobs.Operations.UninstallCesiUsb)
+            {
+                if (CommandLineVars.ShowLogMenu)
+                {
+                    Log.BLogVerbosity = Log.VERBOSITY_MAX;
+                }
+                CommonSystemFunctions.GetClass();
+                CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(5, null, 3, 244860339), false);
+                CmdConsole.WriteToConsoleString(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 8, 1796420660)), BaseComboBox.Ⴈ(null, 6, 1796420678), 'ș', 530), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(2, null, 7, 244860340), false);
+                ConsoleWaitingWindow consoleWaitingWindow3 = new ConsoleWaitingWindow();
+                UCOperationDeleteDevice ucoperationDeleteDevice3 = new UCOperationDeleteDevice();
+                // The generic other-drivers operation comes first and the specific device
+                // operation second. Uninstall receives both, in that order.
+                List<object> list3 = new List<object>();
+                list3.Add(Jobs.Operations.UninstallOtherDrivers);
+                list3.Add(CommandLineVars.Operation);
+                ReturnFunc returnFunc3 = ucoperationDeleteDevice3.Uninstall(list3.ToArray(), consoleWaitingWindow3);
+                if (returnFunc3.Return)
+                {
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010722482, null)), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 13, 244860337), false);
+                }
+                else
+                {
+                    string text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473187, 7, typeof(BufferedTreeView), null)), BaseTabControlColor.Ⴀ(3, 2010723620, null), 'ř', 338);
+                    if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc3.Object, 246, '\u008D'), typeof(OperationException), 418, 'Ʈ'))
+                    {
+                        if (((OperationException)returnFunc3.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        {
+                            text5 = ((OperationException)returnFunc3.Object).errorDescription;
+                        }
+                        else
+                        {
+                            text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text5, GenericFunctions.ToDescription(((OperationException)returnFunc3.Object).OErrorCode), 'F', 77);
+                        }
+                    }
+                    else
+                    {
+                        text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text5, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477706, 8)), '\u0001', 10);
+                    }
+                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(15L, 993477579, 4)), BaseTabControlColor.Ⴀ(3, 2010723736, null), text5, 'Ϋ', 1009), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 1, 244860337), false);
+                }
+            }
+            else if (CommandLineVars.Operation == Jobs.Operations.CleanSystem)
+            {
+                if (CommandLineVars.ShowLogMenu)
+                {
+                    Log.BLogVerbosity = Log.VERBOSITY_MAX;
+                }
+                CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(4, null, 13, 244860338), false);
+                CmdConsole.WriteToConsoleString(BaseComboBox.Ⴈ(null, 0, 1796420693), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(1, null, 12, 244860343), false);
+                ConsoleWaitingWindow consoleWaitingWindow4 = new ConsoleWaitingWindow();
+                UCOperationClean ucoperationClean = new UCOperationClean();
+                BaseCheckBox checkBox = new BaseCheckBox();
+                BaseCheckBox baseCheckBox = new BaseCheckBox();
+                BaseCheckBox baseCheckBox2 = new BaseCheckBox();
+                BaseCheckBox baseCheckBox3 = new BaseCheckBox();
+                BaseCheckBox baseCheckBox4 = new BaseCheckBox();
+                BaseCheckBox baseCheckBox5 = new BaseCheckBox();
+                BaseCheckBox baseCheckBox6 = new BaseCheckBox();
+                // The seven boxes are filled by position. GetCheckboxesStatus below must get the
+                // same variables in the same order, or each status will land on the wrong cleaning
+                // option.
+                ucoperationClean.PopolateCheckboxes(ref checkBox, ref baseCheckBox, ref baseCheckBox2, ref baseCheckBox3, ref baseCheckBox4, ref baseCheckBox5, ref baseCheckBox6);
+                // Without the force switch, each box keeps whatever state PopolateCheckboxes gave
+                // it.
+                if (CommandLineVars.ForceEverything)
+                {
+                    BaseListView.ႷႰ<CheckBox>(checkBox, true, 849, ';');
+                    BaseListView.ႷႰ<CheckBox>(baseCheckBox, true, 314, 'ĕ');
+                    BaseListView.ႷႰ<CheckBox>(baseCheckBox2, true, 655, 'ʠ');
+                    BaseListView.ႷႰ<CheckBox>(baseCheckBox3, true, 399, 'Ơ');
+                    BaseListView.ႷႰ<CheckBox>(baseCheckBox4, true, 437, 'ƚ');
+                    BaseListView.ႷႰ<CheckBox>(baseCheckBox5, true, 475, 'Ǵ');
+                    BaseListView.ႷႰ<CheckBox>(baseCheckBox6, true, 782, '̡');
+                }
+                List<object> list4 = new List<object>();
+                list4.Add(CommandLineVars.Operation);
+                // The operation goes first and the checkbox states follow, in the order
+                // GetCheckboxesStatus returns them.
+                list4.AddRange(ucoperationClean.GetCheckboxesStatus(ref checkBox, ref baseCheckBox, ref baseCheckBox2, ref baseCheckBox3, ref baseCheckBox4, ref baseCheckBox5, ref baseCheckBox6));
+                ReturnFunc returnFunc4 = ucoperationClean.CleanSystem(list4.ToArray(), consoleWaitingWindow4);
+                if (returnFunc4.Return)
+                {
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(1, 2010722486, null)), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(2, null, 4, 244860340), false);
+                }
+                else
+                {
+                    string text6 = Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.Ⴀ(8, 2010723631, null);
+                    // This is an exact type match, so an exception derived from OperationException
+                    // falls through to the generic message.
+                    if (returnFunc4.Object.GetType() == typeof(OperationException))
+                    {
+                        // A failure to delete these files, like the generic-description code,
+                        // replaces the whole message with the exception's own text. Any other code
+                        // is appended to the standard prefix.
+                        if (((OperationException)returnFunc4.Object).OErrorCode == OperationException.OError.ERR_DELETE_LM_FILES)
+                        {
+                            text6 = ((OperationException)returnFunc4.Object).errorDescription;
+                        }
+                        else if (((OperationException)returnFunc4.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        {
+                            text6 = ((OperationException)returnFunc4.Object).errorDescription;
+                        }
+                        else
+                        {
+                            text6 += GenericFunctions.ToDescription(((OperationException)returnFunc4.Object).OErrorCode);
+                        }
+                    }
+                    else
+                    {
+                        text6 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(3L, 993477696, 2));
+                    }
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(3L, 993477579, 4)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + text6, false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 14, 244860337), false);
+                }
+            }
+            else
+            {
+                return result;
+            }
+            // This point is reached after a reported failure as well as after success. Codes 1 to
+            // 3 come only from the early returns above, so the file and exitcode carry 0 in both
+            // cases.
+            CmdConsole.EndConsole();
+            if (CreateOutputFile)
+            {
+                ManageCommandLine.File_CreateOutputFile(0, ManageCommandLine.CMDLINERET_OK_STR, strOutputFileName);
+            }
+            exitcode = 0;
+            return result;
+        }
+
+        /// <summary>
+        /// Writes two lines: the numeric code, then the message. The write is serialized on
+        /// thisLock.
+        /// </summary>
+        private static void File_CreateOutputFile(int iErrorCode, string strErrorDescription, string strOutputFileName)
+        {
+            object lockObject = ManageCommandLine.thisLock;
+            bool flag = false;
+            try
+            {
+                // Takes the lock and sets flag only once it is actually held. The finally block
+                // then releases it only in that case.
+                BaseTabPage.ႠႳ<object>(lockObject, ref flag, 565, 'ȷ');
+                try
+                {
+                    using (StreamWriter streamWriter = BaseForm.ႥႭ<string>(strOutputFileName, 664, 766))
+                    {
+                        AboutBox.ႠႠ<string, TextWriter>(streamWriter, iErrorCode.ToString(), 310, 363);
+                        AboutBox.ႠႠ<string, TextWriter>(streamWriter, strErrorDescription, 245, 168);
+                    }
+                }
+                catch (Exception) { }
+            }
+            finally
+            {
+                if (flag)
+                {
+                    Monitor.Exit(lockObject);
+                }
+            }
+        }
+    }
+}

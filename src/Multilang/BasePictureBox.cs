@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+using BeltaVan.Resources;
+
+namespace BeltaVan.Multilang
+{
+	/// <summary>
+	/// Derives from PictureBox without ITranslatable, so it has no Translatable flag.
+	/// </summary>
+	public class BasePictureBox : PictureBox
+	{
+		public BasePictureBox() { }
+	}
+}

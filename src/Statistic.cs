@@ -1,0 +1,13 @@
+using System.Management;
+using System.Windows.Forms;
+using BeltaVan.Resources;
+
+namespace BeltaVan
+{
+	/// <summary>
+	/// The class is internal, so only code in this assembly can use it.
+	/// </summary>
+	internal class Statistic
+	{
+	}
+}
