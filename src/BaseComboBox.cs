@@ -4,7 +4,7 @@ namespace BeltaVan
 {
     namespace Multilang
     {
-        public class BaseComboBox : ComboBox, ITranslatable
+        public partial class BaseComboBox : ComboBox, ITranslatable
         {
             /// <summary>
             /// Defaults to true; set false to keep this control untranslated.

@@ -91,6 +91,9 @@ namespace BeltaVan
 
             for (i = 0; i < currentPackage.Length; i++)
             {
+                // GetDriverDependentFiles gives null for a driver WMI lists no files for.
+                if (currentPackage[i].DependentFiles == null)
+                    continue;
                 for (j = 0; j < currentPackage[i].DependentFiles.Length; j++)
                 {
                     lmFilesToRemove.Add(currentPackage[i].DependentFiles[j].ToLower());
@@ -118,7 +121,7 @@ namespace BeltaVan
             List<string> lmFilesRemoved = new List<string>();
 
             //Stop spooler service, service that lock,...
-            Services.StopService(Consts.SPOOLER_SERVICE, 2000);
+            Multilang.ServiceManager.StopService(Consts.SPOOLER_SERVICE, 2000);
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, PromptStrings.PS_SpoolerStopped);
 
             //Remove no used lm files
@@ -130,20 +133,22 @@ namespace BeltaVan
                 if (!GenericFunctions.FileExists(lm))
                     continue;
 
+                // ClearFile is true once the file is gone; the files it could not delete are
+                // the ones returned.
                 if (GenericFunctions.ClearFile(lm))
                 {
-                    LogOperations.Write(LangManager.Combine((int)PromptStringsId.LangKeys.Main_LMRemovingFailed, lm));
+                    LogOperations.Write(LangManager.Combine((int)PromptStringsId.LangKeys.Main_LMRemoved, lm));
                     continue;
                 }
                 lmFilesRemoved.Add(lm);
-                LogOperations.Write(LangManager.Combine((int)PromptStringsId.LangKeys.Main_LMRemoved, lm));
+                LogOperations.Write(LangManager.Combine((int)PromptStringsId.LangKeys.Main_LMRemovingFailed, lm));
             }
 
             //Start spooler service, service that lock,...
-            Services.StartService(Consts.SPOOLER_SERVICE, 2000);
+            Multilang.ServiceManager.StartService(Consts.SPOOLER_SERVICE, 2000);
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, PromptStrings.PS_SpoolerStarted);
 
-            // Null both when nothing was removed and when nothing needed removing.
+            // Null when every file was deleted or nothing needed deleting; else the files left.
             if (lmFilesRemoved.Count > 0)
                 return lmFilesRemoved.ToArray();
 

@@ -34,7 +34,7 @@ namespace BeltaVan
     /// Helpers for print forms, printers, per-user printer settings and driver INF checks, all
     /// under HKLM\SOFTWARE\ plus RegistryKeys.FOLDER_PROJECT_NAME.
     /// </summary>
-    internal class CommonSystemFunctions
+    internal partial class CommonSystemFunctions
     {
         /// <summary>
         /// Delete form in Registry
@@ -186,7 +186,7 @@ namespace BeltaVan
             }
 
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, "Restart Spooler to clean driver cache");
-            Services.RestartService("Spooler", 2000);
+            Multilang.ServiceManager.RestartService("Spooler", 2000);
 
             return true;
         }

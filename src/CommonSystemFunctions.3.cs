@@ -31,9 +31,7 @@ namespace BeltaVan
                 return false;
             }
 
-            // The value is read with the bare company name, while the check above uses the name
-            // wrapped in percent signs.
-            szCompanyNameSectionPrint = Inf.GetValue("Manufacturer", strCompanyName);
+            szCompanyNameSectionPrint = Inf.GetValue("Manufacturer", "%" + strCompanyName + "%");
 
             if (szCompanyNameSectionPrint == null)
                 return false;
@@ -283,7 +281,7 @@ namespace BeltaVan
 
             // The printer list is taken before the spooler restart, so the usage check below works
             // on that earlier snapshot.
-            Services.RestartService(SERVICENAMES.SPOOLER, 2000);
+            Multilang.ServiceManager.RestartService(Consts.SPOOLER_SERVICE, 2000);
             
             for (iPrintProcessorCounter = 0; iPrintProcessorCounter < stInstalledPrintProcessors.Length; iPrintProcessorCounter++)
             {

@@ -40,7 +40,7 @@ namespace BeltaVan {
         {
             IntPtr zero = IntPtr.Zero;
             string str = null;
-            string enumerator = BeltaVan.Multilang.BaseMenuStrip.Ⴓ(1852472248, 8, typeof(Win32.SP_DEVICE_INTERFACE_DATA), null);
+            string enumerator = BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472248, 8, typeof(Win32.SP_DEVICE_INTERFACE_DATA), null);
             IntPtr enumeratorPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(enumerator, 329, 353);
             // Returns before any device list is opened, so the finally block below never runs for
             // this input.
@@ -78,7 +78,7 @@ namespace BeltaVan {
                     // A failed registry read leaves item null, and the device is skipped.
                     try
                     {
-                        item = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609), buffer, 'ƍ', 390), BeltaVan.Multilang.BaseMenuStrip.ႳႰ(0, null, 10, 244860571), null, 973, 977);
+                        item = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609), buffer, 'ƍ', 390), BeltaVan.Multilang.BaseMenuStrip.DecryptString(0, null, 10, 244860571), null, 973, 977);
                     }
                     catch (Exception)
                     {
@@ -92,7 +92,7 @@ namespace BeltaVan {
                         continue;
                     }
 
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseMenuStrip.ႳႰ(3, null, 5, 244860498), buffer, '!', 42));
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseMenuStrip.DecryptString(3, null, 5, 244860498), buffer, '!', 42));
                     // A failed or missing container value still stops the scan, and str stays
                     // null.
                     try
@@ -217,7 +217,7 @@ namespace BeltaVan {
                         {
                             if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(item, BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(Consts.ENUMCESIGNS[num5], 308, 'Ţ'), 'β', 'Ϲ') != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseGroupBox.ႣႳ<string, string, string, string>(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.ႳႰ(2, null, 15, 244860607), item, 58, 40));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseGroupBox.ႣႳ<string, string, string, string>(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.DecryptString(2, null, 15, 244860607), item, 58, 40));
                                 flag = true;
                                 break;
                             }
@@ -230,7 +230,7 @@ namespace BeltaVan {
                             string manufacturer = null;
                             try
                             {
-                                manufacturer = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 7, 1796419612), item, 'Ϣ', 1001), BeltaVan.Multilang.BaseMenuStrip.Ⴓ(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null, 196, 216);
+                                manufacturer = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 7, 1796419612), item, 'Ϣ', 1001), BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null, 196, 216);
                                 manufacturer = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(manufacturer, 982, '\u0380');
                             }
                             catch (Exception)
@@ -256,7 +256,7 @@ namespace BeltaVan {
                             continue;
                         }
 
-                        string tempstr = BeltaVan.Multilang.BaseMenuStrip.ႳႰ(5, null, 14, 244860339);
+                        string tempstr = BeltaVan.Multilang.BaseMenuStrip.DecryptString(5, null, 14, 244860339);
                         try
                         {
                             tempstr = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 5, 1796419614), item, ';', 48), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478424, 1), null, 796, 768);
@@ -267,7 +267,7 @@ namespace BeltaVan {
                         // Empty or null values are left out of the result.
                         if (!string.IsNullOrEmpty(tempstr))
                         {
-                            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseMenuStrip.ႳႰ(5, null, 3, 244860630) + tempstr);
+                            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseMenuStrip.DecryptString(5, null, 3, 244860630) + tempstr);
                             list.Add(tempstr);
                         }
                     }

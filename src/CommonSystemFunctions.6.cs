@@ -50,7 +50,7 @@ namespace BeltaVan
                 }
                 // http://msdn.microsoft.com/en-us/library/windows/hardware/ff551015(v=vs.85).aspx
                 IntPtr hDevInfo = IntPtr.Zero;
-                IntPtr pEnumerator = Marshal.StringToHGlobalUni(strEnumDevicesArray[iEnumDevice]);
+                IntPtr pEnumerator = Marshal.StringToHGlobalAuto(strEnumDevicesArray[iEnumDevice]);
                 try
                 {
                     // Only DIGCF_ALLCLASSES is passed, so the set is narrowed by the enumerator
@@ -71,12 +71,12 @@ namespace BeltaVan
                         // The 259 filler characters give a 260-character native buffer including
                         // the terminator. Its size is passed as 259, and a device whose instance
                         // ID does not fit makes the call fail and is skipped.
-                        IntPtr pDeviceProperty = Marshal.StringToHGlobalUni(strDeviceProperty);
+                        IntPtr pDeviceProperty = Marshal.StringToHGlobalAuto(strDeviceProperty);
                         if(!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devInfoData, pDeviceProperty, strDeviceProperty.Length, ref iSizeDeviceProperty))
                         {
                             continue;
                         }
-                        strDeviceProperty = Marshal.PtrToStringUni(pDeviceProperty);
+                        strDeviceProperty = Marshal.PtrToStringAuto(pDeviceProperty);
                         if(string.IsNullOrEmpty(strDeviceProperty))
                         {
                             continue;

@@ -44,7 +44,7 @@ namespace BeltaVan {
 				}
 
 				IntPtr hWnd = IntPtr.Zero;
-				IntPtr ptrEnumerator = Marshal.StringToHGlobalAnsi(ENUMDEVICES[i]);
+				IntPtr ptrEnumerator = Marshal.StringToHGlobalAuto(ENUMDEVICES[i]);
 
 				EnumDevicesInformations enumDevices = new EnumDevicesInformations();
 				enumDevices.EnumType = ENUMDEVICES[i];
@@ -64,10 +64,10 @@ namespace BeltaVan {
 					for(int j = 0; Win32.SetupDiEnumDeviceInfo(hWnd, (uint)j, ref sdiDevinfoData); j++) {
 						int nRequiredSize = 0;
 						string sData = new string('0', 259);
-						IntPtr ptrStr = Marshal.StringToHGlobalAnsi(sData);
+						IntPtr ptrStr = Marshal.StringToHGlobalAuto(sData);
 
-						if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, (UInt32)sData.Length, ref nRequiredSize)) continue;
-						sData = Marshal.PtrToStringAnsi(ptrStr);
+						if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) continue;
+						sData = Marshal.PtrToStringAuto(ptrStr);
 
 						if(String.IsNullOrEmpty(sData)) continue;
 
@@ -155,7 +155,7 @@ namespace BeltaVan {
 		public bool DeleteUSBDevicesUnknow() {
 			IntPtr hWnd = IntPtr.Zero;
 			// Uses the DRIVERUNKNOW enumerator instead of the ENUMDEVICES list.
-			IntPtr ptrEnumerator = Marshal.StringToHGlobalAnsi(Consts.DRIVERUNKNOW); // Not use ENUMDEVICES
+			IntPtr ptrEnumerator = Marshal.StringToHGlobalAuto(Consts.DRIVERUNKNOW); // Not use ENUMDEVICES
 			Win32.SP_DEVINFO_DATA sdiDevinfoData = new Win32.SP_DEVINFO_DATA();
 
 			try {
@@ -165,11 +165,11 @@ namespace BeltaVan {
 				for(int j = 0; Win32.SetupDiEnumDeviceInfo(hWnd, (uint)j, ref sdiDevinfoData); j++) {
 					int nRequiredSize = 0;
 					string sData = new string('0', 259);
-					IntPtr ptrStr = Marshal.StringToHGlobalAnsi(sData);
+					IntPtr ptrStr = Marshal.StringToHGlobalAuto(sData);
 
-					if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, (UInt32)sData.Length, ref nRequiredSize)) continue;
+					if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) continue;
 
-					sData = Marshal.PtrToStringAnsi(ptrStr);
+					sData = Marshal.PtrToStringAuto(ptrStr);
 
 					if(String.IsNullOrEmpty(sData)) continue;
 					// A result of 0 is skipped too, so the marker counts only when it appears

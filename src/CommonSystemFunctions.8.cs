@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Threading;
 using BeltaVan.Multilang;
 using BeltaVan.OperationForms;
@@ -17,7 +18,7 @@ namespace BeltaVan
         /// </summary>
         public string[] EnumUSBDevicesNotPrinter(bool bFilter)
         {
-            string enumerator = BaseMenuStrip.Ⴓ(1852472246, 6, typeof(UCOperationClean.f), null);
+            string enumerator = BaseMenuStrip.DecryptString(1852472246, 6, typeof(UCOperationClean.f), null);
             string str2 = BaseTabControlColor.Ⴀ(3, 2010724139, null);
             string str = BaseTabControlColor.Ⴀ(8, 2010724315, null);
             List<string> list = new List<string>();
@@ -59,7 +60,7 @@ namespace BeltaVan
                         {
                             if (BaseMenu.Ⴐ<string, string>(str5, BaseMaskedBox.Ⴀ<string>(Consts.ENUMCESIGNS[num6], 956, 'Ϫ'), 'ʰ', '˻') != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseGroupBox.ႣႳ<string, string, string, string>(BaseComboBoxColumns.Ⴀ(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.ႳႰ(8, null, 5, 244860597), str5, 252, 238));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseGroupBox.ႣႳ<string, string, string, string>(BaseComboBoxColumns.Ⴀ(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.DecryptString(8, null, 5, 244860597), str5, 252, 238));
                                 flag = true;
                                 break;
                             }
@@ -80,7 +81,7 @@ namespace BeltaVan
                     {
                         continue;
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseMenuStrip.Ⴓ(1852472159, 0, typeof(AboutBox), null) + str5);
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseMenuStrip.DecryptString(1852472159, 0, typeof(AboutBox), null) + str5);
                     string str6 = null;
                     try
                     {
@@ -112,18 +113,18 @@ namespace BeltaVan
             for (int i = 0; i < Consts.TMPDRVFOLDERS.Length; i++)
             {
                 string str = Consts.TMPDRVFOLDERS[i];
-                if (BaseRadioButton.Ⴈ<string>(str, '˫', '˵'))
+                if (Directory.Exists(str))
                 {
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseComboBox.Ⴈ(null, 5, 1796419977) + str);
                     try
                     {
                         GenericFunctions.ClearFolder(str);
-                        LogOperations.Write(BaseMenuStrip.ႳႰ(2, null, 1, 244860646) + str + BaseTabControlColor.Ⴀ(8, 2010723731, null));
+                        LogOperations.Write(BaseMenuStrip.DecryptString(2, null, 1, 244860646) + str + BaseTabControlColor.Ⴀ(8, 2010723731, null));
                     }
                     catch (Exception)
                     {
                         LogOperations.Write(BaseTabControlColor.Ⴀ(4, 2010723884, null) + str + BaseTabControlColor.Ⴀ(1, 2010723738, null));
-                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseMenuStrip.ႳႰ(2, null, 2, 244859160) + str);
+                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseMenuStrip.DecryptString(2, null, 2, 244859160) + str);
                     }
                 }
             }
@@ -162,19 +163,19 @@ namespace BeltaVan
         public bool DeleteFacilityTool()
         {
             // Used as the fallback when the uninstall value cannot be read below.
-            string uninstallString = BaseMenuStrip.ႳႰ(7, null, 13, 244860337);
-            string str = BaseMenuStrip.Ⴓ(1852472127, 0, typeof(Win32.PRINTER_INFO_2), null);
+            string uninstallString = BaseMenuStrip.DecryptString(7, null, 13, 244860337);
+            string str = BaseMenuStrip.DecryptString(1852472127, 0, typeof(Win32.PRINTER_INFO_2), null);
             // Falls back to the second LocalMachine key when the first is absent.
             if (!RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
             {
-                str = BaseMenuStrip.ႳႰ(2, null, 13, 244859191);
+                str = BaseMenuStrip.DecryptString(2, null, 13, 244859191);
             }
             if (RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
             {
                 string keyName = BaseComboBoxColumns.Ⴀ(12L, 993478606, 4) + str;
                 try
                 {
-                    ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseMenuStrip.ႳႰ(6, null, 9, 244859284), null, 452, 472);
+                    ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseMenuStrip.DecryptString(6, null, 9, 244859284), null, 452, 472);
                 }
                 catch (Exception)
                 {
@@ -186,10 +187,10 @@ namespace BeltaVan
                 catch (Exception)
                 {
                 }
-                string fileName = BaseMenuStrip.ႳႰ(2, null, 10, 244860340);
-                string str2 = BaseMenuStrip.ႳႰ(2, null, 9, 244860340);
+                string fileName = BaseMenuStrip.DecryptString(2, null, 10, 244860340);
+                string str2 = BaseMenuStrip.DecryptString(2, null, 9, 244860340);
                 GenericFunctions.SplitCommandArguments(uninstallString, ref fileName, ref str2);
-                string processName = BaseMaskedBox.Ⴀ<string>(fileName, 405, 'Ǎ');
+                string processName = Path.GetFileNameWithoutExtension(fileName);
                 GenericFunctions.CallShellExecute(fileName, str2, false, false);
                 DateTime mark = DateTime.Now;
                 // Blocks with no time limit until no process with this name is running, checking
@@ -209,7 +210,7 @@ namespace BeltaVan
                     LogOperations.Write(BaseComboBox.Ⴈ(null, 1, 1796420002));
                     return false;
                 }
-                LogOperations.Write(BaseMenuStrip.ႳႰ(2, null, 4, 244859270));
+                LogOperations.Write(BaseMenuStrip.DecryptString(2, null, 4, 244859270));
             }
             // This runs both after a successful uninstall and when neither uninstall key existed.
             RegistryKeys.DeleteKeysForAllUsers(BaseComboBoxColumns.Ⴀ(1L, 993478630, 2));
@@ -240,7 +241,7 @@ namespace BeltaVan
             {
                 try
                 {
-                    string str2 = BaseRadioButton.Ⴅ<object, string>(BaseMenuStrip.Ⴓ(1852471974, 6, typeof(BaseTextBox), null), num2, 939, 1003);
+                    string str2 = BaseRadioButton.Ⴅ<object, string>(BaseMenuStrip.DecryptString(1852471974, 6, typeof(BaseTextBox), null), num2, 939, 1003);
                     string str = (string)ProgressBarColor.Ⴈ<string, string, object>(keyName, str2, null, 657, 653);
                     list.Add(str);
                 }

@@ -29,7 +29,7 @@ namespace BeltaVan
 
 
 
-            String strDeviceTreeDesktopFilter = BaseMenuStrip.Ⴓ(1852472245, 5, typeof(BeltaVan.Operations.PrintProcessorInformations), strServiceName);
+            String strDeviceTreeDesktopFilter = BaseMenuStrip.DecryptString(1852472245, 5, typeof(BeltaVan.Operations.PrintProcessorInformations), strServiceName);
             String strDeviceIdFilter = BaseTabControlColor.Ⴀ(6, 2010724309, strServiceName);
 
             lstUSBRegInformations = new List<USBRegDevicesInformations>();
@@ -82,7 +82,7 @@ namespace BeltaVan
 
                             Log.Write(Log.MFNAMECLASS(),
                               Log.VERBOSITY_INFO,
-                string.Concat(BaseComboBoxColumns.Ⴀ(0L, 993478415, 4), Consts.ENUMCESIGNS[indexCess], BaseMenuStrip.ႳႰ(2, null, 6, 244860607), str));
+                string.Concat(BaseComboBoxColumns.Ⴀ(0L, 993478415, 4), Consts.ENUMCESIGNS[indexCess], BaseMenuStrip.DecryptString(2, null, 6, 244860607), str));
                             bFilterFound = true;
                             break;
                         }
@@ -135,7 +135,7 @@ namespace BeltaVan
                     string strVendorId = null;
                     try
                     {
-                        strVendorId = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 6, 1796419613), str), BaseMenuStrip.ႳႰ(8, null, 15, 244859304), null);
+                        strVendorId = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 6, 1796419613), str), BaseMenuStrip.DecryptString(8, null, 15, 244859304), null);
                     }
                     catch (Exception)
                     {
@@ -157,11 +157,11 @@ namespace BeltaVan
                             BaseComboBox.Ⴈ(null, 4, 1796419788) + bRes + BaseComboBox.Ⴈ(null, 5, 1796419711) + nLastError);
                         if (bRes)
                         {
-                            LogOperations.Write(BaseMenuStrip.Ⴓ(1852472255, 1, typeof(ReturnFunc), strServiceName) + str + BaseTabControlColor.Ⴀ(7, 2010723740, strServiceName));
+                            LogOperations.Write(BaseMenuStrip.DecryptString(1852472255, 1, typeof(ReturnFunc), strServiceName) + str + BaseTabControlColor.Ⴀ(7, 2010723740, strServiceName));
                         }
                         else
                         {
-                            LogOperations.Write(BaseMenuStrip.ႳႰ(1, null, 14, 244860494) + str + BaseTabControlColor.Ⴀ(7, 2010723740, null));
+                            LogOperations.Write(BaseMenuStrip.DecryptString(1, null, 14, 244860494) + str + BaseTabControlColor.Ⴀ(7, 2010723740, null));
                         }
                     }
                 }
@@ -195,7 +195,7 @@ namespace BeltaVan
             // a message listing those devices.
             if (strLstDevicesUsingPrinterDriver.Length > 0)
             {
-                strMessage = Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852471974, 8, typeof(Win32.UsbDeviceToRemove), strServicerDriverType));
+                strMessage = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852471974, 8, typeof(Win32.UsbDeviceToRemove), strServicerDriverType));
                 strMessage = string.Concat(strMessage, BaseTabControlColor.Ⴀ(5, 2010723618, null));
 
                 for (i = 0; i < strLstDevicesUsingPrinterDriver.Length; ++i)
@@ -233,7 +233,7 @@ namespace BeltaVan
 
 
 
-                if (!strPnPID.StartsWith(BaseMenuStrip.Ⴓ(1852471954, 7, typeof(FontsManager), strServicerDriverType)))
+                if (!strPnPID.StartsWith(BaseMenuStrip.DecryptString(1852471954, 7, typeof(FontsManager), strServicerDriverType)))
                     continue;
 
                 // A failure here throws out of this method, so later devices and the repository
@@ -264,13 +264,13 @@ namespace BeltaVan
             for (i = 0; i < lstInfPaths.Count; ++i)
             {
 
-                string[] strInfinfonamesection = Directory.GetFiles(lstInfPaths[i], BaseMenuStrip.Ⴓ(1852471964, 0, typeof(BeltaVan.OperationForms.UCOperationDeleteDevice.i), strServicerDriverType));
+                string[] strInfinfonamesection = Directory.GetFiles(lstInfPaths[i], BaseMenuStrip.DecryptString(1852471964, 0, typeof(BeltaVan.OperationForms.UCOperationDeleteDevice.i), strServicerDriverType));
                 if (strInfinfonamesection != null)
                 {
                     if (strInfinfonamesection.Length == 0)
                         continue;
 
-                    if (!IsInfKernelDriverCompanyFileCorrect(strInfinfonamesection[0], Consts.COMPANY_DRIVERS, string.Concat(strServicerDriverType, BaseMenuStrip.Ⴓ(1852471906, 6, typeof(BeltaVan.Windows.WaitingWindow.a), null))))
+                    if (!IsInfKernelDriverCompanyFileCorrect(strInfinfonamesection[0], Consts.COMPANY_DRIVERS, string.Concat(strServicerDriverType, BaseMenuStrip.DecryptString(1852471906, 6, typeof(BeltaVan.Windows.WaitingWindow.a), null))))
                     {
                         lstInfPaths.RemoveAt(i);
                         --i;
@@ -279,7 +279,7 @@ namespace BeltaVan
 
                     
 
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, string.Concat(BaseMenuStrip.ႳႰ(1, null, 12, 244859310), strInfinfonamesection[0]));
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, string.Concat(BaseMenuStrip.DecryptString(1, null, 12, 244859310), strInfinfonamesection[0]));
                     lstInfPaths[i] = strInfinfonamesection[0];
                 }
                 else
@@ -351,7 +351,7 @@ namespace BeltaVan
 
 
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA,
-                    string.Concat(new object[] { BaseMenuStrip.ႳႰ(4, null, 0, 244859343), i, BaseMenuStrip.Ⴓ(1852471655, 4, typeof(FontsManager), strInfFileName), Consts.NUMRETRYOP, BaseTabControlColor.Ⴀ(4, 2010723679, strInfFileName) }));
+                    string.Concat(new object[] { BaseMenuStrip.DecryptString(4, null, 0, 244859343), i, BaseMenuStrip.DecryptString(1852471655, 4, typeof(FontsManager), strInfFileName), Consts.NUMRETRYOP, BaseTabControlColor.Ⴀ(4, 2010723679, strInfFileName) }));
 
 
 
@@ -361,7 +361,7 @@ namespace BeltaVan
 
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, BaseComboBoxColumns.Ⴀ(4L, 993477532, 8));
 
-                Services.RestartService(BaseComboBox.Ⴈ(null, 5, 1796420110), 2000);
+                Multilang.ServiceManager.RestartService(BaseComboBox.Ⴈ(null, 5, 1796420110), 2000);
                 Thread.Sleep(1500);
 
             } while (true);

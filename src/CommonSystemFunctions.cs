@@ -225,6 +225,48 @@ namespace BeltaVan
             }
         }
 
+        /// <summary>
+        /// Removes a printer driver that no printer uses any more: the driver, the USB Enum keys of
+        /// its VID/PID, and its packages in the driver store.
+        /// </summary>
+        public void OP_UninstallPrinterDriver(string strDriverName)
+        {
+            bool bRes;
+
+            if (GetHowMayPrinterWithThisDriver(strDriverName) > 0)
+                throw new OperationException(OperationException.OError.ERR_PRINTER_DRIVER_IN_USE);
+
+            // What identifies the driver is read before the driver and its registry key are gone.
+            PrinterDriverInformations[] driversArray = EnumPrintersDrivers(false);
+            string strInfPath = GetDriverInfPath(strDriverName);
+
+            bRes = DeletePrinterDriver(strDriverName);
+            if (!bRes) throw new OperationException(OperationException.OError.ERR_DELETE_PRINTER_DRIVER);
+
+            bRes = CleanEnumUsbDriverKeys(driversArray, strDriverName);
+            if (!bRes) throw new OperationException(OperationException.OError.ERR_DELETE_ENUMUSB_KEYS);
+
+            bRes = DeletePrinterDriverPackage(strDriverName, strInfPath) && DeleteAllPrinterDriverPackages(strDriverName);
+            if (!bRes) throw new OperationException(OperationException.OError.ERR_DELETE_PACKAGES);
+        }
+
+        /// <summary>
+        /// The .inf files of a repository package: strPackagePath is the package folder or a file
+        /// in it; bRecursive also searches its subfolders.
+        /// </summary>
+        public string[] EnumPackageDrivers(string strPackagePath, bool bRecursive)
+        {
+            string folder = System.IO.Directory.Exists(strPackagePath) ? strPackagePath : System.IO.Path.GetDirectoryName(strPackagePath);
+            try
+            {
+                return System.IO.Directory.GetFiles(folder, "*.inf", bRecursive ? System.IO.SearchOption.AllDirectories : System.IO.SearchOption.TopDirectoryOnly);
+            }
+            catch (Exception)
+            {
+                return new string[0];
+            }
+        }
+
         public void OP_DeleteListEnumUSBDevices(EnumDevicesInformations[] enumDevicesArray, WaitingWindow ww)
         {
             EnumUSBDevices(enumDevicesArray, false, ww, true);

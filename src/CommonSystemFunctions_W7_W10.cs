@@ -79,7 +79,7 @@ namespace BeltaVan
                     string szPrinterName = ( string )managementObject[ "Name" ];
                     string szDriver = ( string )managementObject[ "DriverName" ];
                     string szPrintProcessor = ( string )managementObject[ "PrintProcessor" ];
-                    string[] szForms =( string[] )managementObject[ "Capabilities" ];
+                    string[] szForms =( string[] )managementObject[ "PrinterPaperNames" ];
                     string szPort =( string )managementObject[ "PortName" ];
 
                     // Log
@@ -178,7 +178,7 @@ namespace BeltaVan
             // Get all forms of the selected printer
             foreach( ManagementObject mo in moReturnCollection )
             {
-                string[] szForms = ( string[] )mo[ "Capabilities" ];
+                string[] szForms = ( string[] )mo[ "PrinterPaperNames" ];
 
                 // Printers whose forms are null or empty add nothing. With several matching
                 // printers their forms are concatenated, so duplicates are possible.

@@ -1,5 +1,6 @@
+using System;
 using System.Drawing;
-using OSManager;
+using static BeltaVan.OSManager;
 
 namespace BeltaVan
 {
@@ -67,6 +68,12 @@ namespace BeltaVan
         public static readonly string TMPFOLDERINSTALLDRIVER = @"C:\CeCdCvUc\install\"; // default: C:\CeCdCvUc\install\;, path temporaneo usato per installare i driver
 
         // costanti per Regiom
+        /// <summary>
+        /// This path root and COMPANY_DRIVERS are concatenated into the repository and INF paths
+        /// below, so they are declared first.
+        /// </summary>
+        public static readonly string COMPANY_FORMS = BeltaVan.Properties.Resources.CompanyForms; // path principale per files <Ditta> su macchina Windows
+        public static readonly string COMPANY_DRIVERS = BeltaVan.Properties.Resources.CompanyDrivers; // folder name per drivers <Ditta>
         public static readonly string OEM_INF_PATH = COMPANY_FORMS + BeltaVan.Properties.Resources.OemInfFolder + COMPANY_DRIVERS + BeltaVan.Properties.Resources.OemInfSubFolder; // path root dove si trovano i file driver .INF e relativi file
         public static readonly string FILEREPOSITORY_PATH = COMPANY_FORMS + BeltaVan.Properties.Resources.FileRepositoryFolder + COMPANY_DRIVERS; // path root di C:\Forms\RepositoryFW\NorvevoDrivers
         /// <summary>
@@ -76,13 +83,23 @@ namespace BeltaVan
         public static readonly string DRVTYPE_CECDCVUC = BeltaVan.Properties.Resources.DrvTypeCecdcvuc; // Nome file driver CECDCVUC 
         public static readonly string DRVTYPE_CESIUSB = BeltaVan.Properties.Resources.DrvTypeCesiusb; // Nome file driver CESIUSB
         public static readonly string DRVTYPE_CESCANIO = BeltaVan.Properties.Resources.DrvTypeCescanio; // Nome file driver CEScanIO
-        /// <summary>
-        /// This path root and COMPANY_DRIVERS below are concatenated into the repository and INF
-        /// paths above.
-        /// </summary>
-        public static readonly string COMPANY_FORMS = BeltaVan.Properties.Resources.CompanyForms; // path principale per files <Ditta> su macchina Windows
-        public static readonly string COMPANY_DRIVERS = BeltaVan.Properties.Resources.CompanyDrivers; // folder name per drivers <Ditta>
 
+
+        // chiavi e valori del registro di Windows per stampanti, driver e print processor
+        public static readonly string PRINTERDRIVERKEY = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Print";
+        public static readonly string CONTROL_PRINT_FORMS = @"SYSTEM\CurrentControlSet\Control\Print\Forms";
+        public static readonly string NETWORKPRINTERPRINTERVALUENAME = "Manufacturer"; // valore del driver che contiene il nome della ditta
+        public static readonly string DRIVERINFOPATHVALUENAME = "HardwareID"; // valore del driver con il VID/PID, es. USB\VID_xxxx&PID_yyyy
+        public static readonly string ADDITIONALPRINTERPATHVALUENAME = "InfPath"; // valore del driver con il path del file .INF
+        public static readonly string WIN64PRINTPROCESSORKEY = @"SYSTEM\CurrentControlSet\Control\Print\Environments\Windows x64\Print Processors";
+        public static readonly string WIN32PRINTPROCESSORKEY = @"SYSTEM\CurrentControlSet\Control\Print\Environments\Windows NT x86\Print Processors";
+        public static readonly string PRINTPROCESSORDRIVERFILENAME = "Driver"; // valore con il nome della DLL del print processor
+        public static readonly string DRIVERUNKNOW = "USB"; // enumeratore dei device senza driver
+        public static readonly string WMI_ROOT_CIMV2 = @"\\.\root\cimv2";
+        public static readonly string SPOOLER_SERVICE = "Spooler";
+        public static readonly string WINDIR = Environment.GetEnvironmentVariable("windir"); // cartella di Windows, es. C:\Windows
+        public static readonly int ERROR_SUCCESS = 0;
+        public static readonly string DATATABLECOL_PRINTER = BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 0, 1796421454); // colonna stampante letta da BaseComboBoxColumns
 
         ////////////////////////
         // Parte OSManager

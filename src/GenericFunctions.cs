@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.FileIO;
+using BeltaVan.Properties;
 
 namespace BeltaVan
 {
@@ -197,6 +198,61 @@ namespace BeltaVan
             if (bIsCut)
                 strLog += "...[%d]".FormatIt(numMaxchars);
             return strLog;
+        }
+
+        /// <summary>
+        /// The files of strFolder whose names match strPattern ("*" and "?" wildcards). Throws
+        /// when the folder cannot be read.
+        /// </summary>
+        public static string[] FindFilesPattern(string strFolder, string strPattern)
+        {
+            return Directory.GetFiles(strFolder, strPattern);
+        }
+
+        /// <summary>
+        /// The .inf files of the subfolders of strFolder whose names match strPattern, such as the
+        /// packages "print-*-0" of a repository.
+        /// </summary>
+        public static string[] GetFilesPathInDirectory(string strFolder, string strPattern)
+        {
+            List<string> files = new List<string>();
+            foreach (string folder in Directory.GetDirectories(strFolder, strPattern))
+                files.AddRange(Directory.GetFiles(folder, "*.inf"));
+            return files.ToArray();
+        }
+
+        public static bool FileExists(string strFilePath)
+        {
+            return File.Exists(strFilePath);
+        }
+
+        /// <summary>
+        /// Shows the text, formatted with args, in a message box over the main window when the
+        /// window is open, and returns it.
+        /// </summary>
+        public static string ShowMessageBox(string strText, object[] args)
+        {
+            string strMessage = args.Length > 0 ? string.Format(strText, args) : strText;
+            if (MainForm.currentIstance != null && MainForm.currentIstance.Visible)
+                MainForm.currentIstance.Invoke(new Action(() => Windows.MBox.ShowD(MainForm.currentIstance.Text, strMessage, "OK", null, Resources.Warning.ToBitmap())));
+            return strMessage;
+        }
+
+        /// <summary>
+        /// printf-style formatting: each "%d" or "%s" takes the next argument.
+        /// </summary>
+        public static string FormatIt(this string strFormat, params object[] args)
+        {
+            int next = 0;
+            return System.Text.RegularExpressions.Regex.Replace(strFormat, "%[ds]", m => next < args.Length ? Convert.ToString(args[next++]) : m.Value);
+        }
+
+        /// <summary>
+        /// A copy of the image drawn at iHeight x iWidth.
+        /// </summary>
+        public static System.Drawing.Image ResizeImage(this System.Drawing.Image image, int iHeight, int iWidth)
+        {
+            return new System.Drawing.Bitmap(image, new System.Drawing.Size(iWidth, iHeight));
         }
 
         public static string GetCurrentPath()

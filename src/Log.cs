@@ -8,7 +8,6 @@ using System.Security;
 using System.Reflection;
 using System.Diagnostics;
 
-using OSManager;
 using BeltaVan.Windows;
 
 namespace BeltaVan

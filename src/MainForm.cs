@@ -41,6 +41,22 @@ public partial class MainForm : BaseForm {
 
 
 
+    public MainForm()
+    {
+        InitializeComponent();
+        currentIstance = this;
+        formToolTip = new ToolTip();
+
+        // The log verbosity saved by the "enable log" item is read back at every start.
+        regKeys = new RegistryKeys();
+        regKeys.RegistryKeysRead();
+        Log.BLogVerbosity = (byte)regKeys.RegKeyVerbosity;
+
+        enableLogToolStripMenuItem.Checked = regKeys.RegKeyVerbosity != Log.VERBOSITY_OFF;
+        // The item is offered only with the command line's show-log-menu switch.
+        enableLogToolStripMenuItem.Visible = CommandLineVars.ShowLogMenu;
+    }
+
     bool AdditionalFilesAreAvailable(ref string strFilesDescr){
 
 #pragma warning disable 0219

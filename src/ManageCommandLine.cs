@@ -2,8 +2,7 @@ using BeltaVan.Multilang;
 using BeltaVan.OperationForms;
 using BeltaVan.Operations;
 using BeltaVan.Windows;
-using Jobs;
-using OSManager;
+using static BeltaVan.OSManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +11,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Win32;
+using static BeltaVan.Win32;
 
 namespace BeltaVan
 {
@@ -82,7 +81,7 @@ namespace BeltaVan
         public static string[] GetHeader()
         {
             List<string> list = new List<string>();
-            list.Add(BaseMenuStrip.ႳႰ(3, null, 7, 244860341));
+            list.Add(BaseMenuStrip.DecryptString(3, null, 7, 244860341));
             string text = string.Concat(new object[]
             {
                 BaseTabControlColor.Ⴀ(2, 2010722367, null),
@@ -90,10 +89,10 @@ namespace BeltaVan
             });
             AssemblyCopyrightAttribute custom = ((IEnumerable)BaseDataGridView.ႭႭ<Type, Assembly>(BaseListView.Ⴃ(893, 814), typeof(AssemblyCopyrightAttribute), false, 3, 0)).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
             string text2 = BaseListView.ႷႤ<AssemblyCopyrightAttribute>(custom, 507, 493);
-            text2 = BaseMenu.ႰႠ<string, string, string>(text2, BaseMenuStrip.ႳႰ(4, null, 10, 244859525), BaseMenuStrip.ႳႰ(8, null, 2, 244859533), 'ͱ', '͇');
+            text2 = BaseMenu.ႰႠ<string, string, string>(text2, BaseMenuStrip.DecryptString(4, null, 10, 244859525), BaseMenuStrip.DecryptString(8, null, 2, 244859533), 'ͱ', '͇');
             list.Add(text2);
             list.Add(text);
-            list.Add(BaseMenuStrip.ႳႰ(6, null, 6, 244859533));
+            list.Add(BaseMenuStrip.DecryptString(6, null, 6, 244859533));
             return list.ToArray();
         }
 
@@ -105,33 +104,33 @@ namespace BeltaVan
         {
             List<string> list = new List<string>();
             list.AddRange(ManageCommandLine.GetHeader());
-            list.Add(BaseMenuStrip.ႳႰ(8, null, 14, 244860350));
+            list.Add(BaseMenuStrip.DecryptString(8, null, 14, 244860350));
             list.Add(BaseComboBox.Ⴈ(null, 0, 1796421471));
-            list.Add(BaseMenuStrip.ႳႰ(8, null, 0, 244860350));
-            list.Add(BaseMenuStrip.ႳႰ(1, null, 0, 244859608));
-            list.Add(BaseMenuStrip.Ⴓ(1852472477, 0, typeof(BaseCheckBox), null));
+            list.Add(BaseMenuStrip.DecryptString(8, null, 0, 244860350));
+            list.Add(BaseMenuStrip.DecryptString(1, null, 0, 244859608));
+            list.Add(BaseMenuStrip.DecryptString(1852472477, 0, typeof(BaseCheckBox), null));
             list.Add(BaseComboBoxColumns.Ⴀ(9L, 993478102, 7));
             list.Add(BaseComboBox.Ⴈ(null, 8, 1796420845));
             list.Add(BaseTabControlColor.Ⴀ(3, 2010722409, null));
-            list.Add(BaseMenuStrip.ႳႰ(8, null, 0, 244859620));
-            list.Add(BaseMenuStrip.Ⴓ(1852472399, 8, typeof(BaseComboBox), null));
+            list.Add(BaseMenuStrip.DecryptString(8, null, 0, 244859620));
+            list.Add(BaseMenuStrip.DecryptString(1852472399, 8, typeof(BaseComboBox), null));
             if (completehelp)
             {
-                list.Add(BaseMenuStrip.ႳႰ(7, null, 1, 244862245));
-                list.Add(BaseMenuStrip.Ⴓ(1852472375, 6, typeof(UCOperationDeleteDevice.k), null));
+                list.Add(BaseMenuStrip.DecryptString(7, null, 1, 244862245));
+                list.Add(BaseMenuStrip.DecryptString(1852472375, 6, typeof(UCOperationDeleteDevice.k), null));
                 list.Add(BaseComboBoxColumns.Ⴀ(0L, 993478040, 3));
             }
             else
             {
-                list.Add(BaseMenuStrip.ႳႰ(6, null, 3, 244862244));
-                list.Add(BaseMenuStrip.Ⴓ(1852472377, 8, typeof(OS), null));
+                list.Add(BaseMenuStrip.DecryptString(6, null, 3, 244862244));
+                list.Add(BaseMenuStrip.DecryptString(1852472377, 8, typeof(OS), null));
                 list.Add(BaseComboBoxColumns.Ⴀ(5L, 993477755, 2));
             }
-            list.Add(BaseMenuStrip.ႳႰ(7, null, 9, 244860337));
+            list.Add(BaseMenuStrip.DecryptString(7, null, 9, 244860337));
             list.Add(BaseTabControlColor.Ⴀ(2, 2010722389, null));
-            list.Add(BaseMenuStrip.ႳႰ(7, null, 13, 244862332));
-            list.Add(BaseMenuStrip.Ⴓ(1852473293, 8, typeof(SPDRP), null));
-            list.Add(BaseMenuStrip.ႳႰ(1, null, 4, 244860343));
+            list.Add(BaseMenuStrip.DecryptString(7, null, 13, 244862332));
+            list.Add(BaseMenuStrip.DecryptString(1852473293, 8, typeof(SPDRP), null));
+            list.Add(BaseMenuStrip.DecryptString(1, null, 4, 244860343));
             return list.ToArray();
         }
 
@@ -318,9 +317,9 @@ namespace BeltaVan
                 PrinterInformations printerInformations = null;
                 CommonSystemFunctions commonSystemFunctions = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(8, null, 4, 244860350), false);
-                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473224, 8, typeof(UsbDeviceToRemove), null)), BaseMenuStrip.Ⴓ(1852473244, 3, typeof(PrintProcessorInformations), null), text2, BaseComboBoxColumns.Ⴀ(4L, 993477708, 6), 295, 309), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(1, null, 0, 244860343), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 4, 244860350), false);
+                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)), BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null), text2, BaseComboBoxColumns.Ⴀ(4L, 993477708, 6), 295, 309), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 0, 244860343), false);
                 PrinterInformations[] array = commonSystemFunctions.EnumPrinter();
                 // The first printer whose name compares equal is used. Later printers with the
                 // same name are ignored.
@@ -366,11 +365,11 @@ namespace BeltaVan
                 if (returnFunc.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(2, 2010722485, null)), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(6, null, 1, 244860336), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(6, null, 1, 244860336), false);
                 }
                 else
                 {
-                    string text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473188, 0, typeof(UCOperationDeleteDevice), null)), BaseTabControlColor.Ⴀ(6, 2010723617, null), 'à', 235);
+                    string text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)), BaseTabControlColor.Ⴀ(6, 2010723617, null), 'à', 235);
                     if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc.Object, 864, '̛'), typeof(OperationException), 774, '̊'))
                     {
                         // A generic error description already carries the full text and replaces
@@ -390,7 +389,7 @@ namespace BeltaVan
                         text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text3, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477699, 1)), '˲', 761);
                     }
                     CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(1L, 993477581, 2)), BaseTabControlColor.Ⴀ(4, 2010723743, null), text3, '¢', 248), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(8, null, 8, 244860350), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 8, 244860350), false);
                 }
             }
             else if (CommandLineVars.Operation == Jobs.Operations.UninstallPrinterDrivers)
@@ -401,9 +400,9 @@ namespace BeltaVan
                 }
                 CommonSystemFunctions commonSystemFunctions2 = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 14, 244860337), false);
-                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.ႳႰ(4, null, 12, 244862395)), BaseMenuStrip.Ⴓ(1852473246, 1, typeof(DM), null), text, BaseComboBoxColumns.Ⴀ(14L, 993477706, 0), 973, 991), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 14, 244860337), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
+                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)), BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null), text, BaseComboBoxColumns.Ⴀ(14L, 993477706, 0), 973, 991), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 // This only confirms that a driver with the given name exists. The name string is
                 // passed on, not the matched entry, so Uninstall performs its own lookup.
                 PrinterDriverInformations[] array2 = commonSystemFunctions2.EnumPrintersDrivers(true);
@@ -437,11 +436,11 @@ namespace BeltaVan
                 if (returnFunc2.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010722482, null)), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(0, null, 5, 244860342), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(0, null, 5, 244860342), false);
                 }
                 else
                 {
-                    string text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)), BaseTabControlColor.Ⴀ(2, 2010723621, null), '\u0095', 158);
+                    string text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)), BaseTabControlColor.Ⴀ(2, 2010723621, null), '\u0095', 158);
                     if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc2.Object, 840, '̳'), typeof(OperationException), 284, 'Đ'))
                     {
                         if (((OperationException)returnFunc2.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
@@ -458,7 +457,7 @@ namespace BeltaVan
                         text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text4, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477697, 3)), 'v', 125);
                     }
                     CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477576, 7)), BaseTabControlColor.Ⴀ(2, 2010723737, null), text4, '˱', 683), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(2, null, 13, 244860340), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 13, 244860340), false);
                 }
             }
             else if (CommandLineVars.Operation == Jobs.Operations.UninstallVirtualSerialUSB
@@ -471,9 +470,9 @@ namespace BeltaVan
                 }
                 CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(5, null, 3, 244860339), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(5, null, 3, 244860339), false);
                 CmdConsole.WriteToConsoleString(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 8, 1796420660)), BaseComboBox.Ⴈ(null, 6, 1796420678), 'ș', 530), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(2, null, 7, 244860340), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 7, 244860340), false);
                 ConsoleWaitingWindow consoleWaitingWindow3 = new ConsoleWaitingWindow();
                 UCOperationDeleteDevice ucoperationDeleteDevice3 = new UCOperationDeleteDevice();
                 // The generic other-drivers operation comes first and the specific device
@@ -485,11 +484,11 @@ namespace BeltaVan
                 if (returnFunc3.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010722482, null)), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 13, 244860337), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 13, 244860337), false);
                 }
                 else
                 {
-                    string text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473187, 7, typeof(BufferedTreeView), null)), BaseTabControlColor.Ⴀ(3, 2010723620, null), 'ř', 338);
+                    string text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)), BaseTabControlColor.Ⴀ(3, 2010723620, null), 'ř', 338);
                     if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc3.Object, 246, '\u008D'), typeof(OperationException), 418, 'Ʈ'))
                     {
                         if (((OperationException)returnFunc3.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
@@ -506,7 +505,7 @@ namespace BeltaVan
                         text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text5, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477706, 8)), '\u0001', 10);
                     }
                     CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(15L, 993477579, 4)), BaseTabControlColor.Ⴀ(3, 2010723736, null), text5, 'Ϋ', 1009), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 1, 244860337), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 1, 244860337), false);
                 }
             }
             else if (CommandLineVars.Operation == Jobs.Operations.CleanSystem)
@@ -516,9 +515,9 @@ namespace BeltaVan
                     Log.BLogVerbosity = Log.VERBOSITY_MAX;
                 }
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(4, null, 13, 244860338), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(4, null, 13, 244860338), false);
                 CmdConsole.WriteToConsoleString(BaseComboBox.Ⴈ(null, 0, 1796420693), false);
-                CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(1, null, 12, 244860343), false);
+                CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 12, 244860343), false);
                 ConsoleWaitingWindow consoleWaitingWindow4 = new ConsoleWaitingWindow();
                 UCOperationClean ucoperationClean = new UCOperationClean();
                 BaseCheckBox checkBox = new BaseCheckBox();
@@ -553,11 +552,11 @@ namespace BeltaVan
                 if (returnFunc4.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(1, 2010722486, null)), false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(2, null, 4, 244860340), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 4, 244860340), false);
                 }
                 else
                 {
-                    string text6 = Re6Cache.Current.GetTextElement(BaseMenuStrip.Ⴓ(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.Ⴀ(8, 2010723631, null);
+                    string text6 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.Ⴀ(8, 2010723631, null);
                     // This is an exact type match, so an exception derived from OperationException
                     // falls through to the generic message.
                     if (returnFunc4.Object.GetType() == typeof(OperationException))
@@ -583,7 +582,7 @@ namespace BeltaVan
                         text6 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(3L, 993477696, 2));
                     }
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(3L, 993477579, 4)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + text6, false);
-                    CmdConsole.WriteToConsoleString(BaseMenuStrip.ႳႰ(7, null, 14, 244860337), false);
+                    CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 }
             }
             else

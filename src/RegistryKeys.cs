@@ -13,6 +13,18 @@ namespace BeltaVan
     private const string REGKEY_HWKEY = "HWKey";
     private const string regKeyPath = "HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings";
     private const int HWKEY_CURRENT = 0;
+    /// <summary>
+    /// HKLM\SOFTWARE\&lt;FOLDER_PROJECT_NAME&gt; holds a key per form of the company.
+    /// </summary>
+    public const string FOLDER_PROJECT_NAME = "BeltaVan";
+    /// <summary>
+    /// The binary value of a form's key that says the form is the company's.
+    /// </summary>
+    public const string FOLDER_PRODUCT_NAME = "ProductData";
+    /// <summary>
+    /// The company's driver updates are signed by catalogs named package_yyyymmdd.cat.
+    /// </summary>
+    public const string PACKAGE_UDPATE_ = "package_";
     private int settingsValue;
     private int verbosityValue;
     private int hwKeyValue;

@@ -5,7 +5,7 @@ namespace BeltaVan.Multilang
     using System.Drawing;
     using System.Windows.Forms;
 
-    public class BaseComboBoxColumns : BaseComboBox
+    public partial class BaseComboBoxColumns : BaseComboBox
     {
         private int lmargin = 20;
 
@@ -26,7 +26,7 @@ namespace BeltaVan.Multilang
                 // Every item must be a DataRowView, or this cast throws.
                 DataRowView item = (DataRowView) this.Items[i];
                 string firstText = Convert.ToString(item[BaseComboBox.Ⴈ(null, 0, 1796421454)]);
-                string secondText = Convert.ToString(item[BaseMenuStrip.ႳႰ(3, null, 5, 244859545)]);
+                string secondText = Convert.ToString(item[BaseMenuStrip.DecryptString(3, null, 5, 244859545)]);
                 using (Graphics graphics = this.CreateGraphics())
                 {
                     SizeF firstSize = graphics.MeasureString(firstText, this.Font);
@@ -65,7 +65,7 @@ namespace BeltaVan.Multilang
             }
             DataRowView item = (DataRowView) this.Items[e.Index];
             string firstText = Convert.ToString(item[BaseComboBox.Ⴈ(null, 2, 1796421452)]);
-            string secondText = Convert.ToString(item[BaseMenuStrip.ႳႰ(6, null, 15, 244859548)]);
+            string secondText = Convert.ToString(item[BaseMenuStrip.DecryptString(6, null, 15, 244859548)]);
 
             Rectangle firstBounds = e.Bounds;
             // Both widths come from the last CalcColumnsMaxSizes call, so call it again after the

@@ -16,8 +16,13 @@ namespace BeltaVan.Multilang
 	/// <summary>
 	/// Descrizione di riepilogo per BaseForm.
 	/// </summary>
-	public class BaseForm : System.Windows.Forms.Form
+	public partial class BaseForm : System.Windows.Forms.Form, ITranslatable
 	{
+		/// <summary>
+		/// Starts as true, so a new form is translatable unless this is set false.
+		/// </summary>
+		public bool Translatable { get; set; } = true;
+
 		/// <summary>
 		/// This must equal the embedded resource base name in the assembly of resourcesType, or no
 		/// resource set can be found.

@@ -6,7 +6,7 @@ namespace BeltaVan.Multilang
     /// <br>MenuStrip</br>
     /// <br>Translation necessary</br>
     /// </summary>
-    public class BaseMenuStrip : MenuStrip, ITranslatable
+    public partial class BaseMenuStrip : MenuStrip, ITranslatable
     {
         /// <summary>
         /// Starts true, so the language layer translates this menu bar unless told otherwise.

@@ -5,7 +5,7 @@ namespace BeltaVan.Multilang
     /// <summary>
     /// <br>Translation necessary</br>
     /// </summary>
-    public class BaseNotifyIcon : NotifyIcon, ITranslatable
+    public class BaseNotifyIcon : System.ComponentModel.Component, ITranslatable
     {
         /// <summary>
         /// Starts true, so the tray icon's texts are translated unless the flag is cleared.

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using BeltaVan.Resources;
 
 namespace BeltaVan.Multilang
 {

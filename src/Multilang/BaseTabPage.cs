@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace BeltaVan.Multilang
 {
-  public class BaseTabPage : TabPage, ITranslatable
+  public partial class BaseTabPage : TabPage, ITranslatable
   {
     public bool Translatable
     {

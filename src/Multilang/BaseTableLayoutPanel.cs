@@ -1,4 +1,3 @@
-using BeltaVan.Resources;
 using System.Windows.Forms;
 
 namespace BeltaVan.Multilang

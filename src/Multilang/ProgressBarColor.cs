@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace BeltaVan.Multilang
 {
-    public class ProgressBarColor : ProgressBar
+    public partial class ProgressBarColor : ProgressBar
     {
         private SolidBrush brush;
 

@@ -17,7 +17,7 @@ namespace BeltaVan.Multilang
     /// Holds one shared language document, reached through Current. When no file is found,
     /// resources stays null and every lookup falls back to empty results or built-in resources.
     /// </summary>
-    public class Re6Cache
+    public partial class Re6Cache
     {
         /// <summary>
         /// String Control Name
@@ -311,7 +311,8 @@ namespace BeltaVan.Multilang
             // resources.
             if (strRetValue == null || string.IsNullOrEmpty(strRetValue))
             {
-                strRetValue = Resources.ResourceManager.GetString(name);
+                // A key that Resources does not hold either, such as a hidden one, is its own text.
+                strRetValue = Resources.ResourceManager.GetString(name) ?? name;
             }
 
             // The two characters backslash and n become a line break. For example, "Line1\nLine2"

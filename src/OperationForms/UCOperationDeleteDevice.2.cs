@@ -48,7 +48,6 @@ namespace BeltaVan.OperationForms
             // DEVICE
             baseComboBoxDevicesDeleteDevice.Items.Clear();
             lstMainOperations.Clear();
-            baseComboBoxDevicesDeleteDevice.Items.Add(Multilang.Re6Cache.Current.GetTextElement(123623, 5));
 
             // PRINTER
             lstMainOperations.Add(Jobs.Operations.UninstallPrinter);
@@ -59,9 +58,9 @@ namespace BeltaVan.OperationForms
             baseComboBoxDevicesDeleteDevice.Items.Add(Multilang.Re6Cache.Current.GetTextElement(123487, 4, 4, 0));
 
             // OTHER DRIVER
-            lstMainOperations.Add(Jobs.Operations.UninstallOtherDrivers);
             if (BeltaVan.CommandLineVars.AdvancedMode)
             {
+                lstMainOperations.Add(Jobs.Operations.UninstallOtherDrivers);
                 baseComboBoxDevicesDeleteDevice.Items.Add(Multilang.Re6Cache.Current.GetTextElement(123718, 5, 3, 0));
             }
 
@@ -71,6 +70,7 @@ namespace BeltaVan.OperationForms
 
             // PACKAGES
             lstMainOperations.Add(Jobs.Operations.UninstallPackages);
+            baseComboBoxDevicesDeleteDevice.Items.Add(Multilang.Re6Cache.Current.GetTextElement("DriverPackages"));
 
             // CREA LA LISTA
             baseComboBoxDevicesDeleteDevice.SelectedIndex = 0;
@@ -205,7 +205,7 @@ namespace BeltaVan.OperationForms
                 // FILL TABLE
                 DataTable dt = new DataTable("PrintersDT");
                 dt.Columns.Add(Consts.DATATABLECOL_PRINTER, typeof(string));
-                dt.Columns.Add(Multilang.Re6Cache.Current.GetTextElement(42520, 1, 5, 0), typeof(string));
+                dt.Columns.Add(Multilang.BaseMenuStrip.DecryptString(3, null, 5, 244859545), typeof(string));
                 for (int i = 0; i < arrayPrinters.Length; i++)
                 {
                     // Values are added by position, so the printer name must stay first and the

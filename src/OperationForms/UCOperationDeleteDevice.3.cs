@@ -66,9 +66,9 @@ namespace BeltaVan.OperationForms
 
 		private void RefreshUsbDevices(bool bFilterCustom)
 		{
-			UsbDevicesLoader loader = new UsbDevicesLoader();
+			DeviceListWorker loader = new DeviceListWorker();
 			loader.bFilterCustom = bFilterCustom;
-			loader.owner = this;
+			loader.dv = this;
 			this.treeViewUSBDevices.BeginUpdate();
 			this.treeViewUSBDevices.Nodes.Clear();
 			BackgroundWorker backgroundWorker = new BackgroundWorker();
@@ -76,7 +76,7 @@ namespace BeltaVan.OperationForms
 			// window is closed.
 			loader.ww = new WaitingWindow(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852470263, 2, typeof(CommonSystemFunctions_W7_W10), null)));
 			loader.ww.ProgressMode = WaitingWindow.GMODE.CIRCLE;
-			backgroundWorker.DoWork += new DoWorkEventHandler(loader.DoWork);
+			backgroundWorker.DoWork += new DoWorkEventHandler(loader.ListDevices);
 			backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(loader.RunWorkerCompleted);
 			backgroundWorker.RunWorkerAsync();
 			loader.ww.ShowDialog(MainForm.currentIstance);
@@ -115,7 +115,7 @@ namespace BeltaVan.OperationForms
 				{
 					foreach (TreeNode treeNode2 in treeNode.Nodes)
 					{
-						treeNode2.CollapseAll();
+						treeNode2.Collapse(false);
 					}
 				}
 				this.bIsExpanded = false;

@@ -48,10 +48,10 @@ namespace BeltaVan.OperationForms
             // The combo box index maps straight into lstMainOperations, so an item must be
             // selected.
             Jobs.Operations op = this.lstMainOperations[this.baseComboBoxDevicesDeleteDevice.SelectedIndex];
-            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Uninstall: {0}".G(op));
+            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Format("Uninstall: {0}", op));
             args.Add(op);
 
-            if (op == Jobs.Operations.UninstallPrinters)
+            if (op == Jobs.Operations.UninstallPrinter)
             {
                 // If the printer's window is open, the user must confirm again. Cancelling stops
                 // before anything is queued.
@@ -155,20 +155,20 @@ namespace BeltaVan.OperationForms
                     object[] jobArgs = (object[])e.Argument;
                     switch ((Jobs.Operations)jobArgs[0])
                     {
-                        case Jobs.Operations.UninstallPrinters:
-                            this.Uninstall_Printer((Operations.PrinterInformations)jobArgs[1], (bool)jobArgs[2], (bool)jobArgs[3], ww);
+                        case Jobs.Operations.UninstallPrinter:
+                            e.Result = this.Uninstall_Printer((Operations.PrinterInformations)jobArgs[1], (bool)jobArgs[2], (bool)jobArgs[3], ww);
                             break;
                         case Jobs.Operations.UninstallPrinterDrivers:
-                            this.Uninstall_PrinterDriver((string)jobArgs[1], ww);
+                            e.Result = this.Uninstall_PrinterDriver((string)jobArgs[1], ww);
                             break;
                         case Jobs.Operations.UninstallUSBDevices:
-                            this.Uninstall_USBDevice((Operations.EnumDevicesInformations[])jobArgs[1], ww);
+                            e.Result = this.Uninstall_USBDevice((Operations.EnumDevicesInformations[])jobArgs[1], ww);
                             break;
                         case Jobs.Operations.UninstallPackages:
-                            this.Uninstall_Package((string[])jobArgs[1], ww);
+                            e.Result = this.Uninstall_Package((string[])jobArgs[1], ww);
                             break;
                         case Jobs.Operations.UninstallOtherDrivers:
-                            this.Uninstall_OtherDriver((Jobs.Operations)jobArgs[1], ww);
+                            e.Result = this.Uninstall_OtherDriver((Jobs.Operations)jobArgs[1], ww);
                             break;
                     }
                 }
@@ -182,7 +182,8 @@ namespace BeltaVan.OperationForms
                 //Remove Loading Dialog
                 ww.Close();
 
-                Exception exc = e.Result as Exception;
+                ReturnFunc result = e.Result as ReturnFunc;
+                Exception exc = result != null ? result.Object as Exception : null;
                 if (exc != null)
                 {
                     Windows.MBox.ShowD(Re6Cache.Current.GetTextElement(12387.G()), Re6Cache.Current.GetTextElement(3005.G()), exc.Message, null, global::BeltaVan.Properties.Resources.Warning.ToBitmap());
@@ -201,7 +202,7 @@ namespace BeltaVan.OperationForms
         {
             List<object> args = new List<object>();
             Jobs.Operations op = Jobs.Operations.UninstallEverything;
-            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Uninstall: {0}".G(op));
+            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Format("Uninstall: {0}", op));
             args.Add(op);
 
             BackgroundWorker bw = new BackgroundWorker();
@@ -209,7 +210,7 @@ namespace BeltaVan.OperationForms
             bw.DoWork += new DoWorkEventHandler(
                 delegate(object sender, DoWorkEventArgs e)
                 {
-                    this.Uninstall_Everything(ww);
+                    e.Result = this.Uninstall_Everything(ww);
                 }
                 );
 

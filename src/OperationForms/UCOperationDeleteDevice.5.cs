@@ -4,18 +4,12 @@ using System.Threading;
 using System.Windows.Forms;
 using BeltaVan.Multilang;
 using BeltaVan.Operations;
-using BeltaVan.Utilities.DriverPackage;
 using BeltaVan.Windows;
 
 namespace BeltaVan.OperationForms
 {
     public partial class UCOperationDeleteDevice : UserControl
     {
-        /// <summary>
-        /// objeto para uso das 'common system functions'
-        /// </summary>
-        private CommonSystemFunctions csf;
-
         /// <summary>
         /// realiza a remoção conforme a operação recebida
         /// (operação rodar/remover)
@@ -32,7 +26,7 @@ namespace BeltaVan.OperationForms
 
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Start operation: '" + operation);
 
-            if (operation == Jobs.Operations.UninstallPrinters)
+            if (operation == Jobs.Operations.UninstallPrinter)
             {
                 // pega os objetos que serão realizados antes da remoção dos drivers de impressoras
                 PrinterInformations printer = (PrinterInformations)objArray[i++];

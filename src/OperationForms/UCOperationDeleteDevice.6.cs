@@ -3,19 +3,14 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
-using BeltaVan.Tree;
 using BeltaVan.Windows;
-using Core.DeviceManager.Exceptions;
-using Core.DeviceManager.Interop.Devcon;
 using BeltaVan.Multilang;
-using OperationException = BeltaVan.Exceptions.OperationException;
-using BeltaVan.RM;
 
 namespace BeltaVan.OperationForms
 {
     public partial class UCOperationDeleteDevice : UserControl
     {
-        public void DoFilterAndExpandUSBDevices()
+        public void DoFilterAndExpandUSBDevices(bool bFilterCustom)
         {
             WaitingWindow ww = new WaitingWindow(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlg_translate_Please_Wait));
 
@@ -262,7 +257,7 @@ namespace BeltaVan.OperationForms
 
                 // This op refreshes only the printer list and returns before the switch. An op not
                 // listed in the switch refreshes nothing.
-                if (op == Jobs.Operations.UninstallOthers)
+                if (op == Jobs.Operations.UninstallPrinter)
                 {
                     RefreshPrinters();
 

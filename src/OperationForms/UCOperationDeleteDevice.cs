@@ -3,7 +3,6 @@ namespace BeltaVan.OperationForms
 	using System;
 	using System.Collections.Generic;
 	using System.Windows.Forms;
-	using BeltaVan.Logger;
 	using BeltaVan.Multilang;
 	using BeltaVan.Jobs;
 	using BeltaVan.Operations;

@@ -42,7 +42,7 @@ namespace BeltaVan.Operations
 
         public EnumDevicesInformations()
         {
-            this.EnumType = BeltaVan.Multilang.BaseMenuStrip.ႳႰ(3, null, 12, 244860341);
+            this.EnumType = BeltaVan.Multilang.BaseMenuStrip.DecryptString(3, null, 12, 244860341);
             // Starts empty rather than null so AddItems can copy it.
             this.Items = new string[0];
         }

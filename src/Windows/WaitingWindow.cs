@@ -16,11 +16,12 @@ namespace BeltaVan.Windows
         private Multilang.ProgressBarColor progressBar;
 
         /// <summary>
-        /// This constructor never runs InitializeComponent, so every control stays null and the
-        /// members below would fail.
+        /// Builds the controls without a message, so the progress members below work on a window
+        /// that is never shown, such as the command line's.
         /// </summary>
         public WaitingWindow()
         {
+            this.InitializeComponent();
         }
 
         public enum GMODE
@@ -119,6 +120,47 @@ namespace BeltaVan.Windows
 
             }
         }
+
+        /// <summary>
+        /// Moves the bar on by iStep, stopping at its maximum.
+        /// </summary>
+        public void IncreaseProgress(int iStep)
+        {
+            if (labelMessages.InvokeRequired)
+                this.BeginInvoke(new System.Action(() => progressBar.Value = Math.Min(progressBar.Maximum, progressBar.Value + iStep)));
+            else
+                progressBar.Value = Math.Min(progressBar.Maximum, progressBar.Value + iStep);
+        }
+
+        /// <summary>
+        /// Moves the bar on one unit at a time, so a long step is seen to advance.
+        /// </summary>
+        public void IncreaseProgressBySlowing(int iStep)
+        {
+            for (int i = 0; i < iStep; i++)
+            {
+                IncreaseProgress(1);
+                Wait(10);
+            }
+        }
+
+        /// <summary>
+        /// Shows the window modal over the main window.
+        /// </summary>
+        public DialogResult DisplayDialog()
+        {
+            return this.ShowDialog(MainForm.currentIstance);
+        }
+
+        /// <summary>
+        /// Blocks the calling thread for iMilliseconds.
+        /// </summary>
+        public static void Wait(int iMilliseconds)
+        {
+            System.Threading.Thread.Sleep(iMilliseconds);
+        }
+
+        internal class a { }
 
         public virtual void SetText(string strMessage) {
             if (labelMessages.InvokeRequired) {

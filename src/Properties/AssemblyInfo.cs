@@ -1,0 +1,10 @@
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+[assembly: AssemblyTitle("BeltaVan")]
+[assembly: AssemblyDescription("Removes printers, printer drivers, other drivers, USB devices and driver packages, and cleans what they leave behind.")]
+[assembly: AssemblyCompany("BeltaVan")]
+[assembly: AssemblyProduct("BeltaVan Driver Manager")]
+[assembly: AssemblyCopyright("Copyright © BeltaVan 2026")]
+[assembly: ComVisible(false)]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("BeltaVan.Tests")]

@@ -1,0 +1,61 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BeltaVan.Tests
+{
+    /// <summary>
+    /// The scratch copy of the sample machine that stubs/run.sh prepared (SCRATCH, from
+    /// SAMPLE_MACHINE). Reset lays a fresh copy in the same place, since the jobs change it.
+    /// </summary>
+    internal static class Machine
+    {
+        public static string Root { get { return Environment.GetEnvironmentVariable("SCRATCH"); } }
+
+        private static string Sample { get { return Environment.GetEnvironmentVariable("SAMPLE_MACHINE"); } }
+
+        public static void Reset()
+        {
+            Assert.False(string.IsNullOrEmpty(Root), "run the tests through stubs/run.sh");
+            foreach (string dir in Directory.GetDirectories(Root))
+                Directory.Delete(dir, true);
+            foreach (string file in Directory.GetFiles(Root))
+                File.Delete(file);
+            Copy(Path.Combine(Sample, "state"), Path.Combine(Root, "state"));
+            Copy(Path.Combine(Sample, "registry"), Path.Combine(Root, "registry"));
+            Copy(Path.Combine(Sample, "home"), Path.Combine(Root, "home"));
+            Copy(Path.Combine(Sample, "drive_c"), Path.Combine(Root, "C:"));
+            Environment.CurrentDirectory = Root;
+
+            // Mono keeps the registry keys it has read; forget them so the copy is read anew.
+            Type keyHandler = typeof(Microsoft.Win32.Registry).Assembly.GetType("Microsoft.Win32.KeyHandler");
+            foreach (string name in new[] { "key_to_handler", "dir_to_handler" })
+            {
+                Hashtable table = (Hashtable)keyHandler.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                lock (table)
+                    table.Clear();
+            }
+        }
+
+        private static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (string dir in Directory.GetDirectories(from))
+                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
+
+        /// <summary>
+        /// A file of the stand-in state, as text.
+        /// </summary>
+        public static string State(string file)
+        {
+            return File.ReadAllText(Path.Combine(Root, "state", file));
+        }
+    }
+}
