@@ -125,22 +125,19 @@ namespace BeltaVan
     public static string[] EnumUsersRegkeys()
     {
       List<string> stringList = new List<string>();
-      string[] keys = RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, "");
+      string[] keys = RegistryKeys.EnumSubKeys(RegistryHive.Users, "");
       for (int index = 0; index < keys.Length; ++index)
       {
-        string regPath = "" + keys[index];
-        string value = (string) Registry.GetValue(regPath, "", (object) null);
-        if (value == null)
-          continue;
-        // Entries whose default value names a software, machine or user-hive path are skipped and
-        // not listed as profiles.
+        string value = keys[index];
+        // Entries whose name is a software, machine or user-hive path, or a user's _Classes key,
+        // are skipped and not listed as profiles.
         if (value.ToUpper().IndexOf("SOFTWARE") != -1)
           continue;
         if (value.ToUpper().IndexOf("HKEY_USERS") != -1)
           continue;
         if (value.ToUpper().IndexOf("HKLM") != -1)
           continue;
-        if (value.ToUpper().IndexOf("_Classes") != -1)
+        if (value.ToUpper().IndexOf("_CLASSES") != -1)
           continue;
         stringList.Add(keys[index]);
       }
@@ -235,8 +232,7 @@ namespace BeltaVan
           string str = registryKey1.Name;
           // Cuts the parent path and its trailing backslash off the full key name. For example,
           // "HKEY_USERS\S-1-5-21\Software" with strRegPath "S-1-5-21" gives "Software".
-          int length = str.IndexOf(strRegPath);
-          length = length + strRegPath.Length + 1;
+          int length = str.LastIndexOf('\\') + 1;
           str = str.Substring(length);
           stringList.Add(str);
         }
