@@ -29,7 +29,7 @@ namespace BeltaVan
             }
 
             // ########## Remove Print Processor ##########
-            intResult = Win32.DeletePrintProcessor(null, null, strPrintProcessorDll);
+            intResult = Win32.DeletePrintProcessor(null, null, strPrintProcessorName);
             // Zero means the spooler call failed.
             if (intResult == 0)
             {

@@ -339,7 +339,7 @@ static const char *default_env(const char *pEnvironment)
     return (pEnvironment && *pEnvironment) ? pEnvironment : "Windows x64";
 }
 
-/* Removes the print processor whose name, or Driver (DLL) value, is pPrintProcessorName. */
+/* Removes the print processor named pPrintProcessorName (its DLL file stays, as on Windows). */
 int DeletePrintProcessor(const char *pName, const char *pEnvironment, const char *pPrintProcessorName)
 {
     (void)pName;
@@ -354,9 +354,7 @@ int DeletePrintProcessor(const char *pName, const char *pEnvironment, const char
         for (char *t; b < l.n && !(l.v[b] && (t = section_name(l.v[b])) && (free(t), 1)); b++)
             ;
         const char *e = section_get(&l, a, b, "Environment");
-        const char *dll = section_get(&l, a, b, "Driver");
-        if (strcasecmp(e ? e : "Windows x64", env) == 0 &&
-            (strcasecmp(name, pPrintProcessorName) == 0 || (dll && strcasecmp(dll, pPrintProcessorName) == 0))) {
+        if (strcasecmp(e ? e : "Windows x64", env) == 0 && strcasecmp(name, pPrintProcessorName) == 0) {
             for (int j = a; j < b; j++) if (l.v[j]) line_remove(&l, j);
             char *key;
             if (asprintf(&key, "SYSTEM\\CurrentControlSet\\Control\\Print\\Environments\\%s\\Print Processors\\%s", env, name) >= 0) {
