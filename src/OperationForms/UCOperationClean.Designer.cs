@@ -50,6 +50,7 @@ namespace BeltaVan.OperationForms
 			this.tableLayoutPanelClean.Dock = DockStyle.Fill;
 			this.tableLayoutPanelClean.Name = "tableLayoutPanelClean";
 			this.tableLayoutPanelClean.RowCount = 9;
+			this.tableLayoutPanelClean.RowStyles.Add(new RowStyle(SizeType.Absolute, 40F));
 			this.tableLayoutPanelClean.Controls.Add(this.lblTitleClean, 0, 0);
 			this.tableLayoutPanelClean.SetColumnSpan(this.lblTitleClean, 2);
 			CheckBox[] boxes = { this.baseCheckBoxUSBPlugLinks, this.baseCheckBoxPrintProcessors, this.baseCheckBoxTmpFolders, this.baseCheckBoxLmRegistry, this.baseCheckBoxFacilityTool, this.baseCheckBoxNotUsedPackages, this.baseCheckBoxForms };
