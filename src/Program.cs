@@ -16,13 +16,7 @@ namespace BeltaVan
             int exitcode = 0;
 
             CommandLineVars.Init();
-            // The log goes to Documents\Custom\DriverManager\Logs, beside the settings'
-            // SOFTWARE\Custom\DriverManager registry key.
-            Log.PATHCUSTOM = @"\Custom";
-            Log.PATHAPP = @"\DriverManager";
-            Log.PATHLOG = @"\Logs";
-            Log.FILENAME = "BeltaVan.log";
-            Log.FILENAME_LOB = "BeltaVan_lob.log";
+            SetLogPaths();
 
             try
             {
@@ -47,6 +41,19 @@ namespace BeltaVan
                 Log.Close();
                 LogOperations.Close();
             }
+        }
+
+        /// <summary>
+        /// The log goes to Documents\Custom\DriverManager\Logs, beside the settings'
+        /// SOFTWARE\Custom\DriverManager registry key.
+        /// </summary>
+        internal static void SetLogPaths()
+        {
+            Log.PATHCUSTOM = @"\Custom";
+            Log.PATHAPP = @"\DriverManager";
+            Log.PATHLOG = @"\Logs";
+            Log.FILENAME = "BeltaVan.log";
+            Log.FILENAME_LOB = "BeltaVan_lob.log";
         }
     }
 }

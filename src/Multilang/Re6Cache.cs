@@ -136,8 +136,9 @@ namespace BeltaVan.Multilang
             //get language info
             culture = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
 
-            //get the folder of the running program
-            string directory = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            //get the folder of the running program (the process's main module is the runtime
+            //itself under Mono, so the program's own assembly names the folder)
+            string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             //Read language resource from xml file
             String[] fileArray = Directory.GetFiles(directory, string.Format("{0}.xml", Re6Cache.name));
@@ -238,9 +239,9 @@ namespace BeltaVan.Multilang
         public Dictionary<string, string> CreateTypeDictionary(XmlNode mapNode, string strType, string mapName)
         {
             Dictionary<string, string> newList = new Dictionary<string, string>();
-            // The path starts at Re6 relative to mapNode, so mapNode must be the document or
-            // another node whose child is Re6.
-            XmlNodeList mapNodeList = mapNode.SelectNodes(string.Format("Re6/Features/Feature[@name='{0}']/{1}", mapName, strType));
+            // The path starts at the document's root, so mapNode may be any node of the
+            // document, such as the Feature node GetMapConfiguration returns.
+            XmlNodeList mapNodeList = mapNode.SelectNodes(string.Format("/Re6/Features/Feature[@name='{0}']/{1}", mapName, strType));
             
             foreach (XmlNode con in mapNodeList)
             {
