@@ -251,7 +251,8 @@ namespace BeltaVan
 			lstLogItemBin = new List<LogItemBinary>();
 			
 			for ( ; ; ) {
-                if ( true == waitHandleThreadManageSchedulerExit.WaitOne(1) ) {
+                // On exit the items still queued are written first, so Close loses no line.
+                if ( true == waitHandleThreadManageSchedulerExit.WaitOne(1) && LstLogObjectSchedule.Count == 0 ) {
                     break;
                 }
                

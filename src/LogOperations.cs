@@ -254,7 +254,8 @@ namespace BeltaVan
             while (true)
             {
 
-                if (waitHandleThreadManageSchedulerExit.WaitOne(1))
+                // On exit the items still queued are written first, so Close loses no line.
+                if (waitHandleThreadManageSchedulerExit.WaitOne(1) && LstLogObjectSchedule.Count == 0)
                     break;
   
                 if (LstLogObjectSchedule.Count > 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -20,10 +21,15 @@ namespace BeltaVan.Tests
     {
         const string Settings = @"HKEY_CURRENT_USER\SOFTWARE\Custom\DriverManager\App. settings";
 
-        static string ShowLogMenuSwitch
+        static string Switch(string name)
         {
-            get { return (string)typeof(ManageCommandLine).GetField("CMDLINE_SHOWLOGMENU", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+            return (string)typeof(ManageCommandLine).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
+
+        static string ShowLogMenuSwitch { get { return Switch("CMDLINE_SHOWLOGMENU"); } }
+
+        /// <summary>Documents + @"\Custom\DriverManager\Logs\BeltaVan.log", read as Log builds it.</summary>
+        static string LogFile { get { return Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Custom\DriverManager\Logs\BeltaVan.log"; } }
 
         /// <summary>
         /// What Main does before the window opens. Log keeps the folder it first built, which an
@@ -113,13 +119,30 @@ namespace BeltaVan.Tests
                 item.PerformClick();
             }
 
-            // Documents + @"\Custom\DriverManager\Logs": under Mono, Documents is HOME and the
-            // backslashes stay in the names, so the file lies beside HOME as "home\Custom\...".
-            string file = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Custom\DriverManager\Logs\BeltaVan.log";
+            // Under Mono, Documents is HOME and the backslashes stay in the names, so the file
+            // lies beside HOME, named "home\Custom\DriverManager\Logs\BeltaVan.log".
+            string file = LogFile;
             Assert.Equal(file, Log.LogFilePath);
             for (int i = 0; i < 40 && !(File.Exists(file) && File.ReadAllText(file).Contains("Log disabled.")); i++)
                 Thread.Sleep(100);
             Assert.Contains("MainForm->enableLogToolStripMenuItem_Click", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void CommandLineRunKeepsItsLastLinesInBothLogsOnExit()
+        {
+            Machine.Reset();
+            // The program itself, not the test host's shadow copy of it.
+            string program = new Uri(typeof(MainForm).Assembly.CodeBase).LocalPath;
+            ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" {1} {2} \"BeltaVan TP-80 Office\"",
+                program, ShowLogMenuSwitch, Switch("CMDLINE_DELETE_PRINTER"))) { UseShellExecute = false };
+            using (Process run = Process.Start(start))
+                Assert.True(run.WaitForExit(60000));
+
+            // Uninstall writes its lines just before the program ends.
+            Assert.Contains("UCOperationDeleteDevice->Uninstall", File.ReadAllText(LogFile));
+            string operations = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "DeepSeaAudio", "SoundDeviceManager", "Logs", "log.log");
+            Assert.Matches("STARTING LOGGED DATA(.|\\n)*UninstallPrinter", File.ReadAllText(operations));
         }
 
         [Theory]
