@@ -80,8 +80,8 @@ namespace BeltaVan.Tests
 
         /// <summary>
         /// Runs body with xml as BeltaVan.Language.xml beside the program (null: no file). Re6Cache
-        /// reads the file again when the UI culture changes, so the culture is switched for body
-        /// and back after it.
+        /// reads the file again when the UI culture changes, so the culture is switched for body,
+        /// then back, and Current read once more without the file for the tests after.
         /// </summary>
         static void WithLanguageFile(string xml, Action body)
         {
