@@ -21,8 +21,22 @@ namespace BeltaVan.Tests
         public static void Reset()
         {
             Assert.False(string.IsNullOrEmpty(Root), "run the tests through stubs/run.sh");
+            // Mono writes registry changes a few seconds late: write them now, into the old copy.
+            Type keyHandler = typeof(Microsoft.Win32.Registry).Assembly.GetType("Microsoft.Win32.KeyHandler");
+            Hashtable handlers = (Hashtable)keyHandler.GetField("dir_to_handler", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            lock (handlers)
+                foreach (object handler in handlers.Values)
+                    keyHandler.GetMethod("Flush", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(handler, null);
             foreach (string dir in Directory.GetDirectories(Root))
-                Directory.Delete(dir, true);
+            {
+                // The logs' writer threads keep their folders in home and beside it (Log's path
+                // keeps its backslashes in the names): of these only home's registry goes.
+                string name = Path.GetFileName(dir);
+                if (name == "home")
+                    Directory.Delete(Path.Combine(dir, ".mono"), true);
+                else if (!name.StartsWith("home"))
+                    Directory.Delete(dir, true);
+            }
             foreach (string file in Directory.GetFiles(Root))
                 File.Delete(file);
             Copy(Path.Combine(Sample, "state"), Path.Combine(Root, "state"));
@@ -32,7 +46,6 @@ namespace BeltaVan.Tests
             Environment.CurrentDirectory = Root;
 
             // Mono keeps the registry keys it has read; forget them so the copy is read anew.
-            Type keyHandler = typeof(Microsoft.Win32.Registry).Assembly.GetType("Microsoft.Win32.KeyHandler");
             foreach (string name in new[] { "key_to_handler", "dir_to_handler" })
             {
                 Hashtable table = (Hashtable)keyHandler.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
