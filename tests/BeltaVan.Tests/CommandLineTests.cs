@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using BeltaVan.Multilang;
+using Microsoft.Win32;
 using System.Diagnostics;
 using Xunit;
 
@@ -121,6 +123,23 @@ namespace BeltaVan.Tests
             Assert.Equal(Jobs.Operations.UninstallPrinterDrivers, CommandLineVars.Operation);
             Assert.DoesNotContain("[BeltaVan TP-58,", Machine.State("drivers"));
             Assert.Contains("[BeltaVanPrintLegacy]", Machine.State("printprocessors"));
+        }
+
+        [Fact]
+        public void ForceEverythingChecksTheCleanupsThatAreOffByDefault()
+        {
+            // The facility tool cleanup is off by default; it removes this empty key of the user.
+            string facilityKey = BaseTabControlColor.Ⴀ(4, 2010723850, null);
+            foreach (bool force in new[] { false, true })
+            {
+                Machine.Reset();
+                Registry.CurrentUser.CreateSubKey(facilityKey).Close();
+                CommandLineVars.Init();
+                int exitcode = -1;
+                ManageCommandLine.GestCommandLineParams(force ? new[] { CLEANSYSTEM, FORCEEVERYTHING } : new[] { CLEANSYSTEM }, ref exitcode);
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(facilityKey))
+                    Assert.Equal(force, key == null);
+            }
         }
     }
 }
