@@ -74,7 +74,7 @@ namespace BeltaVan {
 						if(bFilter) {
 							bool bMatch = false;
 							for(int ii = 0; ii < Consts.ENUMCESIGNS.Length; ii++) {
-								if(sData.IndexOf(Consts.ENUMCESIGNS[ii]) == -1) continue;
+								if(sData.IndexOf(Consts.ENUMCESIGNS[ii].ToUpper()) == -1) continue;
 								Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Signature " + Consts.ENUMCESIGNS[ii] + " found in " + sData);
 								bMatch = true;
 								break;

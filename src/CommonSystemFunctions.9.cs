@@ -265,11 +265,8 @@ namespace BeltaVan
             {
 
                 string[] strInfinfonamesection = Directory.GetFiles(lstInfPaths[i], BaseMenuStrip.DecryptString(1852471964, 0, typeof(BeltaVan.OperationForms.UCOperationDeleteDevice.i), strServicerDriverType));
-                if (strInfinfonamesection != null)
+                if (strInfinfonamesection != null && strInfinfonamesection.Length > 0)
                 {
-                    if (strInfinfonamesection.Length == 0)
-                        continue;
-
                     if (!IsInfKernelDriverCompanyFileCorrect(strInfinfonamesection[0], Consts.COMPANY_DRIVERS, string.Concat(strServicerDriverType, BaseMenuStrip.DecryptString(1852471906, 6, typeof(BeltaVan.Windows.WaitingWindow.a), null))))
                     {
                         lstInfPaths.RemoveAt(i);

@@ -186,9 +186,15 @@ namespace BeltaVan.OperationForms
                 Exception exc = result != null ? result.Object as Exception : null;
                 if (exc != null)
                 {
-                    Windows.MBox.ShowD(Re6Cache.Current.GetTextElement(12387.G()), Re6Cache.Current.GetTextElement(3005.G()), exc.Message, null, global::BeltaVan.Properties.Resources.Warning.ToBitmap());
-                    return;
+                    string text = exc is OperationException ? ((OperationException)exc).errorDescription : exc.Message;
+                    Windows.MBox.ShowD(Re6Cache.Current.GetTextElement(12387.G()), text, Re6Cache.Current.GetTextElement(3005.G()), null, global::BeltaVan.Properties.Resources.Warning.ToBitmap());
                 }
+
+                // The page's list is read again after success and failure alike.
+                if (op == Jobs.Operations.UninstallOtherDrivers)
+                    RefreshOtherDriversDevice(lstOtherDriverOperations[iCurrentOtherDriver]);
+                else
+                    InitValues(baseTabControlDeleteDevice.SelectedIndex);
             }
             );
 
@@ -219,6 +225,7 @@ namespace BeltaVan.OperationForms
             {
                 //Remove Loading Dialog
                 ww.Close();
+                InitValues(baseTabControlDeleteDevice.SelectedIndex);
             }
             );
 
