@@ -356,11 +356,12 @@ namespace BeltaVan
                 return null;
             }
 
-            String szKeyName = String.Format("Win32_Printer.Name=\"{0}\"", szPrinterName);
+            String szKeyName = String.Format("select * from Win32_Printer where Name='{0}'", szPrinterName.Replace("\\", "\\\\").Replace("'", "\\'"));
             try
             {
-                // A missing value, a non-string value or an invalid key name all end as null.
-                szDeviceInstanceId = (string)Registry.GetValue(szKeyName, "PnPDeviceID", null);
+                // A missing printer, a missing value or a failed query all end as null.
+                foreach (ManagementObject mo in new ManagementObjectSearcher(new ManagementScope(Consts.WMI_ROOT_CIMV2, new ConnectionOptions()), new SelectQuery(szKeyName)).Get())
+                    szDeviceInstanceId = (string)mo["PNPDeviceID"];
             }
             catch (System.Exception)
             {
