@@ -28,9 +28,6 @@ namespace BeltaVan.Tests
             public Page(bool advanced = false)
             {
                 Machine.Reset();
-                // The operation log's writer, started by an earlier test, appends to its folder in the copy.
-                if (LogOperations.LogFolder != null)
-                    Directory.CreateDirectory(LogOperations.LogFolder);
                 // As under Application.Run: the workers' completions come back to this thread.
                 System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 CommandLineVars.AdvancedMode = advanced;
