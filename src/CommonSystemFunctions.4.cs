@@ -347,6 +347,21 @@ namespace BeltaVan
             } while (bTryAgain);
         }
 
+        /**
+        Escape a value to be used inside a quoted WQL string
+        */
+        protected static string EscapeWqlString( string szValue )
+        {
+            // Null passes through unchanged, so concatenating it into a query adds nothing.
+            if( szValue == null )
+                return ( szValue );
+
+            // Backslashes must be doubled before quotes are escaped. In the other order, the
+            // backslash added before each quote would itself be doubled, leaving the quote
+            // unescaped and ending the string early. Example: a'b\c becomes a\'b\\c.
+            return ( szValue.Replace( "\\", "\\\\" ).Replace( "'", "\\'" ) );
+        }
+
         public string GetDeviceInstanceId(string szPrinterName)
         {
             String szDeviceInstanceId = null;
@@ -356,7 +371,7 @@ namespace BeltaVan
                 return null;
             }
 
-            String szKeyName = String.Format("select * from Win32_Printer where Name='{0}'", szPrinterName.Replace("\\", "\\\\").Replace("'", "\\'"));
+            String szKeyName = String.Format("select * from Win32_Printer where Name='{0}'", EscapeWqlString(szPrinterName));
             try
             {
                 // A missing printer, a missing value or a failed query all end as null.

@@ -546,20 +546,5 @@ namespace BeltaVan
             return ( false );
         }
         #endregion
-
-        /**
-        Escape a value to be used inside a quoted WQL string
-        */
-        private static string EscapeWqlString( string szValue )
-        {
-            // Null passes through unchanged, so concatenating it into a query adds nothing.
-            if( szValue == null )
-                return ( szValue );
-
-            // Backslashes must be doubled before quotes are escaped. In the other order, the
-            // backslash added before each quote would itself be doubled, leaving the quote
-            // unescaped and ending the string early. Example: a'b\c becomes a\'b\\c.
-            return ( szValue.Replace( "\\", "\\\\" ).Replace( "'", "\\'" ) );
-        }
     }
 }
