@@ -68,7 +68,7 @@ namespace BeltaVan.OperationForms
 			// 
 			this.lblTitleClean.Dock = DockStyle.Fill;
 			this.lblTitleClean.Font = new Font(SystemFonts.DefaultFont.FontFamily, 15F);
-			this.lblTitleClean.ForeColor = Color.FromArgb(29, 112, 183);
+			this.lblTitleClean.ForeColor = Consts.COLORS_SYSTEMBLU;
 			this.lblTitleClean.Name = "lblTitleClean";
 			this.lblTitleClean.Text = "Clean system";
 			this.lblTitleClean.TextAlign = ContentAlignment.MiddleLeft;
@@ -93,7 +93,7 @@ namespace BeltaVan.OperationForms
 			// baseButtonClean
 			// 
 			this.baseButtonClean.Anchor = AnchorStyles.Right;
-			this.baseButtonClean.BackColor = Color.FromArgb(29, 112, 183);
+			this.baseButtonClean.BackColor = Consts.COLORS_SYSTEMBLU;
 			this.baseButtonClean.FlatStyle = FlatStyle.Flat;
 			this.baseButtonClean.ForeColor = Color.White;
 			this.baseButtonClean.Name = "baseButtonClean";
