@@ -28,8 +28,8 @@ namespace BeltaVan.OperationForms
 			{
 				text = BeltaVan.Consts.DRVTYPE_CESIUSB;
 			}
-			// The uninstall button is enabled whether or not any device is found.
-			this.baseButtonUninstallDevice.Enabled = true;
+			// The uninstall button is shown whether or not any device is found.
+			this.baseButtonUninstallDevice.Visible = true;
 			BeltaVan.Operations.USBRegDevicesInformations[] adrivers = this.csf.EnumUSBDevicesByService(text, true, false);
 			this.baseListViewOtherDriverDeviceFound.Items.Clear();
 			if (adrivers != null && adrivers.Length != 0)

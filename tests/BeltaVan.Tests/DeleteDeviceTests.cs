@@ -148,17 +148,23 @@ namespace BeltaVan.Tests
         {
             using (Page page = new Page(true))
             {
+                page.Show(1);
+                page.Uninstall();   // the printer-drivers list empties and hides the button
+                Assert.False(page.Get<Button>("baseButtonUninstallDevice").Visible);
+                page.Messages.Clear();
                 page.Show(2);
+                Assert.True(page.Get<Button>("baseButtonUninstallDevice").Visible);
                 Assert.Equal(3, page.Get<ComboBox>("baseComboBoxOtherDriversToDelete").Items.Count);
                 ListView devices = page.Get<ListView>("baseListViewOtherDriverDeviceFound");
                 Assert.Single(devices.Items);   // what the family finds is behind hidden names: none here
                 string[] repository = Directory.GetDirectories(Path.Combine(Machine.Root, "C:/Forms/RepositoryFW/BeltaVan"));
+                string[] store = DriverStore();
 
                 page.Uninstall();
 
                 Assert.Single(page.Messages);   // the confirmation only: no failure
                 Assert.Equal(repository, Directory.GetDirectories(Path.Combine(Machine.Root, "C:/Forms/RepositoryFW/BeltaVan")));
-                Assert.Equal(8, DriverStore().Length);
+                Assert.Equal(store, DriverStore());
                 Assert.Single(devices.Items);
             }
         }
