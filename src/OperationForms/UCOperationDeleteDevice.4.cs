@@ -182,8 +182,9 @@ namespace BeltaVan.OperationForms
                 //Remove Loading Dialog
                 ww.Close();
 
-                ReturnFunc result = e.Result as ReturnFunc;
-                Exception exc = result != null ? result.Object as Exception : null;
+                // A job that threw has no result to read; its exception is shown instead.
+                ReturnFunc result = e.Error == null ? e.Result as ReturnFunc : null;
+                Exception exc = e.Error ?? (result != null ? result.Object as Exception : null);
                 if (exc != null)
                 {
                     string text = exc is OperationException ? ((OperationException)exc).errorDescription : exc.Message;
@@ -225,6 +226,11 @@ namespace BeltaVan.OperationForms
             {
                 //Remove Loading Dialog
                 ww.Close();
+                if (e.Error != null)
+                {
+                    string text = e.Error is OperationException ? ((OperationException)e.Error).errorDescription : e.Error.Message;
+                    Windows.MBox.ShowD(Re6Cache.Current.GetTextElement(12387.G()), text, Re6Cache.Current.GetTextElement(3005.G()), null, global::BeltaVan.Properties.Resources.Warning.ToBitmap());
+                }
                 InitValues(baseTabControlDeleteDevice.SelectedIndex);
             }
             );

@@ -223,6 +223,29 @@ namespace BeltaVan.Tests
             }
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void UninstallThatThrowsShowsItsError(bool everything)
+        {
+            using (Page page = new Page())
+            {
+                page.Show(1);
+                // The operation log's folder cannot be made, so the job throws before it starts.
+                string folder = LogOperations.PATHCUSTOM;
+                typeof(LogOperations).GetField("bLogInit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+                LogOperations.PATHCUSTOM = "\0";
+                try
+                {
+                    if (everything) Call(page.Ctl, "StartUninstallEverything"); else page.Uninstall();
+                }
+                finally { LogOperations.PATHCUSTOM = folder; }
+
+                Assert.Equal(everything ? 1 : 2, page.Messages.Count);   // [the confirmation,] the error
+                Assert.Contains("[BeltaVan TP-58,", Machine.State("drivers"));
+            }
+        }
+
         [Fact]
         public void BackReturnsToTheMainPage()
         {
