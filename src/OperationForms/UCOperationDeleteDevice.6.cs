@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
@@ -18,15 +19,17 @@ namespace BeltaVan.OperationForms
 
             backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
             {
-                arrayEnumPackages = csf.EnumPackages(bFilterCustom);
+                // The device instance ids of every enumerator, as the USB page's loader lists them.
+                arrayEnumDevices = csf.EnumUSBDevices(null, bFilterCustom, null, false);
+                string[] usbDevices = arrayEnumDevices.SelectMany(d => d.Items).ToArray();
 
                 // The root is built while attached to no TreeView, so filling it off the UI thread
                 // touches no control. It reaches the view only in the completed handler.
                 TreeNode root = new TreeNode(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.menu_root));
 
-                for (int i = 0; i < arrayEnumPackages.Length; i++)
+                for (int i = 0; i < usbDevices.Length; i++)
                 {
-                    string s1 = arrayEnumPackages[i];
+                    string s1 = usbDevices[i];
 
                     // Null entries are skipped, so every node has non-null text and Tag. They are
                     // also left out of the count that controls the uninstall button.

@@ -223,6 +223,17 @@ namespace BeltaVan.Tests
             }
         }
 
+        [Fact]
+        public void UsbDeviceTreeListsTheUsbDevices()
+        {
+            using (Page page = new Page())
+            {
+                page.Ctl.DoFilterAndExpandUSBDevices(false);
+                TreeNode root = page.Get<TreeView>("treeViewUSBDevices").Nodes[0];
+                Assert.Contains(root.Nodes.Cast<TreeNode>(), n => (string)n.Tag == @"USB\VID_04E6&PID_5116\OBERTHUR_CS_0001");
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
