@@ -205,7 +205,8 @@ namespace BeltaVan.OperationForms
                 ww.Close();
 
                 ww = null;
-                ReturnFunc rft = (ReturnFunc)args.Result;
+                // A worker that threw has no result; its exception is shown as a failure.
+                ReturnFunc rft = args.Error != null ? new ReturnFunc(args.Error) : (ReturnFunc)args.Result;
 
                 if (rft.Return)
                 {
@@ -216,9 +217,9 @@ namespace BeltaVan.OperationForms
                 else
                 {
                     string errorString = Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_Error11) + ": ";
-                    // This is an exact type match, so a subclass of OperationException takes the
-                    // unknown-error branch.
-                    if (((OperationException)rft.Object).GetType() == typeof(OperationException))
+                    // This is an exact type match, so any other exception, a subclass of
+                    // OperationException included, takes the unknown-error branch.
+                    if (rft.Object.GetType() == typeof(OperationException))
                     {
                         // For this code the description replaces the Error11 prefix entirely and
                         // is shown under its own title.
@@ -319,7 +320,8 @@ namespace BeltaVan.OperationForms
                 ww.Close();
 
                 ww = null;
-                ReturnFunc rft = (ReturnFunc)args.Result;
+                // A worker that threw has no result; its exception is shown as a failure.
+                ReturnFunc rft = args.Error != null ? new ReturnFunc(args.Error) : (ReturnFunc)args.Result;
 
                 // On failure nothing is refreshed, because this branch returns after the message.
                 if (!rft.Return)
@@ -327,7 +329,7 @@ namespace BeltaVan.OperationForms
                     string errorString = Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_Error12) + ": ";
                     // The same rules apply here as in DoUninstallation, except that the prefix is
                     // Error12 and the generic-description case uses the error icon.
-                    if (((OperationException)rft.Object).GetType() == typeof(OperationException))
+                    if (rft.Object.GetType() == typeof(OperationException))
                     {
                         if (((OperationException)rft.Object).OErrorCode == OperationException.OError.ERR_DELETE_LM_FILES)
                         {
