@@ -22,8 +22,9 @@ namespace BeltaVan.Windows
 
             InitializeComponent();
 
+            // The box is a top-level form, so the parent's form owns it.
             if (parent != null)
-                Parent = parent;
+                Owner = parent.FindForm();
 
             FontsManager.PopolateFonts(this);
             this.Text = title;
