@@ -147,8 +147,8 @@ public partial class MainForm : BaseForm {
     private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
     {
         Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, Translations.mainForm_log_enter);
-        BaseForm aboutdlg = new AboutBox();
-        aboutdlg.ShowDialog();
+        using (BaseForm aboutdlg = new AboutBox())
+            aboutdlg.ShowDialog();
     }
 
    private void buttonDeleteDevice_Click(object sender, EventArgs e)

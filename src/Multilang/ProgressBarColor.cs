@@ -21,7 +21,10 @@ namespace BeltaVan.Multilang
             if (brush == null)
                 brush = new SolidBrush(this.ForeColor);
             else if (brush.Color != this.ForeColor)
+            {
+                brush.Dispose();
                 this.brush = new SolidBrush(this.ForeColor);
+            }
 
             var rect = new Rectangle(0, 0, this.Width, this.Height);
             // DrawRectangle paints one pixel past its size, so shrink it to keep the border

@@ -411,7 +411,7 @@ namespace BeltaVan.Multilang
             }
             catch (Exception ex)
             {
-                Trace.TraceError("", ex);
+                Trace.TraceError("Failed to write the map file, error message=[{0}]", ex);
             }
             finally
             {

@@ -33,7 +33,8 @@ namespace BeltaVan.OperationForms
             {
                 Graphics g = e.Graphics;
                 Rectangle r = e.CellBounds;
-                g.FillRectangle(new SolidBrush(Consts.COLORS_SYSTEMBLULIGHT), r);
+                using (SolidBrush brush = new SolidBrush(Consts.COLORS_SYSTEMBLULIGHT))
+                    g.FillRectangle(brush, r);
             }
         }
         public void Init(MainForm mf)

@@ -203,6 +203,7 @@ namespace BeltaVan.OperationForms
             // window is closed. The completion handler closes it, which lets this method return.
             bw.RunWorkerAsync(args.ToArray());
             ww.ShowDialog(MainForm.currentIstance);
+            ww.Dispose();
         }
 
         private void StartUninstallEverything()
@@ -237,6 +238,7 @@ namespace BeltaVan.OperationForms
 
             bw.RunWorkerAsync(args.ToArray());
             ww.ShowDialog(MainForm.currentIstance);
+            ww.Dispose();
         }
     }
 }
