@@ -30,8 +30,9 @@ namespace BeltaVan
 			List<string> printersList;
 
 			// Only printers with IsLMDriver set go into the keep-list. Every section below deletes
-			// any subkey whose name is not in this list. CleanUnUsedLmRegistry reads Length from
-			// this result, so EnumPrinter must return an array, even an empty one.
+			// any subkey whose name is neither in this list nor an installed printer's.
+			// CleanUnUsedLmRegistry reads Length from this result, so EnumPrinter must return an
+			// array, even an empty one.
 			printers = EnumPrinter();
 			printersList = new List<string>();
 
@@ -53,12 +54,12 @@ namespace BeltaVan
 				sKey = knownKey;
 
 				int index = -1;
-				// Array.IndexOf compares strings with ordinal, case-sensitive equality. A key that
-				// differs from an installed printer name only in letter case counts as not
-				// installed and is deleted.
+				// Array.IndexOf compares strings with ordinal, case-sensitive equality; a key that
+				// differs from an installed printer name only in letter case is still kept, as
+				// IsPrinterInstalled looks the printer up without regard to case.
 				index = Array.IndexOf(printersList.ToArray(), sKey);
 
-				if (index == -1)
+				if (index == -1 && !IsPrinterInstalled(sKey))
 				{
 					// 3] Remove the sub Key from the registry which was not found on the installed printers
 					RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Printers", sKey);
@@ -72,10 +73,10 @@ namespace BeltaVan
 			if (RegistryKeys.KeyExists(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Printers"))
 			{
 				// This re-enumerates after the deletions above. The parent key is removed only
-				// when no subkeys are left, so a printer still installed keeps its parent. Passing
-				// null as the subkey name targets the parent itself. "{HOLE_KEY}" stands in for a
-				// subkey name in the log line.
-				if (RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Printers").Length == 0)
+				// when no subkeys and no values are left, so a printer still installed keeps its
+				// parent. Passing null as the subkey name targets the parent itself. "{HOLE_KEY}"
+				// stands in for a subkey name in the log line.
+				if (RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Printers").Length == 0 && RegistryKeys.EnumSubValues(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Printers").Length == 0)
 				{
 					//No keys, we can close
 					RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Printers", null);
@@ -99,7 +100,7 @@ namespace BeltaVan
 					int index = -1;
 					index = Array.IndexOf(printersList.ToArray(), sKey);
 
-					if (index == -1)
+					if (index == -1 && !IsPrinterInstalled(sKey))
 					{
 						// 3] Remove the sub Key from the registry which was not found on the installed printers
 						RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.LocalMachine, @"SYSTEM\CurrentControlSet\Control\Print\Providers\Client Side Rendering Print Provider", sKey);
@@ -135,7 +136,7 @@ namespace BeltaVan
 					int index = -1;
 					index = Array.IndexOf(printersList.ToArray(), sKey);
 
-					if (index == -1)
+					if (index == -1 && !IsPrinterInstalled(sKey))
 					{
 						// 3] Remove the sub Key from the registry which was not found on the installed printers
 						RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.CurrentUser, @"SYSTEM\CurrentControlSet\Control\Print\Printers", sKey);
@@ -174,7 +175,7 @@ namespace BeltaVan
 					// 1] Open the registry key which holds the names of printers installed
 					sKeys = RegistryKeys.EnumSubKeys(RegistryHive.Users, user + @"\Software\Microsoft\Windows NT\CurrentVersion\Devices");
 					// Subkey names under Devices are compared against the same keep-list of
-					// printer names as the machine-wide keys.
+					// printer names and installed printers as the machine-wide keys.
 					if (sKeys.Length > 0)
 					{
 						for (i = 0; i < sKeys.Length; i++)
@@ -184,7 +185,7 @@ namespace BeltaVan
 							int index = -1;
 							index = Array.IndexOf(printersList.ToArray(), sKey);
 
-							if (index == -1)
+							if (index == -1 && !IsPrinterInstalled(sKey))
 							{
 								// 3] Remove the sub Key from the registry which was not found on the installed printers
 								RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.Users, user + @"\Software\Microsoft\Windows NT\CurrentVersion\Devices", sKey);
@@ -200,7 +201,9 @@ namespace BeltaVan
 					{
 						// Unlike the other sections, this log line ends at Devices with no
 						// "{HOLE_KEY}" suffix.
-						if (RegistryKeys.EnumSubKeys(RegistryHive.Users, user + @"\Software\Microsoft\Windows NT\CurrentVersion\Devices").Length == 0)
+						// The printers of the user are values of Devices, so it is removed only when it
+						// holds neither subkeys nor values.
+						if (RegistryKeys.EnumSubKeys(RegistryHive.Users, user + @"\Software\Microsoft\Windows NT\CurrentVersion\Devices").Length == 0 && RegistryKeys.EnumSubValues(RegistryHive.Users, user + @"\Software\Microsoft\Windows NT\CurrentVersion\Devices").Length == 0)
 						{
 							//No keys, we can close
 							RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.Users, user + @"\Software\Microsoft\Windows NT\CurrentVersion\Devices", null);

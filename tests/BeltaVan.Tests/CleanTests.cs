@@ -97,15 +97,19 @@ namespace BeltaVan.Tests
         }
 
         [Fact]
-        public void CleanLmRegistryRemovesThePrinterKeysOfNoLmDriver()
+        public void CleanLmRegistryRemovesOnlyThePrinterKeysOfNoInstalledPrinter()
         {
             Machine.Reset();
+            Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Print\Printers\Old Printer").Close();
 
             Assert.True(Clean(LmRegistry).Return);
 
-            // No printer here has an LM driver, so none of their spooler keys is kept.
-            Assert.False(Key("LocalMachine", @"system\currentcontrolset\control\print\printers\beltavan tp-80 usb"));
-            Assert.False(Key("LocalMachine", @"system\currentcontrolset\control\print\printers\microsoft print to pdf"));
+            // No printer here has an LM driver; the installed ones, of any maker, keep their spooler keys.
+            Assert.False(Key("LocalMachine", @"system\currentcontrolset\control\print\printers\old printer"));
+            Assert.True(Key("LocalMachine", @"system\currentcontrolset\control\print\printers\beltavan tp-80 usb"));
+            Assert.True(Key("LocalMachine", @"system\currentcontrolset\control\print\printers\microsoft print to pdf"));
+            // The user's printers are values of Devices, which has no subkeys.
+            Assert.True(Key("Users", User + @"\software\microsoft\windows nt\currentversion\devices"));
             // The drivers, the forms and the spooler's own printers stay.
             Assert.True(Key("LocalMachine", @"system\currentcontrolset\control\print\environments\windows x64\drivers\version-3\beltavan tp-80"));
             Assert.True(Key("LocalMachine", @"system\currentcontrolset\control\print\forms\bv ticket 80x200"));
