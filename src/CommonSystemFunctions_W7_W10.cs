@@ -493,11 +493,10 @@ namespace BeltaVan
         */
         public override bool DeletePrinterDriver( string sDriverName )
         {
-            // LIKE with % on both sides matches any driver whose full WMI name contains
-            // sDriverName, so a short name can also match a longer one. Underscores, percent signs
-            // and brackets in sDriverName act as LIKE wildcards, because EscapeWqlString escapes
-            // only backslashes and quotes.
-            SelectQuery squery = new SelectQuery( "select * from Win32_PrinterDriver where Name like " + "'%" + EscapeWqlString( sDriverName ) + "%'" ); //We need a LIKE because W10 driver name for Microsoft Software Printer Driver is 'Microsoft Software Printer Driver,W32X86,3,,'
+            // LIKE matches the full WMI name that starts with sDriverName and a comma, so a longer
+            // name that holds sDriverName does not match. Underscores, percent signs and brackets in
+            // sDriverName are put in brackets, where LIKE reads them as plain characters.
+            SelectQuery squery = new SelectQuery( "select * from Win32_PrinterDriver where Name like " + "'" + EscapeWqlString( sDriverName ).Replace( "[", "[[]" ).Replace( "_", "[_]" ).Replace( "%", "[%]" ) + ",%'" ); //We need a LIKE because W10 driver name for Microsoft Software Printer Driver is 'Microsoft Software Printer Driver,W32X86,3,,'
             ManagementScope scope = null;
             ConnectionOptions connOpt = new ConnectionOptions();
             connOpt.Impersonation = ImpersonationLevel.Impersonate;

@@ -72,6 +72,22 @@ namespace BeltaVan.Tests
         }
 
         [Fact]
+        public void DeletePrinterDriverRemovesTheDriverOfThatNameOnly()
+        {
+            Machine.Reset();
+            // A driver whose name holds the one asked for comes first.
+            string drivers = Path.Combine(Machine.Root, "state", "drivers");
+            File.WriteAllText(drivers, "[BeltaVan TP-58 Plus,3,Windows x64]\n" + File.ReadAllText(drivers));
+            CommandLineVars.Init();
+            int exitcode = -1;
+            ManageCommandLine.GestCommandLineParams(new[] { DELETE_PDRIVER, "BeltaVan TP-58" }, ref exitcode);
+
+            Assert.Equal(0, exitcode);
+            Assert.DoesNotContain("[BeltaVan TP-58,", Machine.State("drivers"));
+            Assert.Contains("[BeltaVan TP-58 Plus,", Machine.State("drivers"));
+        }
+
+        [Fact]
         public void CleanSystemRemovesTheUnusedPrintProcessor()
         {
             Assert.Equal(0, Run(CLEANSYSTEM));
