@@ -182,7 +182,7 @@ namespace BeltaVan
                         }
                         Operations.DeviceContainersInformations deviceContainersInformations = new Operations.DeviceContainersInformations();
                         deviceContainersInformations.ContainerID = strContainerId;
-                        deviceContainersInformations.Items = listStrDevices.ToArray();
+                        deviceContainersInformations.Items = new string[] { strDeviceProperty };
                         listDeviceContainersInformations.Add(deviceContainersInformations);
                     }
                 }
