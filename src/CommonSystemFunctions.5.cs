@@ -1,6 +1,7 @@
 namespace BeltaVan {
     using Microsoft.Win32;
     using System;
+    using System.Runtime.InteropServices;
     using System.Collections.Generic;
     using System.Linq;
     using BeltaVan.Operations;
@@ -46,6 +47,7 @@ namespace BeltaVan {
             // this input.
             if (BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(strDeviceInstanceId, 'Ǽ', 'ǡ'))
             {
+                Marshal.FreeHGlobal(enumeratorPtr);
                 return null;
             }
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 1, 1796419836), strDeviceInstanceId, 'ǔ', 479));
@@ -69,10 +71,12 @@ namespace BeltaVan {
                     // scan.
                     if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, BeltaVan.Multilang.BaseDataGridView.Ⴓ<string>(buffer, 134, 194), ref requiredSize))
                     {
+                        Marshal.FreeHGlobal(bufferPtr);
                         continue;
                     }
                     buffer = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(buffer, 168, 'þ');
                     buffer = BeltaVan.Multilang.BaseMenuStrip.ႣႥ(bufferPtr, '̜', 856);
+                    Marshal.FreeHGlobal(bufferPtr);
 
                     string item = null;
                     // A failed registry read leaves item null, and the device is skipped.
@@ -110,6 +114,7 @@ namespace BeltaVan {
             finally
             {
                 Win32.SetupDiDestroyDeviceInfoList(zero);
+                Marshal.FreeHGlobal(enumeratorPtr);
             }
             return str;
         }
@@ -207,10 +212,12 @@ namespace BeltaVan {
                         IntPtr bufferPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(item, 1005, 965);
                         if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, BeltaVan.Multilang.BaseDataGridView.Ⴓ<string>(item, 801, 869), ref requiredSize))
                         {
+                            Marshal.FreeHGlobal(bufferPtr);
                             continue;
                         }
                         item = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(item, 523, 'ɝ');
                         item = BeltaVan.Multilang.BaseMenuStrip.ႣႥ(bufferPtr, 'Ώ', 971);
+                        Marshal.FreeHGlobal(bufferPtr);
 
                         bool flag = false;
                         for (int num5 = 0; num5 < Consts.ENUMCESIGNS.Length; num5++)
@@ -275,6 +282,7 @@ namespace BeltaVan {
                 finally
                 {
                     Win32.SetupDiDestroyDeviceInfoList(zero);
+                    Marshal.FreeHGlobal(enumeratorPtr);
                 }
             }
             // The HashSet drops duplicates with case-sensitive comparison, and the result order is
