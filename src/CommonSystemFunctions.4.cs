@@ -255,11 +255,13 @@ namespace BeltaVan
                         pPnPDeviceID = Marshal.StringToHGlobalAuto(szPnPDeviceID);
                         if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref data, pPnPDeviceID, szPnPDeviceID.Length, ref intArraySizes))
                         {
+                            Marshal.FreeHGlobal(pPnPDeviceID);
                             continue;
                         }
 
                         szPnPDeviceID = szPnPDeviceID.Trim();
                         szPnPDeviceID = Marshal.PtrToStringAuto(pPnPDeviceID);
+                        Marshal.FreeHGlobal(pPnPDeviceID);
                         if (!szPnPDeviceID.StartsWith(String.Format(@"USB\")))
                         {
                             continue;

@@ -74,9 +74,11 @@ namespace BeltaVan
                         IntPtr pDeviceProperty = Marshal.StringToHGlobalAuto(strDeviceProperty);
                         if(!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devInfoData, pDeviceProperty, strDeviceProperty.Length, ref iSizeDeviceProperty))
                         {
+                            Marshal.FreeHGlobal(pDeviceProperty);
                             continue;
                         }
                         strDeviceProperty = Marshal.PtrToStringAuto(pDeviceProperty);
+                        Marshal.FreeHGlobal(pDeviceProperty);
                         if(string.IsNullOrEmpty(strDeviceProperty))
                         {
                             continue;
@@ -195,6 +197,7 @@ namespace BeltaVan
                     // Deletes all allocated resources of the device information set
                     // https://msdn.microsoft.com/fr-fr/library/windows/hardware/ff551069(v=vs.85).aspx
                     Win32.SetupDiDestroyDeviceInfoList(hDevInfo);
+                    Marshal.FreeHGlobal(pEnumerator);
                 }
             }
 

@@ -66,8 +66,9 @@ namespace BeltaVan {
 						string sData = new string('0', 259);
 						IntPtr ptrStr = Marshal.StringToHGlobalAuto(sData);
 
-						if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) continue;
+						if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) { Marshal.FreeHGlobal(ptrStr); continue; }
 						sData = Marshal.PtrToStringAuto(ptrStr);
+						Marshal.FreeHGlobal(ptrStr);
 
 						if(String.IsNullOrEmpty(sData)) continue;
 
@@ -136,6 +137,7 @@ namespace BeltaVan {
 				} finally {
 					// The device list is released even when an exception escapes the loop.
 					Win32.SetupDiDestroyDeviceInfoList(hWnd);
+					Marshal.FreeHGlobal(ptrEnumerator);
 				}
 
 				// Enumerators skipped above add no entry, so the result can be shorter than
@@ -167,9 +169,10 @@ namespace BeltaVan {
 					string sData = new string('0', 259);
 					IntPtr ptrStr = Marshal.StringToHGlobalAuto(sData);
 
-					if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) continue;
+					if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) { Marshal.FreeHGlobal(ptrStr); continue; }
 
 					sData = Marshal.PtrToStringAuto(ptrStr);
+					Marshal.FreeHGlobal(ptrStr);
 
 					if(String.IsNullOrEmpty(sData)) continue;
 					// A result of 0 is skipped too, so the marker counts only when it appears
@@ -191,6 +194,7 @@ namespace BeltaVan {
 				throw exp;
 			} finally {
 				Win32.SetupDiDestroyDeviceInfoList(hWnd);
+				Marshal.FreeHGlobal(ptrEnumerator);
 			}
 
 			// Per-device uninstall failures are only logged, so this returns true unless an

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using BeltaVan.Multilang;
 using BeltaVan.OperationForms;
@@ -44,9 +45,11 @@ namespace BeltaVan
                     // enumeration continues.
                     if (!Win32.SetupDiGetDeviceInstanceId(zero, ref devinfoData, instanceId, BaseDataGridView.Ⴓ<string>(str5, 251, 191), ref num5))
                     {
+                        Marshal.FreeHGlobal(instanceId);
                         continue;
                     }
                     str5 = BaseMenuStrip.ႣႥ(instanceId, 'ʈ', 716);
+                    Marshal.FreeHGlobal(instanceId);
                     if (BaseRadioButton.Ⴈ<string>(str5, 'Ò', 'Ï'))
                     {
                         continue;
@@ -102,6 +105,7 @@ namespace BeltaVan
             finally
             {
                 Win32.SetupDiDestroyDeviceInfoList(zero);
+                Marshal.FreeHGlobal(enumeratorPtr);
             }
             // Duplicates collapse into one entry, and so do repeated nulls from failed lookups.
             return new HashSet<string>(list.ToArray()).ToArray<string>();

@@ -58,10 +58,12 @@ namespace BeltaVan
 
                     if (Win32.SetupDiGetDeviceInstanceId(devHandle, ref deviceInfoData, chars, str.Length, ref deviceInstanceIdSize) == false)
                     {
+                        Marshal.FreeHGlobal(chars);
                         continue;
                     }
 
                     str = Marshal.PtrToStringAuto(chars);
+                    Marshal.FreeHGlobal(chars);
 
                     if (string.IsNullOrEmpty(str))
                         continue;
@@ -174,6 +176,7 @@ namespace BeltaVan
             {
                 // The device list is destroyed on every path, including exceptions.
                 Win32.SetupDiDestroyDeviceInfoList(devHandle);
+                Marshal.FreeHGlobal(filterChars);
             }
 
 
