@@ -222,7 +222,7 @@ namespace BeltaVan
                 return;
             }
 
-            for (int iToRemove = 0; iToRemove < (arrayDeviceToRemove.Length / 2); iToRemove++)
+            for (int iToRemove = 0; iToRemove < arrayDeviceToRemove.Length; iToRemove++)
             {
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Delete with USBProdStr = " + arrayDeviceToRemove[iToRemove].Trim());
             }
