@@ -172,12 +172,13 @@ namespace BeltaVan
 				}
 
 				strLogFilePath = strLogFolder + "\\" + FILENAME; 		//get the full path for the log file
-				// The queue and writer thread are created only once. Later calls find the list
-				// already set.
-				if (LstLogObjectSchedule == null) {
-				    // usingResourceSchedule is a spin lock: CompareExchange moves it from UNLOCK
-				    // (0) to LOCK (1), and every holder sets it back to 0.
-				    SpinWait.SpinUntil(()=>0 == Interlocked.CompareExchange(ref usingResourceSchedule,LOCK,UNLOCK));
+				// The queue and writer thread are created when no writer runs: on the first call
+				// and after Close. The check is made under the lock, so two first callers start
+				// one writer.
+				// usingResourceSchedule is a spin lock: CompareExchange moves it from UNLOCK
+				// (0) to LOCK (1), and every holder sets it back to 0.
+				SpinWait.SpinUntil(()=>0 == Interlocked.CompareExchange(ref usingResourceSchedule,LOCK,UNLOCK));
+				if (threadManageScheduler == null) {
                     LstLogObjectSchedule = new List<LogItem>();
 				    waitHandleThreadManageSchedulerExit.Reset();
 				    waitHandleThreadManageSchedulerStopped.Reset();
@@ -188,9 +189,8 @@ namespace BeltaVan
                     threadManageScheduler.Priority = ThreadPriority.Lowest;
 					
 					threadManageScheduler.Start();
-
-					Interlocked.Exchange(ref usingResourceSchedule,UNLOCK);
 				}
+				Interlocked.Exchange(ref usingResourceSchedule,UNLOCK);
 
 				bLogInit = true; //Setting bLogInit
 			}
@@ -212,6 +212,8 @@ namespace BeltaVan
                 
                 try {
                     threadManageScheduler = null;    
+                    // The next Write or Init starts a new writer.
+                    bLogInit = false;
                 }
                 catch(Exception) {}
             }

@@ -182,13 +182,14 @@ namespace BeltaVan
             //create logfilepath                       
             LogFilePath = Path.Combine(LogFolder, FILENAME);
             //creating thread
-            if (LstLogObjectSchedule == null)
+            // The worker is created when none runs: on the first call and after Close. The check
+            // is made under the lock, so two first callers start one worker.
+            // Spin lock on usingResourceSchedule, where 1 means held and 0 means free. Every
+            // holder must set it back to 0 with Interlocked.Exchange, or writers and the
+            // worker spin forever.
+            SpinWait.SpinUntil(() => { return Interlocked.CompareExchange(ref usingResourceSchedule, LOCK, UNLOCK) == UNLOCK; });
+            if (threadManageScheduler == null)
             {
-                // Spin lock on usingResourceSchedule, where 1 means held and 0 means free. Every
-                // holder must set it back to 0 with Interlocked.Exchange, or writers and the
-                // worker spin forever.
-                SpinWait.SpinUntil(() => { return Interlocked.CompareExchange(ref usingResourceSchedule, LOCK, UNLOCK) == UNLOCK; });
-
                 LstLogObjectSchedule = new List<LogItem>();
 
                 // Both events are manual-reset and stay set after a previous Close. Without the
@@ -200,9 +201,8 @@ namespace BeltaVan
                 threadManageScheduler.IsBackground = true;
                 threadManageScheduler.Priority = ThreadPriority.Lowest;
                 threadManageScheduler.Start();
-
-                Interlocked.Exchange(ref usingResourceSchedule, UNLOCK);
             }               
+            Interlocked.Exchange(ref usingResourceSchedule, UNLOCK);
 
             bLogInit = true;
         }
@@ -230,6 +230,8 @@ namespace BeltaVan
                 try
                 {
                     threadManageScheduler = null;
+                    // The next Write or Init starts a new worker.
+                    bLogInit = false;
                 }
                 catch (Exception)
                 {
