@@ -37,8 +37,8 @@ namespace BeltaVan
 
 		//Log levels
 		public static byte VERBOSITY_OFF = 0; //Logs Disabled.
-		public static byte VERBOSITY_ERRORS = 2; //Log Error messages.
-		public static byte VERBOSITY_INFO = 1; //Log error and Informational 
+		public static byte VERBOSITY_ERRORS = 1; //Log Error messages.
+		public static byte VERBOSITY_INFO = 2; //Log error and Informational 
 		public static byte VERBOSITY_VERBOSE = 2; //Log all functions.
 		public static byte VERBOSITY_DATA = 4; //Log all functions and xml frames in Base64.
 		public static byte VERBOSITY_FUNCTIONS = 3; //Log error, informational and verbose messages.
@@ -361,7 +361,7 @@ namespace BeltaVan
         
 		public static void Write(string strMainClassName, byte bVerbosity, Exception exc)
 		{
-			// Levels up to VERBOSITY_ERRORS (2) get the stack trace and target site. Higher levels
+			// Levels up to VERBOSITY_ERRORS (1) get the stack trace and target site. Higher levels
 			// get only the type and message.
 			if (bVerbosity <= Log.VERBOSITY_ERRORS) {
 				Write(strMainClassName, bVerbosity, String.Format("{0}: {1}\r\n{2}\r\n{3}", exc.GetType().FullName, exc.Message, exc.StackTrace, exc.TargetSite));

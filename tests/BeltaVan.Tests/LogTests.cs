@@ -7,7 +7,7 @@ using Xunit;
 namespace BeltaVan.Tests
 {
     /// <summary>
-    /// Issue 15: the two logs' writers.
+    /// Issue 15: the two logs' writers and Log's levels.
     /// </summary>
     public class LogTests : IDisposable
     {
@@ -54,6 +54,16 @@ namespace BeltaVan.Tests
             LogOperations.Close();
             LogOperations.Write(line);
             Assert.True(WaitFor(LogOperations.LogFilePath, line));
+        }
+
+        [Fact]
+        public void ErrorsLevelDropsInfoLines()
+        {
+            string file = StartLog(Log.VERBOSITY_ERRORS);
+            Log.Write("LogTests", Log.VERBOSITY_INFO, "an info line");
+            Log.Write("LogTests", Log.VERBOSITY_ERRORS, "an error line");
+            Assert.True(WaitFor(file, "an error line"));
+            Assert.DoesNotContain("an info line", File.ReadAllText(file));
         }
     }
 }
