@@ -331,8 +331,8 @@ namespace BeltaVan
 				for(i = 0; i < FileList.Length; i++) {
 					FileInfo f = FileList[i];
 					// Every file in the log folder whose creation time is more than 2 days old is
-					// deleted, whatever its name.
-					if (f.CreationTime < (DateTime.Now - new TimeSpan(MAX_LOG_FILES_OLD_DAYS, 0, 0, 0))) {
+					// deleted, whatever its name, except the current log, which is renamed next.
+					if (f.Name != FILENAME && f.CreationTime < (DateTime.Now - new TimeSpan(MAX_LOG_FILES_OLD_DAYS, 0, 0, 0))) {
 						f.Delete();
 					}
 				}
@@ -531,10 +531,15 @@ namespace BeltaVan
 				// the current file is renamed to a name like folder\20240101093000 + FILENAME_LOB,
 				// and a fresh file is started below.
 				if (new FileInfo(strLogFilePath).Length >= MAXLOGFILESIZE) {
-					CheckLogFilesFolder();
-					
-					strLogFileOld = String.Format("{0}\\{1:yyyyMMddHHmmss}{2}", strLogFolder, date, FILENAME_LOB);
-					File.Move(strLogFilePath, strLogFileOld);
+					// A file held open elsewhere stops only this rotation; the batch is still
+					// appended and the next batch tries again.
+					try {
+						CheckLogFilesFolder();
+						
+						strLogFileOld = String.Format("{0}\\{1:yyyyMMddHHmmss}{2}", strLogFolder, date, FILENAME_LOB);
+						File.Move(strLogFilePath, strLogFileOld);
+					} catch (Exception) {
+					}
 				}
 			}
 

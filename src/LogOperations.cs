@@ -325,8 +325,9 @@ namespace BeltaVan
             {
                 FileInfo fi =  farr[i];
                 // With MAX_LOG_FILES_OLD_DAYS = 20, any file last written 20 or more days ago is
-                // deleted. This matches every file in the folder, not only logs.
-                if (fi.LastWriteTime <= DateTime.Now.AddDays(-1 * MAX_LOG_FILES_OLD_DAYS) )
+                // deleted. This matches every file in the folder, not only logs, except the
+                // current log, which is moved aside next.
+                if (fi.Name != FILENAME && fi.LastWriteTime <= DateTime.Now.AddDays(-1 * MAX_LOG_FILES_OLD_DAYS) )
                 {
                     fi.Delete();
                 }
@@ -424,12 +425,21 @@ namespace BeltaVan
                 FileInfo fi = new FileInfo(LogFilePath);
                 if (fi.Length >= MAXLOGFILESIZE)
                 {
-                    //move the full log file aside
-                    CheckLogFilesFolder();
-                    // The moved file is named like yyyyMMdd_HHmmss_log_lob.log in the same folder,
-                    // so the age cleanup also covers it.
-                    strLogFilePath = Path.Combine(LogFolder, string.Concat(dtnow.ToString("yyyyMMdd_HHmmss"), "_", FILENAME_LOB));
-                    File.Move(LogFilePath, strLogFilePath);
+                    // A file held open elsewhere stops only this move; the batch is still
+                    // appended and the next batch tries again.
+                    try
+                    {
+                        //move the full log file aside
+                        CheckLogFilesFolder();
+                        // The moved file is named like yyyyMMdd_HHmmss_log_lob.log in the same folder,
+                        // so the age cleanup also covers it.
+                        strLogFilePath = Path.Combine(LogFolder, string.Concat(dtnow.ToString("yyyyMMdd_HHmmss"), "_", FILENAME_LOB));
+                        File.Move(LogFilePath, strLogFilePath);
+                    }
+                    catch (Exception)
+                    {
+
+                    }
                 }
             }
 
