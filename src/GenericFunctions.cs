@@ -502,7 +502,9 @@ namespace BeltaVan
             if (bLogCommand)
             {
                 // Only standard error is read and logged. Reading it to the end before WaitForExit
-                // keeps the child from blocking on a full error pipe.
+                // keeps the child from blocking on a full error pipe; standard output is read
+                // alongside and dropped, so a full output pipe does not block it either.
+                process.BeginOutputReadLine();
                 strOut = process.StandardError.ReadToEnd();
                 process.WaitForExit();
                 iRet = process.ExitCode;

@@ -2,12 +2,13 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace BeltaVan.Tests
 {
     /// <summary>
-    /// Issue 15: the two logs' writers and Log's levels.
+    /// Issue 15: the two logs' writers, and the command runner, which logs its child's errors.
     /// </summary>
     public class LogTests : IDisposable
     {
@@ -64,6 +65,15 @@ namespace BeltaVan.Tests
             Log.Write("LogTests", Log.VERBOSITY_ERRORS, "an error line");
             Assert.True(WaitFor(file, "an error line"));
             Assert.DoesNotContain("an info line", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void CommandWithMuchOutputReturnsItsCode()
+        {
+            // About 600 KB on standard output, more than the pipe holds.
+            Task<int> run = Task.Run(() => GenericFunctions.CallShellExecute("seq", "1 100000", false));
+            Assert.True(run.Wait(30000));
+            Assert.Equal(0, run.Result);
         }
     }
 }
