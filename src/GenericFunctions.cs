@@ -360,12 +360,14 @@ namespace BeltaVan
             try
             {
                 // Open file for writing
-                System.IO.FileStream _FileStream = new System.IO.FileStream(_FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                // Writes a block of bytes to this stream using data from a byte array.
-                _FileStream.Write(_ByteArray, 0, _ByteArray.Length);
+                using (System.IO.FileStream _FileStream = new System.IO.FileStream(_FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                {
+                    // Writes a block of bytes to this stream using data from a byte array.
+                    _FileStream.Write(_ByteArray, 0, _ByteArray.Length);
 
-                // close file stream
-                _FileStream.Close();
+                    // close file stream
+                    _FileStream.Close();
+                }
                 return true;
             }
             catch (Exception)
@@ -514,6 +516,7 @@ namespace BeltaVan
                 process.WaitForExit();
                 iRet = process.ExitCode;
             }
+            process.Dispose();
             if (bLogCommand)
             {
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Manager.CallShellExecute(\"" + command + "\",\"" + arguments + "\") iRet = " + iRet);
