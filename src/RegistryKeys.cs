@@ -192,7 +192,9 @@ namespace BeltaVan
         string strRegPathPattern1 = strArray[index];
         try
         {
-          RegistryKeys.DeleteValue(RegistryHive.Users, strRegPathPattern1 + "\\" + strKey, strValue);
+          // Only a value that was deleted is logged.
+          if (!RegistryKeys.DeleteValue(RegistryHive.Users, strRegPathPattern1 + "\\" + strKey, strValue))
+            continue;
           object[] objArray = new object[8];
           objArray[0] = (object) "";
           objArray[1] = (object) RegistryHive.Users;
@@ -230,6 +232,7 @@ namespace BeltaVan
           string strRegPath1 = subKeyNames[index];
           RegistryKey registryKey1 = registryKey2.OpenSubKey(strRegPath1);
           string str = registryKey1.Name;
+          registryKey1.Close();
           // Cuts the parent path and its trailing backslash off the full key name. For example,
           // "HKEY_USERS\S-1-5-21\Software" with strRegPath "S-1-5-21" gives "Software".
           int length = str.LastIndexOf('\\') + 1;
@@ -303,13 +306,18 @@ namespace BeltaVan
           return false;
         // An empty value name returns false, so this method never deletes a key's default value.
         if (string.IsNullOrEmpty(strValue))
+        {
+          registryKey.Close();
           return false;
+        }
         // Deleting a value that does not exist throws, and the catch turns that into false.
         registryKey.DeleteValue(strValue);
         registryKey.Close();
       }
       catch (Exception ex)
       {
+        if (registryKey != null)
+          registryKey.Close();
         return false;
       }
       return true;
