@@ -19,7 +19,6 @@ namespace BeltaVan
             // The set of enumerators to scan and the progress bar's range both come from this
             // array, so one step is taken per enumerator.
             string[] strEnumDevicesArray = Consts.ENUMDEVICES;
-            List<string> listStrDevices = new List<string>();
             List<Operations.DeviceContainersInformations> listDeviceContainersInformations = new List<Operations.DeviceContainersInformations>();
             // An empty container list returns null rather than an empty array, so callers must
             // check for null. A null list throws here.
@@ -163,11 +162,10 @@ namespace BeltaVan
 
                         // Get the seized values and record it
                         Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Device Instance ID : " + strDeviceProperty);
-                        listStrDevices.Add(strDeviceProperty);
                         if(bDeleteItems)
                         {
                             // The device is uninstalled while the set is still being enumerated.
-                            // It is recorded above whether or not the uninstall succeeds.
+                            // Its group below records it whether or not the uninstall succeeds.
                             bool bResult = Win32.DiUninstallDevice(IntPtr.Zero, hDevInfo, ref devInfoData, 0, IntPtr.Zero);
                             // The error code is read straight after the call, before Log.Write can
                             // run other code that overwrites it.
