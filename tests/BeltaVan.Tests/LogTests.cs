@@ -8,7 +8,7 @@ using Xunit;
 namespace BeltaVan.Tests
 {
     /// <summary>
-    /// Issue 15: the two logs' writers, and the command runner, which logs its child's errors.
+    /// The two logs' writers, and the command runner, which logs its child's errors.
     /// </summary>
     public class LogTests : IDisposable
     {

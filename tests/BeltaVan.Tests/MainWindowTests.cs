@@ -14,7 +14,7 @@ using Xunit;
 namespace BeltaVan.Tests
 {
     /// <summary>
-    /// Issue 7: the main window's menu (enable log, About), the logs, the About box and the
+    /// The main window's menu (enable log, About), the logs, the About box and the
     /// language file.
     /// </summary>
     public class MainWindowTests
