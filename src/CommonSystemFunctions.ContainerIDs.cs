@@ -20,7 +20,7 @@ namespace BeltaVan {
             string[] strArray = RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(2, 2010724244, null));
             for (int num = 0; num < strArray.Length; num++)
             {
-                if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(strArray[num], 530, 'Ʉ'), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478437, 1), 'Ë', '\u0080') != -1)
+                if (strArray[num].ToUpper().IndexOf(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478437, 1)) != -1)
                 {
                     list.Add(strArray[num]);
                 }
@@ -42,15 +42,15 @@ namespace BeltaVan {
             IntPtr zero = IntPtr.Zero;
             string str = null;
             string enumerator = BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472248, 8, typeof(Win32.SP_DEVICE_INTERFACE_DATA), null);
-            IntPtr enumeratorPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(enumerator, 329, 353);
+            IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(enumerator);
             // Returns before any device list is opened, so the finally block below never runs for
             // this input.
-            if (BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(strDeviceInstanceId, 'Ǽ', 'ǡ'))
+            if (string.IsNullOrEmpty(strDeviceInstanceId))
             {
                 Marshal.FreeHGlobal(enumeratorPtr);
                 return null;
             }
-            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 1, 1796419836), strDeviceInstanceId, 'ǔ', 479));
+            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 1, 1796419836), strDeviceInstanceId));
             try
             {
                 // Flag 4 is DIGCF_ALLCLASSES, so devices of every setup class are listed, whether
@@ -59,30 +59,30 @@ namespace BeltaVan {
                 Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
                 // SetupAPI rejects SP_DEVINFO_DATA unless cbSize is set before the first
                 // SetupDiEnumDeviceInfo call.
-                sp_data.cbSize = (uint) BeltaVan.Multilang.BaseTabControlColor.ႳႷ<object>(sp_data, 641, 694);
+                sp_data.cbSize = (uint) Marshal.SizeOf(sp_data);
                 // SetupDiEnumDeviceInfo returns false once the index passes the last device, which
                 // ends the loop.
                 for (int index = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) index, ref sp_data); index++)
                 {
                     int requiredSize = 0;
                     string buffer = new string('0', 259);
-                    IntPtr bufferPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(buffer, 1016, 976);
+                    IntPtr bufferPtr = Marshal.StringToHGlobalAuto(buffer);
                     // Devices whose instance ID cannot be read are skipped rather than ending the
                     // scan.
-                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, BeltaVan.Multilang.BaseDataGridView.Ⴓ<string>(buffer, 134, 194), ref requiredSize))
+                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, buffer.Length, ref requiredSize))
                     {
                         Marshal.FreeHGlobal(bufferPtr);
                         continue;
                     }
-                    buffer = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(buffer, 168, 'þ');
-                    buffer = BeltaVan.Multilang.BaseMenuStrip.ႣႥ(bufferPtr, '̜', 856);
+                    buffer = buffer.ToUpper();
+                    buffer = Marshal.PtrToStringAuto(bufferPtr);
                     Marshal.FreeHGlobal(bufferPtr);
 
                     string item = null;
                     // A failed registry read leaves item null, and the device is skipped.
                     try
                     {
-                        item = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609), buffer, 'ƍ', 390), BeltaVan.Multilang.BaseMenuStrip.DecryptString(0, null, 10, 244860571), null, 973, 977);
+                        item = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609), buffer), BeltaVan.Multilang.BaseMenuStrip.DecryptString(0, null, 10, 244860571), null);
                     }
                     catch (Exception)
                     {
@@ -91,12 +91,12 @@ namespace BeltaVan {
                     {
                         continue;
                     }
-                    if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(strDeviceInstanceId, 1001, 'ο'), BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(item, 64, '\u0016'), 'Α', 'Ϛ') == -1)
+                    if (strDeviceInstanceId.ToUpper().IndexOf(item.ToUpper()) == -1)
                     {
                         continue;
                     }
 
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseMenuStrip.DecryptString(3, null, 5, 244860498), buffer, '!', 42));
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseMenuStrip.DecryptString(3, null, 5, 244860498), buffer));
                     // A failed or missing container value still stops the scan, and str stays
                     // null.
                     try
@@ -135,7 +135,7 @@ namespace BeltaVan {
             {
                 string text = this.GetDeviceInstanceId(printers[num].PrinterName);
                 string text2 = this.GetContainerID(text);
-                if (!BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(text2, 'Ê', '×'))
+                if (!string.IsNullOrEmpty(text2))
                 {
                     list.Add(text2);
                 }
@@ -199,32 +199,32 @@ namespace BeltaVan {
             for (int index = 0; index < strArray.Length; index++)
             {
                 IntPtr zero = IntPtr.Zero;
-                IntPtr enumeratorPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(strArray[index], 48, 24);
+                IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(strArray[index]);
                 try
                 {
                     zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
                     Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
-                    sp_data.cbSize = (uint) BeltaVan.Multilang.BaseTabControlColor.ႳႷ<object>(sp_data, 41, 30);
+                    sp_data.cbSize = (uint) Marshal.SizeOf(sp_data);
                     for (int num4 = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) num4, ref sp_data); num4++)
                     {
                         int requiredSize = 0;
                         string item = new string('0', 259);
-                        IntPtr bufferPtr = BeltaVan.Multilang.BaseCheckBox.ႨႣ<string>(item, 1005, 965);
-                        if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, BeltaVan.Multilang.BaseDataGridView.Ⴓ<string>(item, 801, 869), ref requiredSize))
+                        IntPtr bufferPtr = Marshal.StringToHGlobalAuto(item);
+                        if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, item.Length, ref requiredSize))
                         {
                             Marshal.FreeHGlobal(bufferPtr);
                             continue;
                         }
-                        item = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(item, 523, 'ɝ');
-                        item = BeltaVan.Multilang.BaseMenuStrip.ႣႥ(bufferPtr, 'Ώ', 971);
+                        item = item.ToUpper();
+                        item = Marshal.PtrToStringAuto(bufferPtr);
                         Marshal.FreeHGlobal(bufferPtr);
 
                         bool flag = false;
                         for (int num5 = 0; num5 < Consts.ENUMCESIGNS.Length; num5++)
                         {
-                            if (BeltaVan.Multilang.BaseMenu.Ⴐ<string, string>(item, BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(Consts.ENUMCESIGNS[num5], 308, 'Ţ'), 'β', 'Ϲ') != -1)
+                            if (item.IndexOf(Consts.ENUMCESIGNS[num5].ToUpper()) != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseGroupBox.ႣႳ<string, string, string, string>(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.DecryptString(2, null, 15, 244860607), item, 58, 40));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.DecryptString(2, null, 15, 244860607), item));
                                 flag = true;
                                 break;
                             }
@@ -237,20 +237,20 @@ namespace BeltaVan {
                             string manufacturer = null;
                             try
                             {
-                                manufacturer = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 7, 1796419612), item, 'Ϣ', 1001), BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null, 196, 216);
-                                manufacturer = BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(manufacturer, 982, '\u0380');
+                                manufacturer = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 7, 1796419612), item), BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null);
+                                manufacturer = manufacturer.ToUpper();
                             }
                             catch (Exception)
                             {
                             }
-                            if (!BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(manufacturer, 'C', '^'))
+                            if (!string.IsNullOrEmpty(manufacturer))
                             {
                                 for (int num6 = 0; num6 < Consts.ENUMCEMFG.Length; num6++)
                                 {
                                     // A result of 0 counts as a match for this manufacturer entry.
-                                    if (BeltaVan.Multilang.BaseTabPage.Ⴃ<string, string>(manufacturer, BeltaVan.Multilang.BaseMaskedBox.Ⴀ<string>(Consts.ENUMCEMFG[num6], 703, '˩'), 'ͬ', 794) == 0)
+                                    if (string.Compare(manufacturer, Consts.ENUMCEMFG[num6].ToUpper()) == 0)
                                     {
-                                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BeltaVan.Multilang.BaseGroupBox.Ⴜ(new string[] { BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(13L, 993478411, 0), Consts.ENUMCEMFG[num6], BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724303, null), item, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724318, null), manufacturer }, 465, 423));
+                                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(new string[] { BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(13L, 993478411, 0), Consts.ENUMCEMFG[num6], BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724303, null), item, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724318, null), manufacturer }));
                                         flag = true;
                                         break;
                                     }
@@ -266,7 +266,7 @@ namespace BeltaVan {
                         string tempstr = BeltaVan.Multilang.BaseMenuStrip.DecryptString(5, null, 14, 244860339);
                         try
                         {
-                            tempstr = (string) BeltaVan.Multilang.ProgressBarColor.Ⴈ<string, string, object>(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 5, 1796419614), item, ';', 48), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478424, 1), null, 796, 768);
+                            tempstr = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 5, 1796419614), item), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478424, 1), null);
                         }
                         catch (Exception)
                         {
@@ -297,7 +297,7 @@ namespace BeltaVan {
         /// </summary>
         public DeviceContainersInformations EnumDevicesFromContainerID(string strContainerID, WaitingWindow ww = null, bool bDeleteItems = false)
         {
-            if (BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(strContainerID, 'Ì', 'Ñ'))
+            if (string.IsNullOrEmpty(strContainerID))
             {
                 return null;
             }

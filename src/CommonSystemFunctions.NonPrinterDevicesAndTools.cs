@@ -24,7 +24,7 @@ namespace BeltaVan
             string str = BaseTabControlColor.Ⴀ(8, 2010724315, null);
             List<string> list = new List<string>();
             IntPtr zero = IntPtr.Zero;
-            IntPtr enumeratorPtr = BaseCheckBox.ႨႣ<string>(enumerator, 849, 889);
+            IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(enumerator);
             try
             {
                 // Flag 4 requests devices of all setup classes. Without the present-only flag, the
@@ -33,24 +33,24 @@ namespace BeltaVan
                 Win32.SP_DEVINFO_DATA devinfoData = new Win32.SP_DEVINFO_DATA();
                 // SetupAPI rejects the structure unless cbSize is set before the first
                 // SetupDiEnumDeviceInfo call.
-                devinfoData.cbSize = (uint)BaseTabControlColor.ႳႷ<object>(devinfoData, 581, 626);
+                devinfoData.cbSize = (uint)Marshal.SizeOf(devinfoData);
                 // Enumeration stops at the first index for which SetupDiEnumDeviceInfo returns
                 // false.
                 for (uint index = 0; Win32.SetupDiEnumDeviceInfo(zero, index, ref devinfoData); index++)
                 {
                     int num5 = 0;
                     string str5 = new string('0', 259);
-                    IntPtr instanceId = BaseCheckBox.ႨႣ<string>(str5, 308, 284);
+                    IntPtr instanceId = Marshal.StringToHGlobalAuto(str5);
                     // A failed instance ID lookup skips only this device. The rest of the
                     // enumeration continues.
-                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref devinfoData, instanceId, BaseDataGridView.Ⴓ<string>(str5, 251, 191), ref num5))
+                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref devinfoData, instanceId, str5.Length, ref num5))
                     {
                         Marshal.FreeHGlobal(instanceId);
                         continue;
                     }
-                    str5 = BaseMenuStrip.ႣႥ(instanceId, 'ʈ', 716);
+                    str5 = Marshal.PtrToStringAuto(instanceId);
                     Marshal.FreeHGlobal(instanceId);
-                    if (BaseRadioButton.Ⴈ<string>(str5, 'Ò', 'Ï'))
+                    if (string.IsNullOrEmpty(str5))
                     {
                         continue;
                     }
@@ -61,9 +61,9 @@ namespace BeltaVan
                         bool flag = false;
                         for (int num6 = 0; num6 < Consts.ENUMCESIGNS.Length; num6++)
                         {
-                            if (BaseMenu.Ⴐ<string, string>(str5, BaseMaskedBox.Ⴀ<string>(Consts.ENUMCESIGNS[num6], 956, 'Ϫ'), 'ʰ', '˻') != -1)
+                            if (str5.IndexOf(Consts.ENUMCESIGNS[num6].ToUpper()) != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseGroupBox.ႣႳ<string, string, string, string>(BaseComboBoxColumns.Ⴀ(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.DecryptString(8, null, 5, 244860597), str5, 252, 238));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBoxColumns.Ⴀ(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.DecryptString(8, null, 5, 244860597), str5));
                                 flag = true;
                                 break;
                             }
@@ -73,14 +73,14 @@ namespace BeltaVan
                             continue;
                         }
                     }
-                    string deviceId = BaseMaskedBox.Ⴀ<string>(str5, 429, 'ǻ');
+                    string deviceId = str5.ToUpper();
                     // A null str or str2 turns off that test. str must match (a -1 result skips
                     // the device), while a match on str2 skips it.
-                    if ((str != null) && (BaseMenu.Ⴐ<string, string>(deviceId, BaseMaskedBox.Ⴀ<string>(str, 566, 'ɠ'), '͵', '\u033E') == -1))
+                    if ((str != null) && (deviceId.IndexOf(str.ToUpper()) == -1))
                     {
                         continue;
                     }
-                    if ((str2 != null) && (BaseMenu.Ⴐ<string, string>(deviceId, str2, '\u0365', '\u032E') != -1))
+                    if ((str2 != null) && (deviceId.IndexOf(str2) != -1))
                     {
                         continue;
                     }
@@ -179,14 +179,14 @@ namespace BeltaVan
                 string keyName = BaseComboBoxColumns.Ⴀ(12L, 993478606, 4) + str;
                 try
                 {
-                    ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseMenuStrip.DecryptString(6, null, 9, 244859284), null, 452, 472);
+                    Registry.GetValue(keyName, BaseMenuStrip.DecryptString(6, null, 9, 244859284), null);
                 }
                 catch (Exception)
                 {
                 }
                 try
                 {
-                    uninstallString = (string)ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseComboBox.Ⴈ(null, 0, 1796419985), null, 820, 808);
+                    uninstallString = (string)Registry.GetValue(keyName, BaseComboBox.Ⴈ(null, 0, 1796419985), null);
                 }
                 catch (Exception)
                 {
@@ -225,12 +225,12 @@ namespace BeltaVan
         {
             List<string> list = new List<string>();
             int num = 0;
-            string keyName = BaseRadioButton.Ⴅ<object, string>(BaseTabControlColor.Ⴀ(4, 2010723950, strServiceName), strServiceName, 852, 788);
+            string keyName = string.Format(BaseTabControlColor.Ⴀ(4, 2010723950, strServiceName), strServiceName);
             try
             {
                 // A missing value, or one that is not an int, leaves num at 0, so an empty array
                 // is returned.
-                num = (int)ProgressBarColor.Ⴈ<string, string, object>(keyName, BaseComboBoxColumns.Ⴀ(2L, 993478582, 2), null, 96, 124);
+                num = (int)Registry.GetValue(keyName, BaseComboBoxColumns.Ⴀ(2L, 993478582, 2), null);
             }
             catch (Exception)
             {
@@ -245,8 +245,8 @@ namespace BeltaVan
             {
                 try
                 {
-                    string str2 = BaseRadioButton.Ⴅ<object, string>(BaseMenuStrip.DecryptString(1852471974, 6, typeof(BaseTextBox), null), num2, 939, 1003);
-                    string str = (string)ProgressBarColor.Ⴈ<string, string, object>(keyName, str2, null, 657, 653);
+                    string str2 = string.Format(BaseMenuStrip.DecryptString(1852471974, 6, typeof(BaseTextBox), null), num2);
+                    string str = (string)Registry.GetValue(keyName, str2, null);
                     list.Add(str);
                 }
                 catch (Exception)
