@@ -55,7 +55,7 @@ namespace BeltaVan {
             {
                 // Flag 4 is DIGCF_ALLCLASSES, so devices of every setup class are listed, whether
                 // or not they are present.
-                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
+                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
                 Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
                 // SetupAPI rejects SP_DEVINFO_DATA unless cbSize is set before the first
                 // SetupDiEnumDeviceInfo call.
@@ -202,7 +202,7 @@ namespace BeltaVan {
                 IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(strArray[index]);
                 try
                 {
-                    zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
+                    zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
                     Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
                     sp_data.cbSize = (uint) Marshal.SizeOf(sp_data);
                     for (int num4 = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) num4, ref sp_data); num4++)

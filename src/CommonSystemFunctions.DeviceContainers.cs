@@ -9,8 +9,6 @@ namespace BeltaVan
 {
     partial class CommonSystemFunctions
     {
-        private const uint DIGCF_ALLCLASSES = 0x00000004;
-
         /// <summary>
         /// Use your own, independent WaitingWindow or pass it as parameter with the right DIALOG if you are tasking a while
         /// </summary>
@@ -54,7 +52,7 @@ namespace BeltaVan
                 {
                     // Only DIGCF_ALLCLASSES is passed, so the set is narrowed by the enumerator
                     // string alone and not by setup class.
-                    hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, pEnumerator, IntPtr.Zero, DIGCF_ALLCLASSES); // Retrieve the list of device(s)
+                    hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, pEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES); // Retrieve the list of device(s)
                     Win32.SP_DEVINFO_DATA devInfoData = new Win32.SP_DEVINFO_DATA(); // Represents the SP_DEVINFO_DATA structure element of a device information set.
                     // cbSize must be set before the first SetupDiEnumDeviceInfo call or the call
                     // fails. The loop ends at the first index where it returns false.

@@ -186,7 +186,7 @@ namespace BeltaVan
             }
 
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, "Restart Spooler to clean driver cache");
-            Multilang.ServiceManager.RestartService("Spooler", 2000);
+            Multilang.ServiceManager.RestartService(Consts.SPOOLER_SERVICE, 2000);
 
             return true;
         }

@@ -29,7 +29,7 @@ namespace BeltaVan
             {
                 // Flag 4 requests devices of all setup classes. Without the present-only flag, the
                 // list is not limited to devices currently attached.
-                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, 4u);
+                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
                 Win32.SP_DEVINFO_DATA devinfoData = new Win32.SP_DEVINFO_DATA();
                 // SetupAPI rejects the structure unless cbSize is set before the first
                 // SetupDiEnumDeviceInfo call.

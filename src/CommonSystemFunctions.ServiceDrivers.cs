@@ -35,7 +35,7 @@ namespace BeltaVan
             lstUSBRegInformations = new List<USBRegDevicesInformations>();
 
             IntPtr filterChars = Marshal.StringToHGlobalAuto(strDeviceTreeDesktopFilter);
-            IntPtr devHandle = Win32.SetupDiGetClassDevs(IntPtr.Zero, filterChars, IntPtr.Zero, 4);
+            IntPtr devHandle = Win32.SetupDiGetClassDevs(IntPtr.Zero, filterChars, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
 
 
 

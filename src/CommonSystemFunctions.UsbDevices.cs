@@ -54,7 +54,7 @@ namespace BeltaVan {
 				try {
 					// 0x4 is DIGCF_ALLCLASSES, so every setup class is returned for this
 					// enumerator.
-					hWnd = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, 0x4);
+					hWnd = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
 					// cbSize must be set before SetupDiEnumDeviceInfo, which rejects the structure
 					// otherwise.
 					sdiDevinfoData.cbSize = (uint)Marshal.SizeOf(sdiDevinfoData);
@@ -161,7 +161,7 @@ namespace BeltaVan {
 			Win32.SP_DEVINFO_DATA sdiDevinfoData = new Win32.SP_DEVINFO_DATA();
 
 			try {
-				hWnd = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, 0x4);
+				hWnd = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
 				sdiDevinfoData.cbSize = (uint)Marshal.SizeOf(sdiDevinfoData);
 
 				for(int j = 0; Win32.SetupDiEnumDeviceInfo(hWnd, (uint)j, ref sdiDevinfoData); j++) {
