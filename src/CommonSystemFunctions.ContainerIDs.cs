@@ -39,7 +39,7 @@ namespace BeltaVan {
         /// </summary>
         public string GetContainerID(string strDeviceInstanceId)
         {
-            IntPtr zero = IntPtr.Zero;
+            IntPtr hDevInfo = IntPtr.Zero;
             string str = null;
             string enumerator = BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472248, 8, typeof(Win32.SP_DEVICE_INTERFACE_DATA), null);
             IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(enumerator);
@@ -55,21 +55,21 @@ namespace BeltaVan {
             {
                 // Flag 4 is DIGCF_ALLCLASSES, so devices of every setup class are listed, whether
                 // or not they are present.
-                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
+                hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
                 Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
                 // SetupAPI rejects SP_DEVINFO_DATA unless cbSize is set before the first
                 // SetupDiEnumDeviceInfo call.
                 sp_data.cbSize = (uint) Marshal.SizeOf(sp_data);
                 // SetupDiEnumDeviceInfo returns false once the index passes the last device, which
                 // ends the loop.
-                for (int index = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) index, ref sp_data); index++)
+                for (int index = 0; Win32.SetupDiEnumDeviceInfo(hDevInfo, (uint) index, ref sp_data); index++)
                 {
                     int requiredSize = 0;
                     string buffer = new string('0', 259);
                     IntPtr bufferPtr = Marshal.StringToHGlobalAuto(buffer);
                     // Devices whose instance ID cannot be read are skipped rather than ending the
                     // scan.
-                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, buffer.Length, ref requiredSize))
+                    if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref sp_data, bufferPtr, buffer.Length, ref requiredSize))
                     {
                         Marshal.FreeHGlobal(bufferPtr);
                         continue;
@@ -113,7 +113,7 @@ namespace BeltaVan {
             }
             finally
             {
-                Win32.SetupDiDestroyDeviceInfoList(zero);
+                Win32.SetupDiDestroyDeviceInfoList(hDevInfo);
                 Marshal.FreeHGlobal(enumeratorPtr);
             }
             return str;
@@ -198,19 +198,19 @@ namespace BeltaVan {
             List<string> list = new List<string>();
             for (int index = 0; index < strArray.Length; index++)
             {
-                IntPtr zero = IntPtr.Zero;
+                IntPtr hDevInfo = IntPtr.Zero;
                 IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(strArray[index]);
                 try
                 {
-                    zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
+                    hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
                     Win32.SP_DEVINFO_DATA sp_data = new Win32.SP_DEVINFO_DATA();
                     sp_data.cbSize = (uint) Marshal.SizeOf(sp_data);
-                    for (int num4 = 0; Win32.SetupDiEnumDeviceInfo(zero, (uint) num4, ref sp_data); num4++)
+                    for (int num4 = 0; Win32.SetupDiEnumDeviceInfo(hDevInfo, (uint) num4, ref sp_data); num4++)
                     {
                         int requiredSize = 0;
                         string item = new string('0', 259);
                         IntPtr bufferPtr = Marshal.StringToHGlobalAuto(item);
-                        if (!Win32.SetupDiGetDeviceInstanceId(zero, ref sp_data, bufferPtr, item.Length, ref requiredSize))
+                        if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref sp_data, bufferPtr, item.Length, ref requiredSize))
                         {
                             Marshal.FreeHGlobal(bufferPtr);
                             continue;
@@ -281,7 +281,7 @@ namespace BeltaVan {
                 }
                 finally
                 {
-                    Win32.SetupDiDestroyDeviceInfoList(zero);
+                    Win32.SetupDiDestroyDeviceInfoList(hDevInfo);
                     Marshal.FreeHGlobal(enumeratorPtr);
                 }
             }

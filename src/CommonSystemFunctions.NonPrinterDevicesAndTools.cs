@@ -23,27 +23,27 @@ namespace BeltaVan
             string str2 = BaseTabControlColor.Ⴀ(3, 2010724139, null);
             string str = BaseTabControlColor.Ⴀ(8, 2010724315, null);
             List<string> list = new List<string>();
-            IntPtr zero = IntPtr.Zero;
+            IntPtr hDevInfo = IntPtr.Zero;
             IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(enumerator);
             try
             {
                 // Flag 4 requests devices of all setup classes. Without the present-only flag, the
                 // list is not limited to devices currently attached.
-                zero = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
+                hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, enumeratorPtr, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
                 Win32.SP_DEVINFO_DATA devinfoData = new Win32.SP_DEVINFO_DATA();
                 // SetupAPI rejects the structure unless cbSize is set before the first
                 // SetupDiEnumDeviceInfo call.
                 devinfoData.cbSize = (uint)Marshal.SizeOf(devinfoData);
                 // Enumeration stops at the first index for which SetupDiEnumDeviceInfo returns
                 // false.
-                for (uint index = 0; Win32.SetupDiEnumDeviceInfo(zero, index, ref devinfoData); index++)
+                for (uint index = 0; Win32.SetupDiEnumDeviceInfo(hDevInfo, index, ref devinfoData); index++)
                 {
                     int num5 = 0;
                     string str5 = new string('0', 259);
                     IntPtr instanceId = Marshal.StringToHGlobalAuto(str5);
                     // A failed instance ID lookup skips only this device. The rest of the
                     // enumeration continues.
-                    if (!Win32.SetupDiGetDeviceInstanceId(zero, ref devinfoData, instanceId, str5.Length, ref num5))
+                    if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devinfoData, instanceId, str5.Length, ref num5))
                     {
                         Marshal.FreeHGlobal(instanceId);
                         continue;
@@ -104,7 +104,7 @@ namespace BeltaVan
             }
             finally
             {
-                Win32.SetupDiDestroyDeviceInfoList(zero);
+                Win32.SetupDiDestroyDeviceInfoList(hDevInfo);
                 Marshal.FreeHGlobal(enumeratorPtr);
             }
             // Duplicates collapse into one entry, and so do repeated nulls from failed lookups.

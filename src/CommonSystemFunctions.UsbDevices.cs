@@ -43,7 +43,7 @@ namespace BeltaVan {
 					if(bSkip) continue;
 				}
 
-				IntPtr hWnd = IntPtr.Zero;
+				IntPtr hDevInfo = IntPtr.Zero;
 				IntPtr ptrEnumerator = Marshal.StringToHGlobalAuto(ENUMDEVICES[i]);
 
 				EnumDevicesInformations enumDevices = new EnumDevicesInformations();
@@ -54,19 +54,19 @@ namespace BeltaVan {
 				try {
 					// 0x4 is DIGCF_ALLCLASSES, so every setup class is returned for this
 					// enumerator.
-					hWnd = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
+					hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
 					// cbSize must be set before SetupDiEnumDeviceInfo, which rejects the structure
 					// otherwise.
 					sdiDevinfoData.cbSize = (uint)Marshal.SizeOf(sdiDevinfoData);
 
 					// Enumeration stops at the first index for which SetupDiEnumDeviceInfo returns
 					// false.
-					for(int j = 0; Win32.SetupDiEnumDeviceInfo(hWnd, (uint)j, ref sdiDevinfoData); j++) {
+					for(int j = 0; Win32.SetupDiEnumDeviceInfo(hDevInfo, (uint)j, ref sdiDevinfoData); j++) {
 						int nRequiredSize = 0;
 						string sData = new string('0', 259);
 						IntPtr ptrStr = Marshal.StringToHGlobalAuto(sData);
 
-						if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) { Marshal.FreeHGlobal(ptrStr); continue; }
+						if(!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) { Marshal.FreeHGlobal(ptrStr); continue; }
 						sData = Marshal.PtrToStringAuto(ptrStr);
 						Marshal.FreeHGlobal(ptrStr);
 
@@ -122,7 +122,7 @@ namespace BeltaVan {
 
 						// Last error is read right after the uninstall call, before Log.Write can
 						// overwrite it.
-						bool bResult = Win32.DiUninstallDevice(IntPtr.Zero, hWnd, ref sdiDevinfoData, 0, IntPtr.Zero);
+						bool bResult = Win32.DiUninstallDevice(IntPtr.Zero, hDevInfo, ref sdiDevinfoData, 0, IntPtr.Zero);
 						long nResult = Marshal.GetLastWin32Error();
 						Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Uninstalling " + sData + ", returned: " + bResult + ", code " + nResult);
 
@@ -136,7 +136,7 @@ namespace BeltaVan {
 					throw exp;
 				} finally {
 					// The device list is released even when an exception escapes the loop.
-					Win32.SetupDiDestroyDeviceInfoList(hWnd);
+					Win32.SetupDiDestroyDeviceInfoList(hDevInfo);
 					Marshal.FreeHGlobal(ptrEnumerator);
 				}
 
@@ -155,21 +155,21 @@ namespace BeltaVan {
 		/// </summary>
 		/// <returns>True en cas de succès, sinon False en cas d'echec.</returns>
 		public bool DeleteUSBDevicesUnknow() {
-			IntPtr hWnd = IntPtr.Zero;
+			IntPtr hDevInfo = IntPtr.Zero;
 			// Uses the DRIVERUNKNOW enumerator instead of the ENUMDEVICES list.
 			IntPtr ptrEnumerator = Marshal.StringToHGlobalAuto(Consts.DRIVERUNKNOW); // Not use ENUMDEVICES
 			Win32.SP_DEVINFO_DATA sdiDevinfoData = new Win32.SP_DEVINFO_DATA();
 
 			try {
-				hWnd = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
+				hDevInfo = Win32.SetupDiGetClassDevs(IntPtr.Zero, ptrEnumerator, IntPtr.Zero, Win32.DIGCF_ALLCLASSES);
 				sdiDevinfoData.cbSize = (uint)Marshal.SizeOf(sdiDevinfoData);
 
-				for(int j = 0; Win32.SetupDiEnumDeviceInfo(hWnd, (uint)j, ref sdiDevinfoData); j++) {
+				for(int j = 0; Win32.SetupDiEnumDeviceInfo(hDevInfo, (uint)j, ref sdiDevinfoData); j++) {
 					int nRequiredSize = 0;
 					string sData = new string('0', 259);
 					IntPtr ptrStr = Marshal.StringToHGlobalAuto(sData);
 
-					if(!Win32.SetupDiGetDeviceInstanceId(hWnd, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) { Marshal.FreeHGlobal(ptrStr); continue; }
+					if(!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref sdiDevinfoData, ptrStr, sData.Length, ref nRequiredSize)) { Marshal.FreeHGlobal(ptrStr); continue; }
 
 					sData = Marshal.PtrToStringAuto(ptrStr);
 					Marshal.FreeHGlobal(ptrStr);
@@ -180,7 +180,7 @@ namespace BeltaVan {
 					if(sData.IndexOf("UNKNOWN_DEVICE_MARKER") <= 0) continue;
 					Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Suppression du périphérique " + sData);
 
-					bool bResult = Win32.DiUninstallDevice(IntPtr.Zero, hWnd, ref sdiDevinfoData, 0, IntPtr.Zero);
+					bool bResult = Win32.DiUninstallDevice(IntPtr.Zero, hDevInfo, ref sdiDevinfoData, 0, IntPtr.Zero);
 					long nResult = Marshal.GetLastWin32Error(); // Permet d'afficher le code d'erreur concernant l'unistall de la device
 					Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Uninstalling " + sData + ", returned: " + bResult + ", code " + nResult);
 
@@ -193,7 +193,7 @@ namespace BeltaVan {
 			} catch(Exception exp) {
 				throw exp;
 			} finally {
-				Win32.SetupDiDestroyDeviceInfoList(hWnd);
+				Win32.SetupDiDestroyDeviceInfoList(hDevInfo);
 				Marshal.FreeHGlobal(ptrEnumerator);
 			}
 
