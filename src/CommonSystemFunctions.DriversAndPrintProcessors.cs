@@ -79,7 +79,7 @@ namespace BeltaVan
             {
                 // Registry.GetValue returns null for a missing key or value. Any exception also
                 // leaves the value null, so the method returns false.
-                szEnumeratedPrinterValue = (string)Registry.GetValue(szDriverCompanyValue, Consts.NETWORKPRINTERPRINTERVALUENAME, null);
+                szEnumeratedPrinterValue = (string)Registry.GetValue(szDriverCompanyValue, Consts.MANUFACTURERVALUENAME, null);
             }
             catch (Exception)
             { }
@@ -128,7 +128,7 @@ namespace BeltaVan
             {
                 // The value must hold exactly two backslash-separated parts. The hardware ID
                 // returned is the part after the backslash.
-                szDriverVidPidValue = (string)Registry.GetValue(szDriverVidPidRegKey, Consts.DRIVERINFOPATHVALUENAME, null);
+                szDriverVidPidValue = (string)Registry.GetValue(szDriverVidPidRegKey, Consts.HARDWAREIDVALUENAME, null);
             }
             catch (Exception)
             { }
@@ -177,7 +177,7 @@ namespace BeltaVan
             {
                 // The whole stored path is returned as read, or null when it is missing,
                 // unreadable or shorter than two characters.
-                szDriverInfName = (string)Registry.GetValue(szDriverInfPathRegKey, Consts.ADDITIONALPRINTERPATHVALUENAME, null);
+                szDriverInfName = (string)Registry.GetValue(szDriverInfPathRegKey, Consts.INFPATHVALUENAME, null);
             }
             catch (Exception)
             { }

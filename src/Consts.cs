@@ -88,9 +88,9 @@ namespace BeltaVan
         // chiavi e valori del registro di Windows per stampanti, driver e print processor
         public static readonly string PRINTERDRIVERKEY = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Print";
         public static readonly string CONTROL_PRINT_FORMS = @"SYSTEM\CurrentControlSet\Control\Print\Forms";
-        public static readonly string NETWORKPRINTERPRINTERVALUENAME = "Manufacturer"; // valore del driver che contiene il nome della ditta
-        public static readonly string DRIVERINFOPATHVALUENAME = "HardwareID"; // valore del driver con il VID/PID, es. USB\VID_xxxx&PID_yyyy
-        public static readonly string ADDITIONALPRINTERPATHVALUENAME = "InfPath"; // valore del driver con il path del file .INF
+        public static readonly string MANUFACTURERVALUENAME = "Manufacturer"; // valore del driver che contiene il nome della ditta
+        public static readonly string HARDWAREIDVALUENAME = "HardwareID"; // valore del driver con il VID/PID, es. USB\VID_xxxx&PID_yyyy
+        public static readonly string INFPATHVALUENAME = "InfPath"; // valore del driver con il path del file .INF
         public static readonly string WIN64PRINTPROCESSORKEY = @"SYSTEM\CurrentControlSet\Control\Print\Environments\Windows x64\Print Processors";
         public static readonly string WIN32PRINTPROCESSORKEY = @"SYSTEM\CurrentControlSet\Control\Print\Environments\Windows NT x86\Print Processors";
         public static readonly string PRINTPROCESSORDRIVERFILENAME = "Driver"; // valore con il nome della DLL del print processor
