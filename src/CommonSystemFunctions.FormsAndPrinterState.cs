@@ -129,7 +129,7 @@ namespace BeltaVan
             szFormFiles.AddRange(GetCompleteFormList());
 
             // Get forms referenced by printers
-            List<string> szReferencedDrivers = new List<string>();
+            List<string> szReferencedForms = new List<string>();
             PrinterInformations[] printerinfo = EnumPrinter();
 
             // Get Local printers to be processed one by one
@@ -139,7 +139,7 @@ namespace BeltaVan
                 {
                     // Printers whose Forms is null add nothing, so their forms can still be
                     // deleted.
-                    szReferencedDrivers.AddRange(printerinfo[i].Forms);
+                    szReferencedForms.AddRange(printerinfo[i].Forms);
                 }
             }
 
@@ -148,9 +148,9 @@ namespace BeltaVan
             {
                 string szTemp = szFormFiles[i];
 
-                for (int j = 0; j < szReferencedDrivers.Count; j++)
+                for (int j = 0; j < szReferencedForms.Count; j++)
                 {
-                    string szTemp1 = szReferencedDrivers[j];
+                    string szTemp1 = szReferencedForms[j];
 
                     // Names are matched case-insensitively, so "A4" and "a4" count as the same
                     // form.

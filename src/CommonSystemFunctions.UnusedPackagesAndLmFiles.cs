@@ -33,13 +33,13 @@ namespace BeltaVan
             if (packagesToRemove.Count == 0)
                 return true;
 
-            PrinterDriverInformations[] currentPackage = EnumPrintersDrivers(false);
-            if (currentPackage != null)
+            PrinterDriverInformations[] printerDrivers = EnumPrintersDrivers(false);
+            if (printerDrivers != null)
             {
-                for (int i = 0; i < currentPackage.Length; i++)
+                for (int i = 0; i < printerDrivers.Length; i++)
                 {
                     // Both sides are lowercased, so paths match regardless of case.
-                    string p = currentPackage[i].InfPath.ToLower(); ;
+                    string p = printerDrivers[i].InfPath.ToLower(); ;
 
                     for (int j = 0; j < packagesToRemove.Count; j++)
                     {
@@ -87,16 +87,16 @@ namespace BeltaVan
             List<string> lmFilesToRemove = new List<string>();
             string[] lmFilesUsed = null;
 
-            PrinterDriverInformations[] currentPackage = EnumPrintersDrivers(false);
+            PrinterDriverInformations[] printerDrivers = EnumPrintersDrivers(false);
 
-            for (i = 0; i < currentPackage.Length; i++)
+            for (i = 0; i < printerDrivers.Length; i++)
             {
                 // GetDriverDependentFiles gives null for a driver WMI lists no files for.
-                if (currentPackage[i].DependentFiles == null)
+                if (printerDrivers[i].DependentFiles == null)
                     continue;
-                for (j = 0; j < currentPackage[i].DependentFiles.Length; j++)
+                for (j = 0; j < printerDrivers[i].DependentFiles.Length; j++)
                 {
-                    lmFilesToRemove.Add(currentPackage[i].DependentFiles[j].ToLower());
+                    lmFilesToRemove.Add(printerDrivers[i].DependentFiles[j].ToLower());
                 }
             }
 
@@ -118,7 +118,7 @@ namespace BeltaVan
             if (lmFilesToRemove.Count <= 0)
                 return null;
 
-            List<string> lmFilesRemoved = new List<string>();
+            List<string> lmFilesNotRemoved = new List<string>();
 
             //Stop spooler service, service that lock,...
             Multilang.ServiceManager.StopService(Consts.SPOOLER_SERVICE, 2000);
@@ -140,7 +140,7 @@ namespace BeltaVan
                     LogOperations.Write(LangManager.Combine((int)PromptStringsId.LangKeys.Main_LMRemoved, lm));
                     continue;
                 }
-                lmFilesRemoved.Add(lm);
+                lmFilesNotRemoved.Add(lm);
                 LogOperations.Write(LangManager.Combine((int)PromptStringsId.LangKeys.Main_LMRemovingFailed, lm));
             }
 
@@ -149,8 +149,8 @@ namespace BeltaVan
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, PromptStrings.PS_SpoolerStarted);
 
             // Null when every file was deleted or nothing needed deleting; else the files left.
-            if (lmFilesRemoved.Count > 0)
-                return lmFilesRemoved.ToArray();
+            if (lmFilesNotRemoved.Count > 0)
+                return lmFilesNotRemoved.ToArray();
 
             return null;
         }

@@ -45,7 +45,7 @@ namespace BeltaVan
             ManagementObjectSearcher searcher = new ManagementObjectSearcher( scope, squery );
             ManagementObjectCollection moReturnCollection = searcher.Get();
 
-            bool bOneDriverMoreThanOneTime = false;
+            bool bOnePrinterFound = false;
             List<PrinterInformations> clPrinterInformationsList = new List<PrinterInformations>();
             List<string> clPrintersDriverList = new List<string>();
             int iPrinterIndex = 0;
@@ -110,14 +110,13 @@ namespace BeltaVan
                         clPrinterInformations.PortType = PrinterInformations.PTYPE.OTHER;
 
                     clPrinterInformationsList.Add( clPrinterInformations );
-                    // Set once any printer passes both filters. Despite the name, it does not
-                    // track repeated drivers.
-                    bOneDriverMoreThanOneTime = true;
+                    // Set once any printer passes both filters.
+                    bOnePrinterFound = true;
                 }
             }
 
             //Log
-            if( !bOneDriverMoreThanOneTime )
+            if( !bOnePrinterFound )
             {
                 Log.Write( Log.MFNAMECLASS(), Log.VERBOSITY_DATA, j._( el.COMMOSFUNCS_W7_W10, 0 ) );
 
@@ -173,7 +172,7 @@ namespace BeltaVan
             ManagementObjectSearcher searcher = new ManagementObjectSearcher( scope, squery );
             ManagementObjectCollection moReturnCollection = searcher.Get();
 
-            bool bOneFormMoreThanOneTime = false;
+            bool bOneFormFound = false;
             List<string> clPrinterFormList = new List<string>();
             // Get all forms of the selected printer
             foreach( ManagementObject mo in moReturnCollection )
@@ -186,14 +185,14 @@ namespace BeltaVan
                 {
                     if( szForms.Length > 0 )
                     {
-                        bOneFormMoreThanOneTime = true;
+                        bOneFormFound = true;
                         clPrinterFormList.AddRange( szForms );
                     }
                 }
             }
 
             //Log
-            if( !bOneFormMoreThanOneTime )
+            if( !bOneFormFound )
                Log.Write( Log.MFNAMECLASS(), Log.VERBOSITY_DATA, j._( el.COMMOSFUNCS_W7_W10, 2 ) );
 
             // An empty array comes back when no forms were found.
