@@ -93,34 +93,34 @@ namespace BeltaVan
                             continue;
                     }
 
-                    string strService = str.ToUpper();
+                    string strInstanceId = str.ToUpper();
 
                     // The ID is compared in upper case. A null filter lets every ID through.
                     if (strDeviceIdFilter != null)
                     {
-                        if (strService.IndexOf(strDeviceIdFilter.ToUpper()) == -1)
+                        if (strInstanceId.IndexOf(strDeviceIdFilter.ToUpper()) == -1)
                             continue;
                     }
 
-                    string strModel = null;
+                    string strDeviceService = null;
                     // Read failures are ignored. A missing value drops the device at the next
                     // check.
                     try
                     {
 
-                        strModel = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 3, 1796419608), str), BaseTabControlColor.Ⴀ(6, 2010724012, strServiceName), null);
+                        strDeviceService = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 3, 1796419608), str), BaseTabControlColor.Ⴀ(6, 2010724012, strServiceName), null);
                     }
                     catch (Exception)
                     {
                     }
 
-                    if (strModel == null)
+                    if (strDeviceService == null)
                         continue;
 
 
                     // Only devices whose registry value equals the service name, ignoring case,
                     // are kept.
-                    if (string.Compare(strServiceName.ToUpper(), strModel.ToUpper()) != 0)
+                    if (string.Compare(strServiceName.ToUpper(), strDeviceService.ToUpper()) != 0)
                         continue;
 
 
@@ -134,10 +134,10 @@ namespace BeltaVan
                     { 
                     }
                    
-                    string strVendorId = null;
+                    string strDeviceDesc = null;
                     try
                     {
-                        strVendorId = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 6, 1796419613), str), BaseMenuStrip.DecryptString(8, null, 15, 244859304), null);
+                        strDeviceDesc = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 6, 1796419613), str), BaseMenuStrip.DecryptString(8, null, 15, 244859304), null);
                     }
                     catch (Exception)
                     {
@@ -145,7 +145,7 @@ namespace BeltaVan
                  
                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBox.Ⴈ(null, 8, 1796420063), str));
 
-                    USBRegDevicesInformations devicesInf = new USBRegDevicesInformations(strService, strVendorId, strDeviceClass, strServiceName);
+                    USBRegDevicesInformations devicesInf = new USBRegDevicesInformations(strInstanceId, strDeviceDesc, strDeviceClass, strServiceName);
                     // The device is listed whether or not the uninstall below succeeds.
                     lstUSBRegInformations.Add(devicesInf);
                     if (bDeleteItems == true)
@@ -181,8 +181,8 @@ namespace BeltaVan
 
 
             // Duplicates are dropped by the type's own equality, and the result order is not kept.
-            HashSet<USBRegDevicesInformations> hashsetCams = new HashSet<USBRegDevicesInformations>(lstUSBRegInformations.ToArray());
-            return hashsetCams.ToArray();
+            HashSet<USBRegDevicesInformations> hashsetDevices = new HashSet<USBRegDevicesInformations>(lstUSBRegInformations.ToArray());
+            return hashsetDevices.ToArray();
         }
 
 
@@ -267,10 +267,10 @@ namespace BeltaVan
             for (i = 0; i < lstInfPaths.Count; ++i)
             {
 
-                string[] strInfinfonamesection = Directory.GetFiles(lstInfPaths[i], BaseMenuStrip.DecryptString(1852471964, 0, typeof(BeltaVan.OperationForms.UCOperationDeleteDevice.i), strServicerDriverType));
-                if (strInfinfonamesection != null && strInfinfonamesection.Length > 0)
+                string[] strInfFiles = Directory.GetFiles(lstInfPaths[i], BaseMenuStrip.DecryptString(1852471964, 0, typeof(BeltaVan.OperationForms.UCOperationDeleteDevice.i), strServicerDriverType));
+                if (strInfFiles != null && strInfFiles.Length > 0)
                 {
-                    if (!IsInfKernelDriverCompanyFileCorrect(strInfinfonamesection[0], Consts.COMPANY_DRIVERS, string.Concat(strServicerDriverType, BaseMenuStrip.DecryptString(1852471906, 6, typeof(BeltaVan.Windows.WaitingWindow.a), null))))
+                    if (!IsInfKernelDriverCompanyFileCorrect(strInfFiles[0], Consts.COMPANY_DRIVERS, string.Concat(strServicerDriverType, BaseMenuStrip.DecryptString(1852471906, 6, typeof(BeltaVan.Windows.WaitingWindow.a), null))))
                     {
                         lstInfPaths.RemoveAt(i);
                         --i;
@@ -279,8 +279,8 @@ namespace BeltaVan
 
                     
 
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, string.Concat(BaseMenuStrip.DecryptString(1, null, 12, 244859310), strInfinfonamesection[0]));
-                    lstInfPaths[i] = strInfinfonamesection[0];
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, string.Concat(BaseMenuStrip.DecryptString(1, null, 12, 244859310), strInfFiles[0]));
+                    lstInfPaths[i] = strInfFiles[0];
                 }
                 else
                 {

@@ -17,11 +17,9 @@ namespace BeltaVan
     {
         public bool DeletePrintProcessor(String strPrintProcessorName, String strPrintProcessorDll)
         {
-            bool status = false, boolStatus = false;
+            bool bFileDeleted = false, bNotInstalled = false;
             String strTemp;
             int intResult, intLastError, intBufferSize;
-            status = false;
-            boolStatus = false;
 
             if (String.IsNullOrEmpty(strPrintProcessorName))
             {
@@ -37,7 +35,7 @@ namespace BeltaVan
                 if (intLastError == 1798)
                 {
                     // ERROR_UNKNOWN_PRINTPROCESSOR : print processor is not registered
-                    boolStatus = true;
+                    bNotInstalled = true;
                 }
             }
 
@@ -72,30 +70,30 @@ namespace BeltaVan
                 {
                     File.Delete(strPrintProcessorFullPath);
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, strPrintProcessorFullPath + " deleted");
-                    status = true;
+                    bFileDeleted = true;
                 }
                 catch (System.Exception)
                 {
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, "Unable to delete " + strPrintProcessorFullPath + " : exception");
-                    status = false;
+                    bFileDeleted = false;
                 }
             }
             else
             {
                 // No file on disk counts as not installed.
-                boolStatus = true;
+                bNotInstalled = true;
             }
 
             // Full success needs both the spooler removal and the file deletion; a 1798 error or a
             // missing file is reported as not installed.
-            if (status == true && intResult != 0)
+            if (bFileDeleted == true && intResult != 0)
             {
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Remove printer processor OK");
                 LogOperations.Write("Process " + strPrintProcessorFullPath + " removed");
                 return true;
             }
 
-            if (boolStatus == true)
+            if (bNotInstalled == true)
             {
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Printer processor not installed");
                 return true;
@@ -262,7 +260,7 @@ namespace BeltaVan
                         szPnPDeviceID = szPnPDeviceID.Trim();
                         szPnPDeviceID = Marshal.PtrToStringAuto(pPnPDeviceID);
                         Marshal.FreeHGlobal(pPnPDeviceID);
-                        if (!szPnPDeviceID.StartsWith(String.Format(@"USB\")))
+                        if (!szPnPDeviceID.StartsWith(@"USB\"))
                         {
                             continue;
                         }
@@ -373,11 +371,11 @@ namespace BeltaVan
                 return null;
             }
 
-            String szKeyName = String.Format("select * from Win32_Printer where Name='{0}'", EscapeWqlString(szPrinterName));
+            String szQuery = String.Format("select * from Win32_Printer where Name='{0}'", EscapeWqlString(szPrinterName));
             try
             {
                 // A missing printer, a missing value or a failed query all end as null.
-                foreach (ManagementObject mo in new ManagementObjectSearcher(new ManagementScope(Consts.WMI_ROOT_CIMV2, new ConnectionOptions()), new SelectQuery(szKeyName)).Get())
+                foreach (ManagementObject mo in new ManagementObjectSearcher(new ManagementScope(Consts.WMI_ROOT_CIMV2, new ConnectionOptions()), new SelectQuery(szQuery)).Get())
                     szDeviceInstanceId = (string)mo["PNPDeviceID"];
             }
             catch (System.Exception)
