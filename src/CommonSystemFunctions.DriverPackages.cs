@@ -151,10 +151,10 @@ namespace BeltaVan
         /// missing from the store after install, is logged and skipped without counting as an
         /// error.
         /// </summary>
-        public bool DeleteListPackages(String[] strFoldersArray)
+        public bool DeleteListPackages(String[] strInfPathsArray)
         {
             int i, ErrCnt = 0;
-            for (i = 0; i < strFoldersArray.Length; i++)
+            for (i = 0; i < strInfPathsArray.Length; i++)
             {
                 String infFileName = null;
 
@@ -162,7 +162,7 @@ namespace BeltaVan
 
                 //We will check first the repo if we have inside the file with the hash
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, 
-                    "About to delete driver package:" + strFoldersArray[i]);
+                    "About to delete driver package:" + strInfPathsArray[i]);
 
                 // The store is scanned again for each entry because earlier installs and removals
                 // in this loop change its contents.
@@ -175,7 +175,7 @@ namespace BeltaVan
                 { }
 
                 String strOrgInfHash =
-                    GenericFunctions.GetFileHash(strFoldersArray[i]);
+                    GenericFunctions.GetFileHash(strInfPathsArray[i]);
 
                 int j;
                 for (j = 0; j < oemInfFiles.Length; j++)
@@ -189,7 +189,7 @@ namespace BeltaVan
                     //Keep for driver remove the OEM##.inf ...
                     infFileName = oemInfFiles[j];
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO,
-                        "Removing driver package[" + strFoldersArray[i] + "]... Found and removing:" +
+                        "Removing driver package[" + strInfPathsArray[i] + "]... Found and removing:" +
                         infFileName);
 
                     break;
@@ -231,11 +231,11 @@ namespace BeltaVan
                     // The whole folder that holds the .inf is copied, because the files the .inf
                     // refers to must be next to it for the install.
                     GenericFunctions.CopyFilesRecursively(
-                        System.IO.Path.GetDirectoryName(strFoldersArray[i]), FolderName);
+                        System.IO.Path.GetDirectoryName(strInfPathsArray[i]), FolderName);
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, "Installing driver from:" +
-                        System.IO.Path.GetDirectoryName(strFoldersArray[i]) + " into:" + FolderName);
+                        System.IO.Path.GetDirectoryName(strInfPathsArray[i]) + " into:" + FolderName);
                     //Install driver from folder with inf file ...
-                    int ret = InstallDriverFromPackageInf(FolderName + @"\" + System.IO.Path.GetFileName(strFoldersArray[i]));
+                    int ret = InstallDriverFromPackageInf(FolderName + @"\" + System.IO.Path.GetFileName(strInfPathsArray[i]));
                     // When the install fails there is nothing in the store to remove, so this
                     // entry is skipped.
                     if (ret != Consts.ERROR_SUCCESS)
@@ -258,7 +258,7 @@ namespace BeltaVan
                     { }
 
                     strOrgInfHash =
-                        GenericFunctions.GetFileHash(strFoldersArray[i]);
+                        GenericFunctions.GetFileHash(strInfPathsArray[i]);
 
                     // The newly installed package is found by the same hash match as above.
                     for (j = 0; j < oemInfFiles.Length; j++)
@@ -269,7 +269,7 @@ namespace BeltaVan
                             continue;
                         infFileName = oemInfFiles[j];
                         Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO,
-                            "Installed driver package[" + strFoldersArray[i] + "]... Found and removing:" +
+                            "Installed driver package[" + strInfPathsArray[i] + "]... Found and removing:" +
                             infFileName);
 
                         break;
@@ -277,7 +277,7 @@ namespace BeltaVan
                     if (infFileName == null)
                     {
                         Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO,
-                            "Driver package[" + strFoldersArray[i] + "] not found in repository after install.");
+                            "Driver package[" + strInfPathsArray[i] + "] not found in repository after install.");
                         continue;
                     }
                 }
@@ -288,7 +288,7 @@ namespace BeltaVan
                 if (Result != Consts.ERROR_SUCCESS) 
                 {
                     LogOperations.Write(
-                        "Failed to remove driver package[" + strFoldersArray[i] + "] file:" + 
+                        "Failed to remove driver package[" + strInfPathsArray[i] + "] file:" + 
                         infFileName);
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO,
                         String.Format("Failed to remove package[{0}].Error={1}", infFileName, Result));
@@ -297,7 +297,7 @@ namespace BeltaVan
                     continue;
                 }
                 LogOperations.Write(
-                    "Removed driver package[" + strFoldersArray[i] + "] file:" + 
+                    "Removed driver package[" + strInfPathsArray[i] + "] file:" + 
                     infFileName);
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO,
                     String.Format("Removed package[{0}]", infFileName));

@@ -57,10 +57,10 @@ namespace BeltaVan
         /// <returns>If company name is correct return true otherwise false</returns>
         public bool IsPrinterDriverCompanyCorrect(string szDriverName, string strCompanyName)
         {
-            string szDriverCompanyValue;
-            string szEnumeratedPrinterValue = null;
+            string szDriverRegKey;
+            string szManufacturer = null;
 
-            szDriverCompanyValue = Consts.PRINTERDRIVERKEY + @"\Environments\";
+            szDriverRegKey = Consts.PRINTERDRIVERKEY + @"\Environments\";
 
             // A null company name returns false before any registry read.
             if (strCompanyName == null)
@@ -69,31 +69,31 @@ namespace BeltaVan
             // The path depends on OS bitness. On 64-bit it becomes
             // PRINTERDRIVERKEY\Environments\Windows x64\Drivers\Version-3\<driver name>.
             if (OSManager.GetSystemVersion().Is64Bit)
-                szDriverCompanyValue += @"Windows x64\Drivers\";
+                szDriverRegKey += @"Windows x64\Drivers\";
             else
-                szDriverCompanyValue += @"Windows NT x86\Drivers\";
+                szDriverRegKey += @"Windows NT x86\Drivers\";
 
-            szDriverCompanyValue += @"Version-3\" + szDriverName;
+            szDriverRegKey += @"Version-3\" + szDriverName;
 
             try
             {
                 // Registry.GetValue returns null for a missing key or value. Any exception also
                 // leaves the value null, so the method returns false.
-                szEnumeratedPrinterValue = (string)Registry.GetValue(szDriverCompanyValue, Consts.MANUFACTURERVALUENAME, null);
+                szManufacturer = (string)Registry.GetValue(szDriverRegKey, Consts.MANUFACTURERVALUENAME, null);
             }
             catch (Exception)
             { }
 
-            if (szEnumeratedPrinterValue == null)
+            if (szManufacturer == null)
                 return false;
 
             // Empty and one-character values are rejected.
-            if (szEnumeratedPrinterValue.Length < 2)
+            if (szManufacturer.Length < 2)
                 return false;
 
             // This is a substring match ignoring case, so the company name may sit anywhere in the
             // value.
-            if (szEnumeratedPrinterValue.ToUpper().IndexOf(strCompanyName.ToUpper()) == -1)
+            if (szManufacturer.ToUpper().IndexOf(strCompanyName.ToUpper()) == -1)
                 return false;
 
             return true;

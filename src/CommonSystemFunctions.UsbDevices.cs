@@ -82,19 +82,19 @@ namespace BeltaVan {
 							}
 
 							if(!bMatch) {
-								string propertyName = null;
+								string manufacturer = null;
 								try {
-									// Read failures are ignored, leaving propertyName null so the
+									// Read failures are ignored, leaving manufacturer null so the
 									// device simply does not match.
-									propertyName = (string)Registry.GetValue("DEVICE_ENUM_REGISTRY_KEY\\" + sData, "DEVICE_MANUFACTURER_VALUE", null);
+									manufacturer = (string)Registry.GetValue("DEVICE_ENUM_REGISTRY_KEY\\" + sData, "DEVICE_MANUFACTURER_VALUE", null);
 								} catch(Exception) {
 								}
 
-								if(!String.IsNullOrEmpty(propertyName)) {
+								if(!String.IsNullOrEmpty(manufacturer)) {
 									for(int n = 0; n < Consts.ENUMCEMFG.Length; n++) {
 										// Manufacturer names must match exactly, case included.
-										if(propertyName != Consts.ENUMCEMFG[n]) continue;
-										Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Format("{0} -> {1}, returned: {2}", Consts.ENUMCEMFG[n], sData, propertyName));
+										if(manufacturer != Consts.ENUMCEMFG[n]) continue;
+										Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Format("{0} -> {1}, returned: {2}", Consts.ENUMCEMFG[n], sData, manufacturer));
 										bMatch = true;
 										break;
 									}

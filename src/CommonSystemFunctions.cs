@@ -272,14 +272,14 @@ namespace BeltaVan
             EnumUSBDevices(enumDevicesArray, false, ww, true);
         }
 
-        public void OP_DeleteListPackages(String[] enumFolderArray, WaitingWindow ww)
+        public void OP_DeleteListPackages(String[] infPathsArray, WaitingWindow ww)
         {
             bool bRes;
 
             Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, "DeleteListPackages.");
             
             /* Delete INFs */
-            bRes = DeleteListPackages(enumFolderArray);
+            bRes = DeleteListPackages(infPathsArray);
             if (!bRes) throw new OperationException(OperationException.OError.ERR_DELETE_PACKAGES);
         }
 
