@@ -74,7 +74,6 @@ namespace BeltaVan {
                         Marshal.FreeHGlobal(bufferPtr);
                         continue;
                     }
-                    buffer = buffer.ToUpper();
                     buffer = Marshal.PtrToStringAuto(bufferPtr);
                     Marshal.FreeHGlobal(bufferPtr);
 
@@ -215,7 +214,6 @@ namespace BeltaVan {
                             Marshal.FreeHGlobal(bufferPtr);
                             continue;
                         }
-                        item = item.ToUpper();
                         item = Marshal.PtrToStringAuto(bufferPtr);
                         Marshal.FreeHGlobal(bufferPtr);
 

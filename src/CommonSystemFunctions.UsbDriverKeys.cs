@@ -257,7 +257,6 @@ namespace BeltaVan
                             continue;
                         }
 
-                        szPnPDeviceID = szPnPDeviceID.Trim();
                         szPnPDeviceID = Marshal.PtrToStringAuto(pPnPDeviceID);
                         Marshal.FreeHGlobal(pPnPDeviceID);
                         if (!szPnPDeviceID.StartsWith(@"USB\"))
