@@ -352,7 +352,7 @@ namespace BeltaVan
 		}
 
 		/// <summary>
-		/// IsPrinterDriverLocalMachine()
+		/// IsPrinterDriverLM()
 		/// </summary>
 		/// <param name="szDriverName"></param>
 		/// <param name="szDriverDependentFiles"></param>

@@ -40,16 +40,16 @@ namespace BeltaVan
                 {
                     int num5 = 0;
                     string str5 = new string('0', 259);
-                    IntPtr instanceId = Marshal.StringToHGlobalAuto(str5);
+                    IntPtr bufferPtr = Marshal.StringToHGlobalAuto(str5);
                     // A failed instance ID lookup skips only this device. The rest of the
                     // enumeration continues.
-                    if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devinfoData, instanceId, str5.Length, ref num5))
+                    if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devinfoData, bufferPtr, str5.Length, ref num5))
                     {
-                        Marshal.FreeHGlobal(instanceId);
+                        Marshal.FreeHGlobal(bufferPtr);
                         continue;
                     }
-                    str5 = Marshal.PtrToStringAuto(instanceId);
-                    Marshal.FreeHGlobal(instanceId);
+                    str5 = Marshal.PtrToStringAuto(bufferPtr);
+                    Marshal.FreeHGlobal(bufferPtr);
                     if (string.IsNullOrEmpty(str5))
                     {
                         continue;
