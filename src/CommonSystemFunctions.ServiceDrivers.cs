@@ -192,18 +192,18 @@ namespace BeltaVan
 
             strMessage = null;
 
-            string[] strLstDevicesUsingPrinterDriver = DevicesUsingService(strServicerDriverType);
+            string[] strLstDevicesUsingService = DevicesUsingService(strServicerDriverType);
 
             // If any device still uses the service, nothing is removed and false is returned with
             // a message listing those devices.
-            if (strLstDevicesUsingPrinterDriver.Length > 0)
+            if (strLstDevicesUsingService.Length > 0)
             {
                 strMessage = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852471974, 8, typeof(Win32.UsbDeviceToRemove), strServicerDriverType));
                 strMessage = string.Concat(strMessage, BaseTabControlColor.Ⴀ(5, 2010723618, null));
 
-                for (i = 0; i < strLstDevicesUsingPrinterDriver.Length; ++i)
+                for (i = 0; i < strLstDevicesUsingService.Length; ++i)
                 {
-                    strMessage = string.Concat(strMessage, BaseTabControlColor.Ⴀ(0, 2010723623, null), strLstDevicesUsingPrinterDriver[i]);
+                    strMessage = string.Concat(strMessage, BaseTabControlColor.Ⴀ(0, 2010723623, null), strLstDevicesUsingService[i]);
                 }
 
 
