@@ -4,7 +4,6 @@ using BeltaVan.Operations;
 using BeltaVan.Windows;
 using static BeltaVan.OSManager;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -85,11 +84,11 @@ namespace BeltaVan
             string text = string.Concat(new object[]
             {
                 BaseTabControlColor.Ⴀ(2, 2010722367, null),
-                BaseListView.Ⴃ(748, 703).GetName().Version
+                Assembly.GetExecutingAssembly().GetName().Version
             });
-            AssemblyCopyrightAttribute custom = ((IEnumerable)BaseDataGridView.ႭႭ<Type, Assembly>(BaseListView.Ⴃ(893, 814), typeof(AssemblyCopyrightAttribute), false, 3, 0)).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
-            string text2 = BaseListView.ႷႤ<AssemblyCopyrightAttribute>(custom, 507, 493);
-            text2 = BaseMenu.ႰႠ<string, string, string>(text2, BaseMenuStrip.DecryptString(4, null, 10, 244859525), BaseMenuStrip.DecryptString(8, null, 2, 244859533), 'ͱ', '͇');
+            AssemblyCopyrightAttribute custom = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
+            string text2 = custom.Copyright;
+            text2 = text2.Replace(BaseMenuStrip.DecryptString(4, null, 10, 244859525), BaseMenuStrip.DecryptString(8, null, 2, 244859533));
             list.Add(text2);
             list.Add(text);
             list.Add(BaseMenuStrip.DecryptString(6, null, 6, 244859533));
@@ -269,7 +268,7 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(1, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
                     }
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)), BaseTabControlColor.Ⴀ(2, 2010723737, null), ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, 'ŷ', 301), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)) + BaseTabControlColor.Ⴀ(2, 2010723737, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = 1;
                     return true;
@@ -296,7 +295,7 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(1, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
                     }
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 3, 1796420653)), BaseTabControlColor.Ⴀ(1, 2010723738, null), ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, 'ˀ', 666), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 3, 1796420653)) + BaseTabControlColor.Ⴀ(1, 2010723738, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = 1;
                     return true;
@@ -318,14 +317,14 @@ namespace BeltaVan
                 CommonSystemFunctions commonSystemFunctions = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 4, 244860350), false);
-                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)), BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null), text2, BaseComboBoxColumns.Ⴀ(4L, 993477708, 6), 295, 309), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)) + BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null) + text2 + BaseComboBoxColumns.Ⴀ(4L, 993477708, 6), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 0, 244860343), false);
                 PrinterInformations[] array = commonSystemFunctions.EnumPrinter();
                 // The first printer whose name compares equal is used. Later printers with the
                 // same name are ignored.
                 for (int i = 0; i < array.Length; i++)
                 {
-                    if (BaseTabPage.Ⴃ<string, string>(BaseMaskedBox.Ⴀ<string>(array[i].PrinterName, 617, 'ȿ'), BaseMaskedBox.Ⴀ<string>(text2, 394, 'ǜ'), '\'', 81) == 0)
+                    if (string.Compare(array[i].PrinterName.ToUpper(), text2.ToUpper()) == 0)
                     {
                         printerInformations = array[i];
                         break;
@@ -337,8 +336,8 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(2, ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, strOutputFileName);
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseRadioButton.Ⴅ<object, string>(BaseTabControlColor.Ⴀ(5, 2010722474, null), text2, 760, 696));
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 4, 1796420650)), BaseTabControlColor.Ⴀ(7, 2010723740, null), ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, '¬', 246), false);
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.Ⴀ(5, 2010722474, null), text2));
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 4, 1796420650)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = 2;
                     return true;
@@ -369,8 +368,8 @@ namespace BeltaVan
                 }
                 else
                 {
-                    string text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)), BaseTabControlColor.Ⴀ(6, 2010723617, null), 'à', 235);
-                    if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc.Object, 864, '̛'), typeof(OperationException), 774, '̊'))
+                    string text3 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)) + BaseTabControlColor.Ⴀ(6, 2010723617, null);
+                    if (returnFunc.Object.GetType() == typeof(OperationException))
                     {
                         // A generic error description already carries the full text and replaces
                         // the prefix. Every other error code is turned into its description and
@@ -381,14 +380,14 @@ namespace BeltaVan
                         }
                         else
                         {
-                            text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text3, GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode), 'ʞ', 661);
+                            text3 += GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text3 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text3, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477699, 1)), '˲', 761);
+                        text3 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477699, 1));
                     }
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(1L, 993477581, 2)), BaseTabControlColor.Ⴀ(4, 2010723743, null), text3, '¢', 248), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(1L, 993477581, 2)) + BaseTabControlColor.Ⴀ(4, 2010723743, null) + text3, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 8, 244860350), false);
                 }
             }
@@ -401,7 +400,7 @@ namespace BeltaVan
                 CommonSystemFunctions commonSystemFunctions2 = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
-                CmdConsole.WriteToConsoleString(BaseGroupBox.ႣႳ<string, string, string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)), BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null), text, BaseComboBoxColumns.Ⴀ(14L, 993477706, 0), 973, 991), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)) + BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null) + text + BaseComboBoxColumns.Ⴀ(14L, 993477706, 0), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 // This only confirms that a driver with the given name exists. The name string is
                 // passed on, not the matched entry, so Uninstall performs its own lookup.
@@ -409,7 +408,7 @@ namespace BeltaVan
                 bool flag = false;
                 for (int i = 0; i < array2.Length; i++)
                 {
-                    if (BaseTabPage.Ⴃ<string, string>(BaseMaskedBox.Ⴀ<string>(array2[i].DriverName, 2, 'T'), BaseMaskedBox.Ⴀ<string>(text, 924, 'ϊ'), 'Ʌ', 563) == 0)
+                    if (string.Compare(array2[i].DriverName.ToUpper(), text.ToUpper()) == 0)
                     {
                         flag = true;
                         break;
@@ -421,8 +420,8 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(3, ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, strOutputFileName);
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseRadioButton.Ⴅ<object, string>(BaseTabControlColor.Ⴀ(8, 2010722449, null), text, 153, 217));
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)), BaseTabControlColor.Ⴀ(7, 2010723740, null), ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, '̸', 866), false);
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.Ⴀ(8, 2010722449, null), text));
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = 3;
                     return true;
@@ -440,8 +439,8 @@ namespace BeltaVan
                 }
                 else
                 {
-                    string text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)), BaseTabControlColor.Ⴀ(2, 2010723621, null), '\u0095', 158);
-                    if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc2.Object, 840, '̳'), typeof(OperationException), 284, 'Đ'))
+                    string text4 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)) + BaseTabControlColor.Ⴀ(2, 2010723621, null);
+                    if (returnFunc2.Object.GetType() == typeof(OperationException))
                     {
                         if (((OperationException)returnFunc2.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
@@ -449,14 +448,14 @@ namespace BeltaVan
                         }
                         else
                         {
-                            text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text4, GenericFunctions.ToDescription(((OperationException)returnFunc2.Object).OErrorCode), 'ɱ', 634);
+                            text4 += GenericFunctions.ToDescription(((OperationException)returnFunc2.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text4 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text4, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477697, 3)), 'v', 125);
+                        text4 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477697, 3));
                     }
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477576, 7)), BaseTabControlColor.Ⴀ(2, 2010723737, null), text4, '˱', 683), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477576, 7)) + BaseTabControlColor.Ⴀ(2, 2010723737, null) + text4, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 13, 244860340), false);
                 }
             }
@@ -471,7 +470,7 @@ namespace BeltaVan
                 CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(5, null, 3, 244860339), false);
-                CmdConsole.WriteToConsoleString(DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 8, 1796420660)), BaseComboBox.Ⴈ(null, 6, 1796420678), 'ș', 530), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 8, 1796420660)) + BaseComboBox.Ⴈ(null, 6, 1796420678), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 7, 244860340), false);
                 ConsoleWaitingWindow consoleWaitingWindow3 = new ConsoleWaitingWindow();
                 UCOperationDeleteDevice ucoperationDeleteDevice3 = new UCOperationDeleteDevice();
@@ -488,8 +487,8 @@ namespace BeltaVan
                 }
                 else
                 {
-                    string text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)), BaseTabControlColor.Ⴀ(3, 2010723620, null), 'ř', 338);
-                    if (DeepSeaObfuscator.ObfuscationAttribute.Ⴗ<Type, Type>(BaseListView.Ⴍ<object>(returnFunc3.Object, 246, '\u008D'), typeof(OperationException), 418, 'Ʈ'))
+                    string text5 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)) + BaseTabControlColor.Ⴀ(3, 2010723620, null);
+                    if (returnFunc3.Object.GetType() == typeof(OperationException))
                     {
                         if (((OperationException)returnFunc3.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
@@ -497,14 +496,14 @@ namespace BeltaVan
                         }
                         else
                         {
-                            text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text5, GenericFunctions.ToDescription(((OperationException)returnFunc3.Object).OErrorCode), 'F', 77);
+                            text5 += GenericFunctions.ToDescription(((OperationException)returnFunc3.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text5 = DeepSeaObfuscator.ObfuscationAttribute.Ⴍ<string, string>(text5, Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477706, 8)), '\u0001', 10);
+                        text5 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477706, 8));
                     }
-                    CmdConsole.WriteToConsoleString(BaseDataGridView.Ⴍ<string, string, string>(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(15L, 993477579, 4)), BaseTabControlColor.Ⴀ(3, 2010723736, null), text5, 'Ϋ', 1009), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(15L, 993477579, 4)) + BaseTabControlColor.Ⴀ(3, 2010723736, null) + text5, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 1, 244860337), false);
                 }
             }
@@ -535,13 +534,13 @@ namespace BeltaVan
                 // it.
                 if (CommandLineVars.ForceEverything)
                 {
-                    BaseListView.ႷႰ<CheckBox>(checkBox, true, 849, ';');
-                    BaseListView.ႷႰ<CheckBox>(baseCheckBox, true, 314, 'ĕ');
-                    BaseListView.ႷႰ<CheckBox>(baseCheckBox2, true, 655, 'ʠ');
-                    BaseListView.ႷႰ<CheckBox>(baseCheckBox3, true, 399, 'Ơ');
-                    BaseListView.ႷႰ<CheckBox>(baseCheckBox4, true, 437, 'ƚ');
-                    BaseListView.ႷႰ<CheckBox>(baseCheckBox5, true, 475, 'Ǵ');
-                    BaseListView.ႷႰ<CheckBox>(baseCheckBox6, true, 782, '̡');
+                    checkBox.Checked = true;
+                    baseCheckBox.Checked = true;
+                    baseCheckBox2.Checked = true;
+                    baseCheckBox3.Checked = true;
+                    baseCheckBox4.Checked = true;
+                    baseCheckBox5.Checked = true;
+                    baseCheckBox6.Checked = true;
                 }
                 List<object> list4 = new List<object>();
                 list4.Add(CommandLineVars.Operation);
@@ -613,13 +612,13 @@ namespace BeltaVan
             {
                 // Takes the lock and sets flag only once it is actually held. The finally block
                 // then releases it only in that case.
-                BaseTabPage.ႠႳ<object>(lockObject, ref flag, 565, 'ȷ');
+                Monitor.Enter(lockObject, ref flag);
                 try
                 {
-                    using (StreamWriter streamWriter = BaseForm.ႥႭ<string>(strOutputFileName, 664, 766))
+                    using (StreamWriter streamWriter = new StreamWriter(strOutputFileName))
                     {
-                        AboutBox.ႠႠ<string, TextWriter>(streamWriter, iErrorCode.ToString(), 310, 363);
-                        AboutBox.ႠႠ<string, TextWriter>(streamWriter, strErrorDescription, 245, 168);
+                        streamWriter.WriteLine(iErrorCode.ToString());
+                        streamWriter.WriteLine(strErrorDescription);
                     }
                 }
                 catch (Exception) { }
