@@ -49,8 +49,7 @@ namespace BeltaVan.Operations
 
         public void AddItem(string strItem)
         {
-            // The entry is appended only when this check returns false.
-            if (!BeltaVan.Multilang.BaseRadioButton.Ⴈ<string>(strItem, 'p', 'm'))
+            if (!string.IsNullOrEmpty(strItem))
             {
                 this.AddItems(new string[]
                 {
@@ -69,13 +68,6 @@ namespace BeltaVan.Operations
             itemList.AddRange(this.Items);
             itemList.AddRange(strItemsArray);
             this.Items = itemList.ToArray();
-        }
-
-        [System.Security.SecuritySafeCritical]
-        static EnumDevicesInformations()
-        {
-            // Runs once, before the type is first used.
-            BeltaVan.Multilang.BaseForm.Ⴓ();
         }
     }
 }

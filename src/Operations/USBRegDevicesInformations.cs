@@ -27,10 +27,10 @@ namespace BeltaVan.Operations
             }
         }
 
-        public USBRegDevicesInformations(string strService, string strVendorId, string strDeviceClass, string strServiceName)
+        public USBRegDevicesInformations(string strInstanceId, string strDeviceDesc, string strDeviceClass, string strServiceName)
         {
-            InstanceId = strService;
-            DeviceDesc = strVendorId;
+            InstanceId = strInstanceId;
+            DeviceDesc = strDeviceDesc;
             DeviceClass = strDeviceClass;
             ServiceName = strServiceName;
         }
