@@ -1,13 +1,5 @@
 using System.Collections.Generic;
-using System.Management;
-using System.Reflection;
-using System.Resources;
-using System.Runtime.CompilerServices;
-using System.Security.Principal;
-using System.ServiceProcess;
-using System.Windows.Forms;
 
-[assembly: AssemblyVersion("1.0.0.0")]
 namespace BeltaVan.Operations
 {
     public class EnumDevicesInformations

@@ -6,5 +6,6 @@ using System.Runtime.InteropServices;
 [assembly: AssemblyCompany("BeltaVan")]
 [assembly: AssemblyProduct("BeltaVan Driver Manager")]
 [assembly: AssemblyCopyright("Copyright © BeltaVan 2026")]
+[assembly: AssemblyVersion("1.0.0.0")]
 [assembly: ComVisible(false)]
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("BeltaVan.Tests")]
