@@ -266,11 +266,11 @@ namespace BeltaVan
                 {
                     if (CreateOutputFile)
                     {
-                        ManageCommandLine.File_CreateOutputFile(1, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
+                        ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PARAMNOTOK, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
                     }
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)) + BaseTabControlColor.Ⴀ(2, 2010723737, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
                     CmdConsole.EndConsole();
-                    exitcode = 1;
+                    exitcode = ManageCommandLine.CMDLINERET_PARAMNOTOK;
                     return true;
                 }
                 CommandLineVars.Operation = Jobs.Operations.UninstallPrinter;
@@ -293,11 +293,11 @@ namespace BeltaVan
                 {
                     if (CreateOutputFile)
                     {
-                        ManageCommandLine.File_CreateOutputFile(1, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
+                        ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PARAMNOTOK, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
                     }
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 3, 1796420653)) + BaseTabControlColor.Ⴀ(1, 2010723738, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
                     CmdConsole.EndConsole();
-                    exitcode = 1;
+                    exitcode = ManageCommandLine.CMDLINERET_PARAMNOTOK;
                     return true;
                 }
                 CommandLineVars.Operation = Jobs.Operations.UninstallPrinterDrivers;
@@ -334,12 +334,12 @@ namespace BeltaVan
                 {
                     if (CreateOutputFile)
                     {
-                        ManageCommandLine.File_CreateOutputFile(2, ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, strOutputFileName);
+                        ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PRNNOTFOUND, ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, strOutputFileName);
                     }
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.Ⴀ(5, 2010722474, null), text2));
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 4, 1796420650)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
-                    exitcode = 2;
+                    exitcode = ManageCommandLine.CMDLINERET_PRNNOTFOUND;
                     return true;
                 }
                 ConsoleWaitingWindow consoleWaitingWindow = new ConsoleWaitingWindow();
@@ -418,12 +418,12 @@ namespace BeltaVan
                 {
                     if (CreateOutputFile)
                     {
-                        ManageCommandLine.File_CreateOutputFile(3, ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, strOutputFileName);
+                        ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_DRVNOTFOUND, ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, strOutputFileName);
                     }
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.Ⴀ(8, 2010722449, null), text));
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
-                    exitcode = 3;
+                    exitcode = ManageCommandLine.CMDLINERET_DRVNOTFOUND;
                     return true;
                 }
                 ConsoleWaitingWindow consoleWaitingWindow2 = new ConsoleWaitingWindow();
@@ -594,9 +594,9 @@ namespace BeltaVan
             CmdConsole.EndConsole();
             if (CreateOutputFile)
             {
-                ManageCommandLine.File_CreateOutputFile(0, ManageCommandLine.CMDLINERET_OK_STR, strOutputFileName);
+                ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_OK, ManageCommandLine.CMDLINERET_OK_STR, strOutputFileName);
             }
-            exitcode = 0;
+            exitcode = ManageCommandLine.CMDLINERET_OK;
             return result;
         }
 
