@@ -75,7 +75,7 @@ namespace BeltaVan
       this.RegKeySettings = Consts.SETTINGS_DEFAULT;
       this.RegKeyVerbosity = Log.VERBOSITY_OFF;
       // 0 is the only marker value that RegistryKeysRead accepts as current.
-      this.RegKeyHwKey = 0;
+      this.RegKeyHwKey = HWKEY_CURRENT;
     }
 
     public void CleanOldSWName()
@@ -84,7 +84,7 @@ namespace BeltaVan
       {
                 // Removes the "Jobs_NotUsed" subtree under the settings key. Errors are ignored so
                 // that a missing subtree does not stop startup.
-                RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.CurrentUser, "SOFTWARE\\Custom\\DriverManager\\App. settings", "Jobs_NotUsed");
+                RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.CurrentUser, REGPATH_SW, "Jobs_NotUsed");
       }
       catch (Exception ex)
       {
@@ -95,31 +95,31 @@ namespace BeltaVan
     {
       // Registry.GetValue returns null when either the key or the HWKey value is missing, which
       // also means nothing has been saved yet.
-      if (Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "HWKey", (object) null) == null)
+      if (Registry.GetValue(regKeyPath, REGKEY_HWKEY, null) == null)
       {
         this.SetDefaultRegistryKeyValues();
         return;
       }
       // The cast expects a DWORD value, which is what RegistryKeysWrite stores.
-      this.RegKeyHwKey = (int) Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "HWKey", (object) null);
+      this.RegKeyHwKey = (int) Registry.GetValue(regKeyPath, REGKEY_HWKEY, null);
       // Any stored marker other than 0 marks the data as outdated, so Settings and Verbosity are
       // ignored and the defaults are used.
-      if (this.RegKeyHwKey != 0)
+      if (this.RegKeyHwKey != HWKEY_CURRENT)
       {
         this.SetDefaultRegistryKeyValues();
         return;
       }
-      this.RegKeySettings = (int) Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "Settings", (object) Consts.SETTINGS_DEFAULT);
-      this.RegKeyVerbosity = (int) Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "Verbosity", (object) Log.VERBOSITY_DEFAULT);
+      this.RegKeySettings = (int) Registry.GetValue(regKeyPath, REGKEY_SETTINGS, Consts.SETTINGS_DEFAULT);
+      this.RegKeyVerbosity = (int) Registry.GetValue(regKeyPath, REGKEY_VERBOSITY, Log.VERBOSITY_DEFAULT);
     }
 
     public void RegistryKeysWrite()
     {
       // Registry.SetValue creates the key if it is missing. Every value is stored as a DWORD so
       // that RegistryKeysRead can cast it back to int.
-      Registry.SetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "HWKey", (object) this.RegKeyHwKey, RegistryValueKind.DWord);
-      Registry.SetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "Settings", (object) this.RegKeySettings, RegistryValueKind.DWord);
-      Registry.SetValue("HKEY_CURRENT_USER\\SOFTWARE\\Custom\\DriverManager\\App. settings", "Verbosity", (object) this.RegKeyVerbosity, RegistryValueKind.DWord);
+      Registry.SetValue(regKeyPath, REGKEY_HWKEY, this.RegKeyHwKey, RegistryValueKind.DWord);
+      Registry.SetValue(regKeyPath, REGKEY_SETTINGS, this.RegKeySettings, RegistryValueKind.DWord);
+      Registry.SetValue(regKeyPath, REGKEY_VERBOSITY, this.RegKeyVerbosity, RegistryValueKind.DWord);
     }
 
     public static string[] EnumUsersRegkeys()
