@@ -144,9 +144,7 @@ namespace BeltaVan
 		public static void  Init ()
 		{
 			
-			// VERBOSITY_OFF is 0, the same value as LOG_DISABLE, so this returns when the
-			// destination is disabled.
-			if (bLogDestination == Log.VERBOSITY_OFF) {
+			if (bLogDestination == LOG_DISABLE) {
 				return;
 			}
 			
@@ -345,7 +343,7 @@ namespace BeltaVan
 			StackTrace st;
 		    string strMethodName;
 		    
-					if (bLogDestination == VERBOSITY_OFF) {
+					if (bLogDestination == LOG_DISABLE) {
 						return "";
 					}
 					strLogText = String.Format(" {0} - ", Thread.CurrentThread.ManagedThreadId.ToString());
@@ -381,7 +379,7 @@ namespace BeltaVan
 		    
 		    LogItemText logitem; 
 		    
-			if (bLogDestination == VERBOSITY_OFF) {
+			if (bLogDestination == LOG_DISABLE) {
 				return;
 			}
 			// Only messages whose level is at most BLogVerbosity are queued. Level 0 messages
@@ -459,7 +457,7 @@ namespace BeltaVan
 
             DateTime datetime;
             
-		    if (bLogDestination == VERBOSITY_OFF) {
+		    if (bLogDestination == LOG_DISABLE) {
 				return "";
 			}
 			if (bVerbosity > bLogVerbosity) { return "";
