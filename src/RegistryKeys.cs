@@ -158,7 +158,7 @@ namespace BeltaVan
         {
           // A null key name makes DeleteKeyAndSubKeys delete the whole path itself rather than a
           // child of it.
-          RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.Users, regPath + "\\" + strKey, (string) null);
+          RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.Users, regPath + "\\" + strKey, null);
           object[] objArray = new object[6];
           objArray[0] = (object) "";
           objArray[1] = (object) RegistryHive.Users;
@@ -172,7 +172,7 @@ namespace BeltaVan
       // The same rule is then applied under the current user's hive.
       if (RegistryKeys.KeyExists(RegistryHive.CurrentUser, strKey) && RegistryKeys.EnumSubKeys(RegistryHive.CurrentUser, strKey).Length == 0)
       {
-        RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.CurrentUser, strKey, (string) null);
+        RegistryKeys.DeleteKeyAndSubKeys(RegistryHive.CurrentUser, strKey, null);
         object[] objArray1 = new object[4];
         objArray1[0] = (object) "";
         objArray1[1] = (object) RegistryHive.CurrentUser;
@@ -214,7 +214,7 @@ namespace BeltaVan
 
     public static string[] EnumSubKeys(RegistryHive rh, string strRegPath)
     {
-      RegistryKey registryKey2 = (RegistryKey) null;
+      RegistryKey registryKey2 = null;
       List<string> stringList = new List<string>();
       try
       {
@@ -250,7 +250,7 @@ namespace BeltaVan
     public static bool DeleteKeyAndSubKeys(RegistryHive rh, string strRegPath, string strKey)
     {
       RegistryKey rootKey;
-      RegistryKey registryKey = (RegistryKey) null;
+      RegistryKey registryKey = null;
       try
       {
         if (rh == RegistryHive.LocalMachine)
@@ -291,7 +291,7 @@ namespace BeltaVan
 
     public static bool DeleteValue(RegistryHive rh, string strRegPath, string strValue)
     {
-      RegistryKey registryKey = (RegistryKey) null;
+      RegistryKey registryKey = null;
       try
       {
         if (rh == RegistryHive.LocalMachine)
@@ -325,7 +325,7 @@ namespace BeltaVan
 
     public static bool KeyExists(RegistryHive rh, string strRegPath)
     {
-      Microsoft.Win32.RegistryKey registryKey = (Microsoft.Win32.RegistryKey) null;
+      Microsoft.Win32.RegistryKey registryKey = null;
       try
       {
         // The key is opened for writing, so a key that exists but cannot be written also reports
@@ -351,7 +351,7 @@ namespace BeltaVan
 
     public static Tuple<string, object>[] EnumSubValues(RegistryHive rh, string strRegPath)
     {
-      RegistryKey registryKey1 = (RegistryKey) null;
+      RegistryKey registryKey1 = null;
       List<Tuple<string, object>> valueList = new List<Tuple<string, object>>();
       try
       {
@@ -369,7 +369,7 @@ namespace BeltaVan
           string strValueName = strArray[index];
           // RegistryValueOptions.None returns expandable strings with their environment variables
           // already expanded.
-          object value = registryKey1.GetValue(strValueName, (object) null, RegistryValueOptions.None);
+          object value = registryKey1.GetValue(strValueName, null, RegistryValueOptions.None);
           Tuple<string, object> valuePair = new Tuple<string, object>(strValueName, value);
           valueList.Add(valuePair);
         }
