@@ -126,8 +126,7 @@ namespace BeltaVan
         {
             byte[] bBufferToConvert = new byte[iSize];
             Array.Copy(bBuffer, iOffset, bBufferToConvert, 0, iSize);
-            string strRet = ConvertBufferToLogString(bBufferToConvert);
-            return strRet;
+            return ConvertBufferToLogString(bBufferToConvert);
         }
 
         /// <summary>
@@ -257,8 +256,7 @@ namespace BeltaVan
 
         public static string GetCurrentPath()
         {
-            string ExePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            return ExePath;
+            return Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
         }
 
         /// <summary>
@@ -536,8 +534,7 @@ namespace BeltaVan
                 retVal = md5.ComputeHash(file);
             }
             // Lowercase hex, two characters per byte, 32 characters for MD5.
-            string some = string.Concat(retVal.Select(b => b.ToString("x2")).ToArray());
-            return some;
+            return string.Concat(retVal.Select(b => b.ToString("x2")).ToArray());
         }
 
         /// <summary>
