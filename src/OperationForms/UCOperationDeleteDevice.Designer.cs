@@ -93,7 +93,7 @@ namespace BeltaVan.OperationForms
             baseButtonUninstallDevice.FlatAppearance.BorderColor = System.Drawing.Color.FromArgb(142, 189, 219);
             baseButtonUninstallDevice.FlatStyle = FlatStyle.Flat;
             baseButtonUninstallDevice.Font = new System.Drawing.Font(BaseMenuStrip.DecryptString(1852472677, 2, typeof(Win32.SPDRP), null), 12f, System.Drawing.FontStyle.Bold);
-            baseButtonUninstallDevice.ForeColor = ProgressBarColor.Ⴓ('Ò', '\u0083');
+            baseButtonUninstallDevice.ForeColor = System.Drawing.Color.White;
             baseButtonUninstallDevice.Location = new System.Drawing.Point(349, 497);
             baseButtonUninstallDevice.Name = BaseMenuStrip.DecryptString(1852472952, 7, typeof(j), null);
             baseButtonUninstallDevice.Size = new System.Drawing.Size(145, 40);
@@ -128,7 +128,7 @@ namespace BeltaVan.OperationForms
             lblTitleDeleteDevice.Tag = BaseComboBox.Ⴈ(null, 2, 1796420997);
             lblTitleDeleteDevice.Text = BaseMenuStrip.DecryptString(0, null, 5, 244860723);
             lblTitleDeleteDevice.Translatable = true;
-            lblDescriptionDeleteDevice.BackColor = ProgressBarColor.Ⴓ('ʬ', '˽');
+            lblDescriptionDeleteDevice.BackColor = System.Drawing.Color.White;
             lblDescriptionDeleteDevice.BorderStyle = BorderStyle.None;
             tableLayoutPanelDeleteDevice.SetColumnSpan(lblDescriptionDeleteDevice, 2);
             lblDescriptionDeleteDevice.Dock = DockStyle.Fill;
@@ -144,8 +144,8 @@ namespace BeltaVan.OperationForms
             lblDescriptionDeleteDevice.Tag = BaseComboBox.Ⴈ(null, 7, 1796420992);
             lblDescriptionDeleteDevice.Text = BaseComboBoxColumns.Ⴀ(9L, 993479566, 5);
             lblDescriptionDeleteDevice.Translatable = true;
-            baseTabControlDeleteDevice.BackColorReal = ProgressBarColor.Ⴓ('Ϫ', 'λ');
-            baseTabControlDeleteDevice.BorderColor = ConsoleWaitingWindow.Ⴀ('φ', 911);
+            baseTabControlDeleteDevice.BackColorReal = System.Drawing.Color.White;
+            baseTabControlDeleteDevice.BorderColor = System.Drawing.Color.WhiteSmoke;
             tableLayoutPanelDeleteDevice.SetColumnSpan(baseTabControlDeleteDevice, 2);
             baseTabControlDeleteDevice.Controls.Add(tabPageDeletePrinter);
             baseTabControlDeleteDevice.Controls.Add(tabPageDeletePrinterDrivers);
@@ -237,7 +237,7 @@ namespace BeltaVan.OperationForms
             baseCheckBoxUninstallPrinter.UseVisualStyleBackColor = true;
             baseCheckBoxUninstallPrinter.CheckedChanged += baseCheckBoxUninstallPrinter_CheckedChanged;
             baseComboBoxPrinterToDelete.Anchor = AnchorStyles.Top;
-            baseComboBoxPrinterToDelete.BackColor = ProgressBarColor.Ⴓ('\u0090', 'Á');
+            baseComboBoxPrinterToDelete.BackColor = System.Drawing.Color.White;
             baseComboBoxPrinterToDelete.DrawMode = DrawMode.OwnerDrawVariable;
             baseComboBoxPrinterToDelete.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             baseComboBoxPrinterToDelete.FlatStyle = FlatStyle.Flat;
@@ -314,7 +314,7 @@ namespace BeltaVan.OperationForms
             baseLabelDeletePrinterDrivers.Text = BaseComboBoxColumns.Ⴀ(12L, 993478940, 2);
             baseLabelDeletePrinterDrivers.Translatable = true;
             baseComboBoxPrinterDriversToDelete.Anchor = AnchorStyles.Top;
-            baseComboBoxPrinterDriversToDelete.BackColor = ProgressBarColor.Ⴓ('ŧ', 'Ķ');
+            baseComboBoxPrinterDriversToDelete.BackColor = System.Drawing.Color.White;
             baseComboBoxPrinterDriversToDelete.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             baseComboBoxPrinterDriversToDelete.FlatStyle = FlatStyle.Flat;
             baseComboBoxPrinterDriversToDelete.Font = new System.Drawing.Font(BaseComboBoxColumns.Ⴀ(11L, 993478183, 2), 10f);
@@ -365,7 +365,7 @@ namespace BeltaVan.OperationForms
             baseLabelDeleteOtherDrivers.Text = BaseMenuStrip.DecryptString(1852469543, 7, typeof(LogItem), null);
             baseLabelDeleteOtherDrivers.Translatable = true;
             baseComboBoxOtherDriversToDelete.Anchor = AnchorStyles.Top;
-            baseComboBoxOtherDriversToDelete.BackColor = ProgressBarColor.Ⴓ('Ǵ', 'ƥ');
+            baseComboBoxOtherDriversToDelete.BackColor = System.Drawing.Color.White;
             baseComboBoxOtherDriversToDelete.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             baseComboBoxOtherDriversToDelete.FlatStyle = FlatStyle.Flat;
             baseComboBoxOtherDriversToDelete.Font = new System.Drawing.Font(BaseComboBoxColumns.Ⴀ(4L, 993478178, 7), 10f);
