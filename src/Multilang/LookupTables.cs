@@ -6,13 +6,6 @@ namespace BeltaVan.Multilang
     {
         internal static Dictionary<string, int> PrimaryTable;
         internal static Dictionary<string, int> SecondaryTable;
-
-        [System.Security.SecuritySafeCritical]
-        static LookupTables()
-        {
-            // Runs once, before either table is first read or written.
-            BaseForm.Ⴓ();
-        }
     }
 
 }
