@@ -30,26 +30,26 @@ namespace BeltaVan.OperationForms
             {
                 // pega os objetos que serão realizados antes da remoção dos drivers de impressoras
                 PrinterInformations printer = (PrinterInformations)objArray[i++];
-                // Layout for this branch: [operation, PrinterInformations, checkSharedDriver,
-                // bAutoExec]. A different order or type throws InvalidCastException here, outside
+                // Layout for this branch: [operation, PrinterInformations, bRemovePrinter,
+                // bRemoveDriver]. A different order or type throws InvalidCastException here, outside
                 // any try.
-                bool checkSharedDriver = (bool)objArray[i++];
-                bool bAutoExec = (bool)objArray[i++];
+                bool bRemovePrinter = (bool)objArray[i++];
+                bool bRemoveDriver = (bool)objArray[i++];
 
                 LogOperations.Start(operation);
 
                 // The two flags are independent. With both false, only LogOperations.Start and End
                 // run and success is returned.
-                if (checkSharedDriver)
+                if (bRemovePrinter)
                 {
                     ww.SetText(Re6Cache.Current.GetTextElement("Messages", "UnstallingPrinter") + " '" + printer.PrinterName);
 
                     Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, "Uninstall printer " + printer.PrinterName);
                     try
                     {
-                        // bAutoExec is handed on to the printer removal as well as deciding the
+                        // bRemoveDriver is handed on to the printer removal as well as deciding the
                         // driver step below.
-                        csf.OP_UninstallPrinter(ww, printer, bAutoExec);
+                        csf.OP_UninstallPrinter(ww, printer, bRemoveDriver);
                     }
                     catch (OperationException e1)
                     {
@@ -70,7 +70,7 @@ namespace BeltaVan.OperationForms
                     Thread.Sleep(Consts.SLEEPPROCESS);
                 }
 
-                if (bAutoExec)
+                if (bRemoveDriver)
                 {
                     ww.SetText(Re6Cache.Current.GetTextElement("Messages", "UnstallingPrinterDriver") + " '" + printer.PrinterDriverName);
 
