@@ -38,21 +38,18 @@ namespace BeltaVan.OperationForms
                         continue;
                     }
 
-                    string temp3 = s1;
-
-                    temp3 = StringCompare.ReplaceIgnoreCaseAndUnescape(
-                        temp3,
+                    string text = StringCompare.ReplaceIgnoreCaseAndUnescape(
+                        s1,
                         FunctionStrings.EVERYTHINGEXCEPTSTRINGS,
                         string.Empty
                         );
 
-                    TreeNode temp5 = new TreeNode(temp3);
-                    TreeNode temp4 = temp5;
+                    TreeNode node = new TreeNode(text);
 
                     // Tag keeps the unmodified entry, while the node text holds the trimmed form.
-                    temp4.Tag = s1;
+                    node.Tag = s1;
 
-                    root.Nodes.Add(temp4);
+                    root.Nodes.Add(node);
                     ww.IncreaseProgressBySlowing(20);
                 }
 
@@ -130,18 +127,15 @@ namespace BeltaVan.OperationForms
                         continue;
                     }
 
-                    string temp2 = s1;
-
                     // The display text runs from the first case-insensitive match of
                     // EVERYTHINGEXCEPTSTRINGS to the end. The full string stays in Tag.
-                    temp2 = temp2.Substring(temp2.IndexOf(FunctionStrings.EVERYTHINGEXCEPTSTRINGS, StringComparison.CurrentCultureIgnoreCase));
+                    string text = s1.Substring(s1.IndexOf(FunctionStrings.EVERYTHINGEXCEPTSTRINGS, StringComparison.CurrentCultureIgnoreCase));
 
-                    TreeNode temp3 = new TreeNode(temp2);
-                    TreeNode temp4 = temp3;
+                    TreeNode node = new TreeNode(text);
 
-                    temp4.Tag = s1;
+                    node.Tag = s1;
 
-                    root.Nodes.Add(temp4);
+                    root.Nodes.Add(node);
                     // This adds 20 ms per entry on top of SLEEPPROCESS, so 50 entries add 1 s.
                     Thread.Sleep(20);
                 }
