@@ -219,7 +219,7 @@ namespace BeltaVan.OperationForms
                         // is shown under its own title.
                         if (((OperationException)rft.Object).OErrorCode == OperationException.OError.ERR_DELETE_LM_FILES)
                         {
-                            errorString = (string)((OperationException)rft.Object).errorDescription;
+                            errorString = ((OperationException)rft.Object).errorDescription;
 
                             MBox.ShowD(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_delete_garbage_LM_files), errorString, Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlgs_translate_Idefix), null,
                                 Properties.Resources.Information.ResizeImage(Properties.Resources.InformationHeightSize, Properties.Resources.InformationWidthSize)
@@ -227,7 +227,7 @@ namespace BeltaVan.OperationForms
                         }
                         else if (((OperationException)rft.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
-                            errorString = (string)((OperationException)rft.Object).errorDescription;
+                            errorString = ((OperationException)rft.Object).errorDescription;
 
                             MBox.ShowD(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_Error11), errorString, Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlgs_translate_Idefix), null,
                                 Properties.Resources.Information.ResizeImage(Properties.Resources.InformationHeightSize, Properties.Resources.InformationWidthSize)
@@ -236,7 +236,7 @@ namespace BeltaVan.OperationForms
                         else
                         {
                             // The text becomes "<Error11 text>: <description of OErrorCode>".
-                            errorString += GenericFunctions.ToDescription((Enum)((OperationException)rft.Object).OErrorCode);
+                            errorString += GenericFunctions.ToDescription(((OperationException)rft.Object).OErrorCode);
 
                             MBox.ShowD(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_Error11), errorString, Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlgs_translate_Idefix), null,
                                 Properties.Resources.Information.ResizeImage(Properties.Resources.InformationHeightSize, Properties.Resources.InformationWidthSize)
@@ -327,7 +327,7 @@ namespace BeltaVan.OperationForms
                     {
                         if (((OperationException)rft.Object).OErrorCode == OperationException.OError.ERR_DELETE_LM_FILES)
                         {
-                            errorString = (string)((OperationException)rft.Object).errorDescription;
+                            errorString = ((OperationException)rft.Object).errorDescription;
 
                             MBox.ShowD(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_delete_garbage_LM_files), errorString, Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlgs_translate_Idefix), null,
                                 Properties.Resources.Information.ResizeImage(Properties.Resources.InformationHeightSize, Properties.Resources.InformationWidthSize)
@@ -335,7 +335,7 @@ namespace BeltaVan.OperationForms
                         }
                         else if (((OperationException)rft.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
-                            errorString = (string)((OperationException)rft.Object).errorDescription;
+                            errorString = ((OperationException)rft.Object).errorDescription;
 
                             MBox.ShowD(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_Error12), errorString, Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlgs_translate_Idefix), null,
                                 Bitmap.FromHicon(SystemIcons.Error.Handle)
@@ -343,7 +343,7 @@ namespace BeltaVan.OperationForms
                         }
                         else
                         {
-                            errorString += GenericFunctions.ToDescription((Enum)((OperationException)rft.Object).OErrorCode);
+                            errorString += GenericFunctions.ToDescription(((OperationException)rft.Object).OErrorCode);
 
                             MBox.ShowD(Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.error_dlg_translate_Error12), errorString, Re6Cache.Current.GetTextElement(DS.Enums.ENUMS.dlgs_translate_Idefix), null,
                                 Properties.Resources.Information.ResizeImage(Properties.Resources.InformationHeightSize, Properties.Resources.InformationWidthSize)
