@@ -98,26 +98,26 @@ namespace BeltaVan.OperationForms
         /// The argument is a tab page index, not an operation value. Pages are matched by
         /// reference, so reordering the tabs does not break this method.
         /// </summary>
-        public void InitValues(int indexDevicesTtype)
+        public void InitValues(int tabIndex)
         {
             // REPERISCE GLI OGGETTI
-            if (baseTabControlDeleteDevice.TabPages[indexDevicesTtype] == tabPageDeletePrinter)
+            if (baseTabControlDeleteDevice.TabPages[tabIndex] == tabPageDeletePrinter)
             {
                 RefreshPrinters();
             }
-            else if (baseTabControlDeleteDevice.TabPages[indexDevicesTtype] == tabPageDeletePrinterDrivers)
+            else if (baseTabControlDeleteDevice.TabPages[tabIndex] == tabPageDeletePrinterDrivers)
             {
                 RefreshPrinterDrivers();
             }
-            else if (baseTabControlDeleteDevice.TabPages[indexDevicesTtype] == tabPageDeleteUSBDevices)
+            else if (baseTabControlDeleteDevice.TabPages[tabIndex] == tabPageDeleteUSBDevices)
             {
                 RefreshUsbDevices(baseCheckBoxFilterCustomDevices.Checked);
             }
-            else if (baseTabControlDeleteDevice.TabPages[indexDevicesTtype] == tabPageDeletePackages)
+            else if (baseTabControlDeleteDevice.TabPages[tabIndex] == tabPageDeletePackages)
             {
                 RefreshPackages(baseCheckBoxFilterCustomPackages.Checked);
             }
-            else if (baseTabControlDeleteDevice.TabPages[indexDevicesTtype] == tabPageDeleteOtherDriver)
+            else if (baseTabControlDeleteDevice.TabPages[tabIndex] == tabPageDeleteOtherDriver)
             {
                 // Every combo entry is paired with an operation, and they are added in the same
                 // order, because the combo's SelectedIndex indexes lstOtherDriverOperations.
@@ -163,27 +163,27 @@ namespace BeltaVan.OperationForms
         {
             // The combo's SelectedIndex is used directly as an index into lstMainOperations. The
             // resulting operation value, not the combo position, picks the tab.
-            ChangeTabforDevices((int)lstMainOperations[baseComboBoxDevicesDeleteDevice.SelectedIndex]);
+            ChangeTabforDevices(lstMainOperations[baseComboBoxDevicesDeleteDevice.SelectedIndex]);
         }
-        private void ChangeTabforDevices(int indexDevicesTtype)
+        private void ChangeTabforDevices(Jobs.Operations operation)
         {
-            if (indexDevicesTtype == (int)Jobs.Operations.UninstallPrinter)
+            if (operation == Jobs.Operations.UninstallPrinter)
             {
                 baseTabControlDeleteDevice.SelectedTab = tabPageDeletePrinter;
             }
-            else if (indexDevicesTtype == (int)Jobs.Operations.UninstallPrinterDrivers)
+            else if (operation == Jobs.Operations.UninstallPrinterDrivers)
             {
                 baseTabControlDeleteDevice.SelectedTab = tabPageDeletePrinterDrivers;
             }
-            else if (indexDevicesTtype == (int)Jobs.Operations.UninstallUSBDevices)
+            else if (operation == Jobs.Operations.UninstallUSBDevices)
             {
                 baseTabControlDeleteDevice.SelectedTab = tabPageDeleteUSBDevices;
             }
-            else if (indexDevicesTtype == (int)Jobs.Operations.UninstallPackages)
+            else if (operation == Jobs.Operations.UninstallPackages)
             {
                 baseTabControlDeleteDevice.SelectedTab = tabPageDeletePackages;
             }
-            else if (indexDevicesTtype == (int)Jobs.Operations.UninstallOtherDrivers)
+            else if (operation == Jobs.Operations.UninstallOtherDrivers)
             {
                 baseTabControlDeleteDevice.SelectedTab = tabPageDeleteOtherDriver;
             }
