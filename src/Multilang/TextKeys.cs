@@ -91,14 +91,6 @@ namespace BeltaVan
         public static string mainForm_log_enter { get { return Re6Cache.Current.GetTextElement("mainForm_log_enter"); } }
     }
 
-    /// <summary>
-    /// Package paths are shown from the company's folder on.
-    /// </summary>
-    public static class FunctionStrings
-    {
-        public static readonly string EVERYTHINGEXCEPTSTRINGS = Consts.COMPANY_DRIVERS;
-    }
-
     public static class StringCompare
     {
         /// <summary>

@@ -40,7 +40,7 @@ namespace BeltaVan.OperationForms
 
                     string text = StringCompare.ReplaceIgnoreCaseAndUnescape(
                         s1,
-                        FunctionStrings.EVERYTHINGEXCEPTSTRINGS,
+                        Consts.COMPANY_DRIVERS,
                         string.Empty
                         );
 
@@ -128,8 +128,8 @@ namespace BeltaVan.OperationForms
                     }
 
                     // The display text runs from the first case-insensitive match of
-                    // EVERYTHINGEXCEPTSTRINGS to the end. The full string stays in Tag.
-                    string text = s1.Substring(s1.IndexOf(FunctionStrings.EVERYTHINGEXCEPTSTRINGS, StringComparison.CurrentCultureIgnoreCase));
+                    // COMPANY_DRIVERS to the end. The full string stays in Tag.
+                    string text = s1.Substring(s1.IndexOf(Consts.COMPANY_DRIVERS, StringComparison.CurrentCultureIgnoreCase));
 
                     TreeNode node = new TreeNode(text);
 

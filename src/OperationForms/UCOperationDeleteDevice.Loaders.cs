@@ -77,7 +77,7 @@ namespace BeltaVan.OperationForms
                 {
                     if (package == null)
                         continue;
-                    int start = package.IndexOf(FunctionStrings.EVERYTHINGEXCEPTSTRINGS, StringComparison.CurrentCultureIgnoreCase);
+                    int start = package.IndexOf(Consts.COMPANY_DRIVERS, StringComparison.CurrentCultureIgnoreCase);
                     TreeNode node = new TreeNode(start < 0 ? package : package.Substring(start));
                     node.Tag = package;
                     root.Nodes.Add(node);
