@@ -15,22 +15,22 @@ namespace BeltaVan.OperationForms
 		{
 			// Fallback service name, kept when the current other-driver operation matches none of
 			// the three cases below.
-			string text = BaseMenuStrip.DecryptString(3, null, 8, 244860341);
+			string serviceName = BaseMenuStrip.DecryptString(3, null, 8, 244860341);
 			if (this.lstOtherDriverOperations[this.iCurrentOtherDriver] == Jobs.Operations.UninstallVirtualSerialUSB)
 			{
-				text = BeltaVan.Consts.DRVTYPE_CECDCVUC;
+				serviceName = BeltaVan.Consts.DRVTYPE_CECDCVUC;
 			}
 			else if (this.lstOtherDriverOperations[this.iCurrentOtherDriver] == Jobs.Operations.UninstallCeScanIO)
 			{
-				text = BeltaVan.Consts.DRVTYPE_CESCANIO;
+				serviceName = BeltaVan.Consts.DRVTYPE_CESCANIO;
 			}
 			else if (this.lstOtherDriverOperations[this.iCurrentOtherDriver] == Jobs.Operations.UninstallCesiUsb)
 			{
-				text = BeltaVan.Consts.DRVTYPE_CESIUSB;
+				serviceName = BeltaVan.Consts.DRVTYPE_CESIUSB;
 			}
 			// The uninstall button is shown whether or not any device is found.
 			this.baseButtonUninstallDevice.Visible = true;
-			BeltaVan.Operations.USBRegDevicesInformations[] adrivers = this.csf.EnumUSBDevicesByService(text, true, false);
+			BeltaVan.Operations.USBRegDevicesInformations[] adrivers = this.csf.EnumUSBDevicesByService(serviceName, true, false);
 			this.baseListViewOtherDriverDeviceFound.Items.Clear();
 			if (adrivers != null && adrivers.Length != 0)
 			{
