@@ -68,7 +68,7 @@ namespace BeltaVan.OperationForms
 		{
 			DeviceListWorker loader = new DeviceListWorker();
 			loader.bFilterCustom = bFilterCustom;
-			loader.dv = this;
+			loader.owner = this;
 			this.treeViewUSBDevices.BeginUpdate();
 			this.treeViewUSBDevices.Nodes.Clear();
 			BackgroundWorker backgroundWorker = new BackgroundWorker();

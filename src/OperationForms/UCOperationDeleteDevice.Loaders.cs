@@ -55,7 +55,7 @@ namespace BeltaVan.OperationForms
             public void RunWorkerCompleted(object s, RunWorkerCompletedEventArgs args)
             {
                 ww.Close();
-                dv.ShowTree(dv.treeViewUSBDevices, (TreeNode)args.Result);
+                owner.ShowTree(owner.treeViewUSBDevices, (TreeNode)args.Result);
             }
         }
 

@@ -322,11 +322,11 @@ namespace BeltaVan.OperationForms
         internal sealed partial class DeviceListWorker
         {
             /// <summary>
-            /// These fields must be set before ListDevices runs. dv supplies csf and receives
+            /// These fields must be set before ListDevices runs. owner supplies csf and receives
             /// arrayEnumDevices.
             /// </summary>
             public WaitingWindow ww;
-            public UCOperationDeleteDevice dv;
+            public UCOperationDeleteDevice owner;
             public bool bFilterCustom;
 
             /// <summary>
@@ -338,16 +338,16 @@ namespace BeltaVan.OperationForms
             public void ListDevices(object s, DoWorkEventArgs args)
             {
                 // busca os dispositivos USB
-                dv.arrayEnumDevices = dv.csf.EnumUSBDevices(null, bFilterCustom, null, false);
+                owner.arrayEnumDevices = owner.csf.EnumUSBDevices(null, bFilterCustom, null, false);
 
                 // lista os itens encontrados
                 TreeNode nodeDevices = new TreeNode(Re6Cache.Current.GetTextElement("Messages", "DevicesListedEmulate"));
 
                 // devices
-                for (int device = 0; device < dv.arrayEnumDevices.Length; device++)
+                for (int device = 0; device < owner.arrayEnumDevices.Length; device++)
                 {
                     // Null entries are skipped. A non-null entry must have a non-null Items array.
-                    EnumDevicesInformations ei = dv.arrayEnumDevices[device];
+                    EnumDevicesInformations ei = owner.arrayEnumDevices[device];
 
                     if (ei != null)
                     {
