@@ -73,7 +73,7 @@ namespace BeltaVan.Multilang
             firstBounds.Width = firstBounds.Width - (this.Col2MaxWidth + this.lmargin);
             using (SolidBrush brush = new SolidBrush(e.ForeColor))
             {
-                e.Graphics.DrawString(firstText, e.Font, brush, (RectangleF) firstBounds);
+                e.Graphics.DrawString(firstText, e.Font, brush, firstBounds);
             }
 
             Rectangle secondBounds = e.Bounds;
@@ -83,7 +83,7 @@ namespace BeltaVan.Multilang
             secondBounds.Width = this.Col2MaxWidth + this.lmargin;
             using (SolidBrush brush = new SolidBrush(e.ForeColor))
             {
-                e.Graphics.DrawString(secondText, e.Font, brush, (RectangleF) secondBounds);
+                e.Graphics.DrawString(secondText, e.Font, brush, secondBounds);
             }
         }
     }
