@@ -8,7 +8,7 @@ namespace BeltaVan
     /// <summary>
     /// The About box: the product name, version and copyright of the program's assembly.
     /// </summary>
-    public partial class AboutBox : BaseForm
+    public class AboutBox : BaseForm
     {
         internal Label labelVersion;
         internal Label labelCopyright;

@@ -9,7 +9,7 @@ namespace DeepSeaObfuscator
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field | AttributeTargets.Event | AttributeTargets.Interface | AttributeTargets.Parameter | AttributeTargets.Delegate, Inherited = false, AllowMultiple = true)]
 	[ComVisible(true)]
-	internal sealed partial class ObfuscationAttribute : Attribute
+	internal sealed class ObfuscationAttribute : Attribute
 	{
 		public ObfuscationAttribute()
 		{

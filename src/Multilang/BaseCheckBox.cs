@@ -5,7 +5,7 @@ namespace BeltaVan.Multilang
 	/// <summary>
 	/// Translatable starts as true, so a new check box is translatable until set false.
 	/// </summary>
-	public partial class BaseCheckBox : CheckBox, ITranslatable
+	public class BaseCheckBox : CheckBox, ITranslatable
 	{
 		private bool translatable = true;
 

@@ -4,7 +4,7 @@ namespace BeltaVan.Multilang
 {
     using System.Windows.Forms;
 
-    public partial class BaseDataGridView : DataGridView, ITranslatable
+    public class BaseDataGridView : DataGridView, ITranslatable
     {
         /// <summary>
         /// Starts true, so translation stays on unless a caller clears it.

@@ -16,7 +16,7 @@ namespace BeltaVan.Multilang
 	/// <summary>
 	/// Descrizione di riepilogo per BaseForm.
 	/// </summary>
-	public partial class BaseForm : System.Windows.Forms.Form, ITranslatable
+	public class BaseForm : System.Windows.Forms.Form, ITranslatable
 	{
 		/// <summary>
 		/// Starts as true, so a new form is translatable unless this is set false.

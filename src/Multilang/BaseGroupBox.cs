@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 namespace BeltaVan.Multilang
 {
-    public partial class BaseGroupBox : GroupBox, ITranslatable
+    public class BaseGroupBox : GroupBox, ITranslatable
     {
         private bool translatable;
         public bool Translatable

@@ -6,7 +6,7 @@ namespace BeltaVan.Multilang
     /// <summary>
     /// Provides a base class for <see cref="System.Windows.Forms.ListView"/> controls.
     /// </summary>
-    public partial class BaseListView : ListView, ITranslatable
+    public class BaseListView : ListView, ITranslatable
     {
         /// <summary>
         /// Specifies whether the control should be translated.

@@ -4,7 +4,7 @@ using System.Resources;
 
 namespace BeltaVan.Multilang
 {
-    public partial class BaseMaskedBox : MaskedTextBox, ITranslatable
+    public class BaseMaskedBox : MaskedTextBox, ITranslatable
     {
         private bool translatable;
 

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace BeltaVan.Multilang
 {
-    public partial class BaseMenu : System.Windows.Forms.Menu, ITranslatable
+    public class BaseMenu : System.Windows.Forms.Menu, ITranslatable
     {
         /// <summary>
         /// Defaults to true, so every menu is translated unless a caller clears this.

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace BeltaVan.Multilang
 {
-    public partial class BaseRadioButton : RadioButton, ITranslatable
+    public class BaseRadioButton : RadioButton, ITranslatable
     {
         /// <summary>
         /// Defaults to true, so this text is localised unless switched off.

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace BeltaVan.Multilang
 {
-  public partial class BaseTabPage : TabPage, ITranslatable
+  public class BaseTabPage : TabPage, ITranslatable
   {
     public bool Translatable
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace BeltaVan.Multilang
 {
-    public partial class ProgressBarColor : ProgressBar
+    public class ProgressBarColor : ProgressBar
     {
         private SolidBrush brush;
 

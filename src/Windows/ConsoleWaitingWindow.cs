@@ -3,7 +3,7 @@ using System;
 
 namespace BeltaVan.Windows
 {
-	internal sealed partial class ConsoleWaitingWindow : WaitingWindow
+	internal sealed class ConsoleWaitingWindow : WaitingWindow
 	{
 		public override void SetText(string strMessage)
 		{
