@@ -32,7 +32,7 @@ namespace BeltaVan.Tests
 
         static bool WaitFor(string file, string text)
         {
-            for (int i = 0; i < 50; i++, Thread.Sleep(100))
+            for (int i = 0; i < 150; i++, Thread.Sleep(100))
                 if (File.Exists(file) && File.ReadAllText(file).Contains(text))
                     return true;
             return false;

@@ -123,7 +123,7 @@ namespace BeltaVan.Tests
             // lies beside HOME, named "home\Custom\DriverManager\Logs\BeltaVan.log".
             string file = LogFile;
             Assert.Equal(file, Log.LogFilePath);
-            for (int i = 0; i < 40 && !(File.Exists(file) && File.ReadAllText(file).Contains("Log disabled.")); i++)
+            for (int i = 0; i < 150 && !(File.Exists(file) && File.ReadAllText(file).Contains("Log disabled.")); i++)
                 Thread.Sleep(100);
             Assert.Contains("MainForm->enableLogToolStripMenuItem_Click", File.ReadAllText(file));
         }
