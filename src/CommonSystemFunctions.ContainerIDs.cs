@@ -17,10 +17,10 @@ namespace BeltaVan {
         public string[] EnumUSBRegistryDevices(ref string strManRegPath)
         {
             List<string> list = new List<string>();
-            string[] strArray = RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(2, 2010724244, null));
+            string[] strArray = RegistryKeys.EnumSubKeys(RegistryHive.LocalMachine, BeltaVan.Multilang.BaseTabControlColor.DecryptString(2, 2010724244, null));
             for (int num = 0; num < strArray.Length; num++)
             {
-                if (strArray[num].ToUpper().IndexOf(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478437, 1)) != -1)
+                if (strArray[num].ToUpper().IndexOf(BeltaVan.Multilang.BaseComboBoxColumns.DecryptString(2L, 993478437, 1)) != -1)
                 {
                     list.Add(strArray[num]);
                 }
@@ -28,7 +28,7 @@ namespace BeltaVan {
             // A null argument means the caller does not want the path, so it stays null.
             if (strManRegPath != null)
             {
-                strManRegPath = BeltaVan.Multilang.BaseTabControlColor.Ⴀ(2, 2010724244, null);
+                strManRegPath = BeltaVan.Multilang.BaseTabControlColor.DecryptString(2, 2010724244, null);
             }
             return list.ToArray();
         }
@@ -50,7 +50,7 @@ namespace BeltaVan {
                 Marshal.FreeHGlobal(enumeratorPtr);
                 return null;
             }
-            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 1, 1796419836), strDeviceInstanceId));
+            Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseComboBox.DecryptString(null, 1, 1796419836), strDeviceInstanceId));
             try
             {
                 // Flag 4 is DIGCF_ALLCLASSES, so devices of every setup class are listed, whether
@@ -81,7 +81,7 @@ namespace BeltaVan {
                     // A failed registry read leaves item null, and the device is skipped.
                     try
                     {
-                        item = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609), buffer), BeltaVan.Multilang.BaseMenuStrip.DecryptString(0, null, 10, 244860571), null);
+                        item = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.DecryptString(null, 2, 1796419609), buffer), BeltaVan.Multilang.BaseMenuStrip.DecryptString(0, null, 10, 244860571), null);
                     }
                     catch (Exception)
                     {
@@ -100,7 +100,7 @@ namespace BeltaVan {
                     // null.
                     try
                     {
-                        str = (string) Registry.GetValue(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 2, 1796419609) + buffer, BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(9L, 993478417, 8), null);
+                        str = (string) Registry.GetValue(BeltaVan.Multilang.BaseComboBox.DecryptString(null, 2, 1796419609) + buffer, BeltaVan.Multilang.BaseComboBoxColumns.DecryptString(9L, 993478417, 8), null);
                     }
                     catch (Exception)
                     {
@@ -222,7 +222,7 @@ namespace BeltaVan {
                         {
                             if (item.IndexOf(Consts.ENUMCESIGNS[num5].ToUpper()) != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.DecryptString(2, null, 15, 244860607), item));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BeltaVan.Multilang.BaseComboBoxColumns.DecryptString(0L, 993478409, 2), Consts.ENUMCESIGNS[num5], BeltaVan.Multilang.BaseMenuStrip.DecryptString(2, null, 15, 244860607), item));
                                 flag = true;
                                 break;
                             }
@@ -235,7 +235,7 @@ namespace BeltaVan {
                             string manufacturer = null;
                             try
                             {
-                                manufacturer = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 7, 1796419612), item), BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null);
+                                manufacturer = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.DecryptString(null, 7, 1796419612), item), BeltaVan.Multilang.BaseMenuStrip.DecryptString(1852472132, 5, typeof(BeltaVan.Multilang.BaseButton), null), null);
                                 manufacturer = manufacturer.ToUpper();
                             }
                             catch (Exception)
@@ -248,7 +248,7 @@ namespace BeltaVan {
                                     // A result of 0 counts as a match for this manufacturer entry.
                                     if (string.Compare(manufacturer, Consts.ENUMCEMFG[num6].ToUpper()) == 0)
                                     {
-                                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(new string[] { BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(13L, 993478411, 0), Consts.ENUMCEMFG[num6], BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724303, null), item, BeltaVan.Multilang.BaseTabControlColor.Ⴀ(5, 2010724318, null), manufacturer }));
+                                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(new string[] { BeltaVan.Multilang.BaseComboBoxColumns.DecryptString(13L, 993478411, 0), Consts.ENUMCEMFG[num6], BeltaVan.Multilang.BaseTabControlColor.DecryptString(5, 2010724303, null), item, BeltaVan.Multilang.BaseTabControlColor.DecryptString(5, 2010724318, null), manufacturer }));
                                         flag = true;
                                         break;
                                     }
@@ -264,7 +264,7 @@ namespace BeltaVan {
                         string tempstr = BeltaVan.Multilang.BaseMenuStrip.DecryptString(5, null, 14, 244860339);
                         try
                         {
-                            tempstr = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 5, 1796419614), item), BeltaVan.Multilang.BaseComboBoxColumns.Ⴀ(2L, 993478424, 1), null);
+                            tempstr = (string) Registry.GetValue(string.Concat(BeltaVan.Multilang.BaseComboBox.DecryptString(null, 5, 1796419614), item), BeltaVan.Multilang.BaseComboBoxColumns.DecryptString(2L, 993478424, 1), null);
                         }
                         catch (Exception)
                         {

@@ -20,8 +20,8 @@ namespace BeltaVan
         public string[] EnumUSBDevicesNotPrinter(bool bFilter)
         {
             string enumerator = BaseMenuStrip.DecryptString(1852472246, 6, typeof(UCOperationClean.f), null);
-            string str2 = BaseTabControlColor.Ⴀ(3, 2010724139, null);
-            string str = BaseTabControlColor.Ⴀ(8, 2010724315, null);
+            string str2 = BaseTabControlColor.DecryptString(3, 2010724139, null);
+            string str = BaseTabControlColor.DecryptString(8, 2010724315, null);
             List<string> list = new List<string>();
             IntPtr hDevInfo = IntPtr.Zero;
             IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(enumerator);
@@ -63,7 +63,7 @@ namespace BeltaVan
                         {
                             if (str5.IndexOf(Consts.ENUMCESIGNS[num6].ToUpper()) != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBoxColumns.Ⴀ(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.DecryptString(8, null, 5, 244860597), str5));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBoxColumns.DecryptString(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.DecryptString(8, null, 5, 244860597), str5));
                                 flag = true;
                                 break;
                             }
@@ -90,7 +90,7 @@ namespace BeltaVan
                     {
                         // A failed lookup leaves str6 null, and that null is still added to the
                         // list.
-                        str6 = (string)Registry.GetValue(BaseComboBox.Ⴈ(null, 1, 1796419610) + str5, BaseComboBoxColumns.Ⴀ(9L, 993478426, 3), null);
+                        str6 = (string)Registry.GetValue(BaseComboBox.DecryptString(null, 1, 1796419610) + str5, BaseComboBoxColumns.DecryptString(9L, 993478426, 3), null);
                     }
                     catch (Exception)
                     {
@@ -119,15 +119,15 @@ namespace BeltaVan
                 string str = Consts.TMPDRVFOLDERS[i];
                 if (Directory.Exists(str))
                 {
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseComboBox.Ⴈ(null, 5, 1796419977) + str);
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseComboBox.DecryptString(null, 5, 1796419977) + str);
                     try
                     {
                         GenericFunctions.ClearFolder(str);
-                        LogOperations.Write(BaseMenuStrip.DecryptString(2, null, 1, 244860646) + str + BaseTabControlColor.Ⴀ(8, 2010723731, null));
+                        LogOperations.Write(BaseMenuStrip.DecryptString(2, null, 1, 244860646) + str + BaseTabControlColor.DecryptString(8, 2010723731, null));
                     }
                     catch (Exception)
                     {
-                        LogOperations.Write(BaseTabControlColor.Ⴀ(4, 2010723884, null) + str + BaseTabControlColor.Ⴀ(1, 2010723738, null));
+                        LogOperations.Write(BaseTabControlColor.DecryptString(4, 2010723884, null) + str + BaseTabControlColor.DecryptString(1, 2010723738, null));
                         Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, BaseMenuStrip.DecryptString(2, null, 2, 244859160) + str);
                     }
                 }
@@ -158,11 +158,11 @@ namespace BeltaVan
             {
                 return true;
             }
-            if (RegistryKeys.KeyExists(RegistryHive.CurrentUser, BaseComboBoxColumns.Ⴀ(11L, 993478626, 6)))
+            if (RegistryKeys.KeyExists(RegistryHive.CurrentUser, BaseComboBoxColumns.DecryptString(11L, 993478626, 6)))
             {
                 return true;
             }
-            return RegistryKeys.KeyExists(RegistryHive.CurrentUser, BaseTabControlColor.Ⴀ(5, 2010723851, null));
+            return RegistryKeys.KeyExists(RegistryHive.CurrentUser, BaseTabControlColor.DecryptString(5, 2010723851, null));
         }
         public bool DeleteFacilityTool()
         {
@@ -176,7 +176,7 @@ namespace BeltaVan
             }
             if (RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
             {
-                string keyName = BaseComboBoxColumns.Ⴀ(12L, 993478606, 4) + str;
+                string keyName = BaseComboBoxColumns.DecryptString(12L, 993478606, 4) + str;
                 try
                 {
                     Registry.GetValue(keyName, BaseMenuStrip.DecryptString(6, null, 9, 244859284), null);
@@ -186,7 +186,7 @@ namespace BeltaVan
                 }
                 try
                 {
-                    uninstallString = (string)Registry.GetValue(keyName, BaseComboBox.Ⴈ(null, 0, 1796419985), null);
+                    uninstallString = (string)Registry.GetValue(keyName, BaseComboBox.DecryptString(null, 0, 1796419985), null);
                 }
                 catch (Exception)
                 {
@@ -211,26 +211,26 @@ namespace BeltaVan
                 // keys below are left in place.
                 if (RegistryKeys.KeyExists(RegistryHive.LocalMachine, str))
                 {
-                    LogOperations.Write(BaseComboBox.Ⴈ(null, 1, 1796420002));
+                    LogOperations.Write(BaseComboBox.DecryptString(null, 1, 1796420002));
                     return false;
                 }
                 LogOperations.Write(BaseMenuStrip.DecryptString(2, null, 4, 244859270));
             }
             // This runs both after a successful uninstall and when neither uninstall key existed.
-            RegistryKeys.DeleteKeysForAllUsers(BaseComboBoxColumns.Ⴀ(1L, 993478630, 2));
-            RegistryKeys.DeleteKeysForAllUsers(BaseTabControlColor.Ⴀ(4, 2010723850, null));
+            RegistryKeys.DeleteKeysForAllUsers(BaseComboBoxColumns.DecryptString(1L, 993478630, 2));
+            RegistryKeys.DeleteKeysForAllUsers(BaseTabControlColor.DecryptString(4, 2010723850, null));
             return true;
         }
         public string[] DevicesUsingService(string strServiceName)
         {
             List<string> list = new List<string>();
             int num = 0;
-            string keyName = string.Format(BaseTabControlColor.Ⴀ(4, 2010723950, strServiceName), strServiceName);
+            string keyName = string.Format(BaseTabControlColor.DecryptString(4, 2010723950, strServiceName), strServiceName);
             try
             {
                 // A missing value, or one that is not an int, leaves num at 0, so an empty array
                 // is returned.
-                num = (int)Registry.GetValue(keyName, BaseComboBoxColumns.Ⴀ(2L, 993478582, 2), null);
+                num = (int)Registry.GetValue(keyName, BaseComboBoxColumns.DecryptString(2L, 993478582, 2), null);
             }
             catch (Exception)
             {

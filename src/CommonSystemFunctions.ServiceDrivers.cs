@@ -30,7 +30,7 @@ namespace BeltaVan
 
 
             String strDeviceTreeDesktopFilter = BaseMenuStrip.DecryptString(1852472245, 5, typeof(BeltaVan.Operations.PrintProcessorInformations), strServiceName);
-            String strDeviceIdFilter = BaseTabControlColor.Ⴀ(6, 2010724309, strServiceName);
+            String strDeviceIdFilter = BaseTabControlColor.DecryptString(6, 2010724309, strServiceName);
 
             lstUSBRegInformations = new List<USBRegDevicesInformations>();
 
@@ -84,7 +84,7 @@ namespace BeltaVan
 
                             Log.Write(Log.MFNAMECLASS(),
                               Log.VERBOSITY_INFO,
-                string.Concat(BaseComboBoxColumns.Ⴀ(0L, 993478415, 4), Consts.ENUMCESIGNS[indexCess], BaseMenuStrip.DecryptString(2, null, 6, 244860607), str));
+                string.Concat(BaseComboBoxColumns.DecryptString(0L, 993478415, 4), Consts.ENUMCESIGNS[indexCess], BaseMenuStrip.DecryptString(2, null, 6, 244860607), str));
                             bFilterFound = true;
                             break;
                         }
@@ -108,7 +108,7 @@ namespace BeltaVan
                     try
                     {
 
-                        strDeviceService = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 3, 1796419608), str), BaseTabControlColor.Ⴀ(6, 2010724012, strServiceName), null);
+                        strDeviceService = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.DecryptString(null, 3, 1796419608), str), BaseTabControlColor.DecryptString(6, 2010724012, strServiceName), null);
                     }
                     catch (Exception)
                     {
@@ -128,7 +128,7 @@ namespace BeltaVan
                     // Class and vendor may stay null; the device is still listed.
                     try
                     {
-                        strDeviceClass = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 4, 1796419615), str), BaseComboBoxColumns.Ⴀ(7L, 993478572, 0), null);
+                        strDeviceClass = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.DecryptString(null, 4, 1796419615), str), BaseComboBoxColumns.DecryptString(7L, 993478572, 0), null);
                     }
                     catch (Exception)
                     { 
@@ -137,13 +137,13 @@ namespace BeltaVan
                     string strDeviceDesc = null;
                     try
                     {
-                        strDeviceDesc = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.Ⴈ(null, 6, 1796419613), str), BaseMenuStrip.DecryptString(8, null, 15, 244859304), null);
+                        strDeviceDesc = (string)Microsoft.Win32.Registry.GetValue(string.Concat(BaseComboBox.DecryptString(null, 6, 1796419613), str), BaseMenuStrip.DecryptString(8, null, 15, 244859304), null);
                     }
                     catch (Exception)
                     {
                     }
                  
-                   Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBox.Ⴈ(null, 8, 1796420063), str));
+                   Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBox.DecryptString(null, 8, 1796420063), str));
 
                     USBRegDevicesInformations devicesInf = new USBRegDevicesInformations(strInstanceId, strDeviceDesc, strDeviceClass, strServiceName);
                     // The device is listed whether or not the uninstall below succeeds.
@@ -155,15 +155,15 @@ namespace BeltaVan
                         // last error.
                         long nLastError = Marshal.GetLastWin32Error();
 
-                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseComboBox.Ⴈ(null, 7, 1796419769) + str +
-                            BaseComboBox.Ⴈ(null, 4, 1796419788) + bRes + BaseComboBox.Ⴈ(null, 5, 1796419711) + nLastError);
+                        Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseComboBox.DecryptString(null, 7, 1796419769) + str +
+                            BaseComboBox.DecryptString(null, 4, 1796419788) + bRes + BaseComboBox.DecryptString(null, 5, 1796419711) + nLastError);
                         if (bRes)
                         {
-                            LogOperations.Write(BaseMenuStrip.DecryptString(1852472255, 1, typeof(ReturnFunc), strServiceName) + str + BaseTabControlColor.Ⴀ(7, 2010723740, strServiceName));
+                            LogOperations.Write(BaseMenuStrip.DecryptString(1852472255, 1, typeof(ReturnFunc), strServiceName) + str + BaseTabControlColor.DecryptString(7, 2010723740, strServiceName));
                         }
                         else
                         {
-                            LogOperations.Write(BaseMenuStrip.DecryptString(1, null, 14, 244860494) + str + BaseTabControlColor.Ⴀ(7, 2010723740, null));
+                            LogOperations.Write(BaseMenuStrip.DecryptString(1, null, 14, 244860494) + str + BaseTabControlColor.DecryptString(7, 2010723740, null));
                         }
                     }
                 }
@@ -199,11 +199,11 @@ namespace BeltaVan
             if (strLstDevicesUsingService.Length > 0)
             {
                 strMessage = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852471974, 8, typeof(Win32.UsbDeviceToRemove), strServicerDriverType));
-                strMessage = string.Concat(strMessage, BaseTabControlColor.Ⴀ(5, 2010723618, null));
+                strMessage = string.Concat(strMessage, BaseTabControlColor.DecryptString(5, 2010723618, null));
 
                 for (i = 0; i < strLstDevicesUsingService.Length; ++i)
                 {
-                    strMessage = string.Concat(strMessage, BaseTabControlColor.Ⴀ(0, 2010723623, null), strLstDevicesUsingService[i]);
+                    strMessage = string.Concat(strMessage, BaseTabControlColor.DecryptString(0, 2010723623, null), strLstDevicesUsingService[i]);
                 }
 
 
@@ -243,7 +243,7 @@ namespace BeltaVan
                 // cleanup are not processed.
                 DeleteDriverPackageFromInf(strPnPID);
 
-                LogOperations.Write(string.Concat(BaseComboBoxColumns.Ⴀ(11L, 993478559, 0), strPnPID));
+                LogOperations.Write(string.Concat(BaseComboBoxColumns.DecryptString(11L, 993478559, 0), strPnPID));
 
             }
 
@@ -308,7 +308,7 @@ namespace BeltaVan
             if (infParser.LoadInf(szInfPath) == false)
                 return false;
 
-            if (infParser.KeyExists(BaseComboBox.Ⴈ(null, 8, 1796420394), string.Concat(BaseComboBox.Ⴈ(null, 6, 1796420405), strCompanyName, BaseComboBox.Ⴈ(null, 1, 1796420402))) == false)
+            if (infParser.KeyExists(BaseComboBox.DecryptString(null, 8, 1796420394), string.Concat(BaseComboBox.DecryptString(null, 6, 1796420405), strCompanyName, BaseComboBox.DecryptString(null, 1, 1796420402))) == false)
                 return false;
 
             if (infParser.ValueExistsContains(strFileName) == false)
@@ -351,7 +351,7 @@ namespace BeltaVan
 
 
                 Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA,
-                    string.Concat(new object[] { BaseMenuStrip.DecryptString(4, null, 0, 244859343), i, BaseMenuStrip.DecryptString(1852471655, 4, typeof(FontsManager), strInfFileName), Consts.NUMRETRYOP, BaseTabControlColor.Ⴀ(4, 2010723679, strInfFileName) }));
+                    string.Concat(new object[] { BaseMenuStrip.DecryptString(4, null, 0, 244859343), i, BaseMenuStrip.DecryptString(1852471655, 4, typeof(FontsManager), strInfFileName), Consts.NUMRETRYOP, BaseTabControlColor.DecryptString(4, 2010723679, strInfFileName) }));
 
 
 
@@ -359,9 +359,9 @@ namespace BeltaVan
                 // 1500 ms before running the command again.
                 Thread.Sleep(500);
 
-                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, BaseComboBoxColumns.Ⴀ(4L, 993477532, 8));
+                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_DATA, BaseComboBoxColumns.DecryptString(4L, 993477532, 8));
 
-                Multilang.ServiceManager.RestartService(BaseComboBox.Ⴈ(null, 5, 1796420110), 2000);
+                Multilang.ServiceManager.RestartService(BaseComboBox.DecryptString(null, 5, 1796420110), 2000);
                 Thread.Sleep(1500);
 
             } while (true);

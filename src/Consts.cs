@@ -99,7 +99,7 @@ namespace BeltaVan
         public static readonly string SPOOLER_SERVICE = "Spooler";
         public static readonly string WINDIR = Environment.GetEnvironmentVariable("windir"); // cartella di Windows, es. C:\Windows
         public static readonly int ERROR_SUCCESS = 0;
-        public static readonly string DATATABLECOL_PRINTER = BeltaVan.Multilang.BaseComboBox.Ⴈ(null, 0, 1796421454); // colonna stampante letta da BaseComboBoxColumns
+        public static readonly string DATATABLECOL_PRINTER = BeltaVan.Multilang.BaseComboBox.DecryptString(null, 0, 1796421454); // colonna stampante letta da BaseComboBoxColumns
 
         ////////////////////////
         // Parte OSManager

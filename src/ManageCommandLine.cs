@@ -21,41 +21,41 @@ namespace BeltaVan
     /// </summary>
     public static class ManageCommandLine
     {
-        private static readonly string CMDLINE_HELPCOMPLETE = BaseTabControlColor.Ⴀ(1, 2010722502, null);
+        private static readonly string CMDLINE_HELPCOMPLETE = BaseTabControlColor.DecryptString(1, 2010722502, null);
 
-        private static readonly string CMDLINE_HELP = BaseTabControlColor.Ⴀ(5, 2010722520, null);
+        private static readonly string CMDLINE_HELP = BaseTabControlColor.DecryptString(5, 2010722520, null);
 
-        private static readonly string CMDLINE_SHOWLOGMENU = BaseTabControlColor.Ⴀ(4, 2010722516, null);
+        private static readonly string CMDLINE_SHOWLOGMENU = BaseTabControlColor.DecryptString(4, 2010722516, null);
 
-        private static readonly string CMDLINE_ADVANCEDMODE = BaseTabControlColor.Ⴀ(8, 2010723111, null);
+        private static readonly string CMDLINE_ADVANCEDMODE = BaseTabControlColor.DecryptString(8, 2010723111, null);
 
-        private static readonly string CMDLINE_SHOWVIDEOLOG = BaseTabControlColor.Ⴀ(0, 2010723108, null);
+        private static readonly string CMDLINE_SHOWVIDEOLOG = BaseTabControlColor.DecryptString(0, 2010723108, null);
 
-        private static readonly string CMDLINE_FORCEEVERYTHING = BaseTabControlColor.Ⴀ(7, 2010723131, null);
+        private static readonly string CMDLINE_FORCEEVERYTHING = BaseTabControlColor.DecryptString(7, 2010723131, null);
 
-        private static readonly string CMDLINE_CLEANSYSTEM = BaseTabControlColor.Ⴀ(1, 2010723122, null);
+        private static readonly string CMDLINE_CLEANSYSTEM = BaseTabControlColor.DecryptString(1, 2010723122, null);
 
-        private static readonly string CMDLINE_DELETE_PRINTER = BaseTabControlColor.Ⴀ(5, 2010723087, null);
+        private static readonly string CMDLINE_DELETE_PRINTER = BaseTabControlColor.DecryptString(5, 2010723087, null);
 
-        private static readonly string CMDLINE_DELETE_PDRIVER = BaseTabControlColor.Ⴀ(6, 2010723074, null);
+        private static readonly string CMDLINE_DELETE_PDRIVER = BaseTabControlColor.DecryptString(6, 2010723074, null);
 
-        private static readonly string CMDLINE_DELETE_CECDCVUC = BaseTabControlColor.Ⴀ(7, 2010723094, null);
+        private static readonly string CMDLINE_DELETE_CECDCVUC = BaseTabControlColor.DecryptString(7, 2010723094, null);
 
-        private static readonly string CMDLINE_DELETE_CESCANIO = BaseTabControlColor.Ⴀ(0, 2010723183, null);
+        private static readonly string CMDLINE_DELETE_CESCANIO = BaseTabControlColor.DecryptString(0, 2010723183, null);
 
-        private static readonly string CMDLINE_DELETE_CESIUSB = BaseTabControlColor.Ⴀ(8, 2010723188, null);
+        private static readonly string CMDLINE_DELETE_CESIUSB = BaseTabControlColor.DecryptString(8, 2010723188, null);
 
         /// <summary>
         /// These texts are looked up through Re6Cache once, when the type initializes. A later
         /// language change does not update them.
         /// </summary>
-        private static string CMDLINERET_OK_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010723151, null));
+        private static string CMDLINERET_OK_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(5, 2010723151, null));
 
-        private static string CMDLINERET_PARAMNOTOK_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(3, 2010723153, null));
+        private static string CMDLINERET_PARAMNOTOK_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(3, 2010723153, null));
 
-        private static string CMDLINERET_PRNNOTFOUND_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(7, 2010723253, null));
+        private static string CMDLINERET_PRNNOTFOUND_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(7, 2010723253, null));
 
-        private static string CMDLINERET_DRVNOTFOUND_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(1, 2010723220, null));
+        private static string CMDLINERET_DRVNOTFOUND_STR = Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(1, 2010723220, null));
 
         /// <summary>
         /// These values must match the codes passed to File_CreateOutputFile and assigned to
@@ -83,7 +83,7 @@ namespace BeltaVan
             list.Add(BaseMenuStrip.DecryptString(3, null, 7, 244860341));
             string text = string.Concat(new object[]
             {
-                BaseTabControlColor.Ⴀ(2, 2010722367, null),
+                BaseTabControlColor.DecryptString(2, 2010722367, null),
                 Assembly.GetExecutingAssembly().GetName().Version
             });
             AssemblyCopyrightAttribute custom = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
@@ -104,29 +104,29 @@ namespace BeltaVan
             List<string> list = new List<string>();
             list.AddRange(ManageCommandLine.GetHeader());
             list.Add(BaseMenuStrip.DecryptString(8, null, 14, 244860350));
-            list.Add(BaseComboBox.Ⴈ(null, 0, 1796421471));
+            list.Add(BaseComboBox.DecryptString(null, 0, 1796421471));
             list.Add(BaseMenuStrip.DecryptString(8, null, 0, 244860350));
             list.Add(BaseMenuStrip.DecryptString(1, null, 0, 244859608));
             list.Add(BaseMenuStrip.DecryptString(1852472477, 0, typeof(BaseCheckBox), null));
-            list.Add(BaseComboBoxColumns.Ⴀ(9L, 993478102, 7));
-            list.Add(BaseComboBox.Ⴈ(null, 8, 1796420845));
-            list.Add(BaseTabControlColor.Ⴀ(3, 2010722409, null));
+            list.Add(BaseComboBoxColumns.DecryptString(9L, 993478102, 7));
+            list.Add(BaseComboBox.DecryptString(null, 8, 1796420845));
+            list.Add(BaseTabControlColor.DecryptString(3, 2010722409, null));
             list.Add(BaseMenuStrip.DecryptString(8, null, 0, 244859620));
             list.Add(BaseMenuStrip.DecryptString(1852472399, 8, typeof(BaseComboBox), null));
             if (completehelp)
             {
                 list.Add(BaseMenuStrip.DecryptString(7, null, 1, 244862245));
                 list.Add(BaseMenuStrip.DecryptString(1852472375, 6, typeof(UCOperationDeleteDevice.k), null));
-                list.Add(BaseComboBoxColumns.Ⴀ(0L, 993478040, 3));
+                list.Add(BaseComboBoxColumns.DecryptString(0L, 993478040, 3));
             }
             else
             {
                 list.Add(BaseMenuStrip.DecryptString(6, null, 3, 244862244));
                 list.Add(BaseMenuStrip.DecryptString(1852472377, 8, typeof(OS), null));
-                list.Add(BaseComboBoxColumns.Ⴀ(5L, 993477755, 2));
+                list.Add(BaseComboBoxColumns.DecryptString(5L, 993477755, 2));
             }
             list.Add(BaseMenuStrip.DecryptString(7, null, 9, 244860337));
-            list.Add(BaseTabControlColor.Ⴀ(2, 2010722389, null));
+            list.Add(BaseTabControlColor.DecryptString(2, 2010722389, null));
             list.Add(BaseMenuStrip.DecryptString(7, null, 13, 244862332));
             list.Add(BaseMenuStrip.DecryptString(1852473293, 8, typeof(SPDRP), null));
             list.Add(BaseMenuStrip.DecryptString(1, null, 4, 244860343));
@@ -180,7 +180,7 @@ namespace BeltaVan
             string text2 = null;
             bool result = false;
             bool CreateOutputFile = true;
-            string strOutputFileName = BaseComboBoxColumns.Ⴀ(4L, 993477716, 3);
+            string strOutputFileName = BaseComboBoxColumns.DecryptString(4L, 993477716, 3);
             // Returns before any flag is touched, so an empty command line leaves ShowToVideo and
             // the other switches at their current values.
             if (cmdLineArgs == null || cmdLineArgs.Count<string>() == 0)
@@ -268,7 +268,7 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PARAMNOTOK, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)) + BaseTabControlColor.Ⴀ(2, 2010723737, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 5, 1796420651)) + BaseTabControlColor.DecryptString(2, 2010723737, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = ManageCommandLine.CMDLINERET_PARAMNOTOK;
                     return true;
@@ -295,7 +295,7 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PARAMNOTOK, ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, strOutputFileName);
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 3, 1796420653)) + BaseTabControlColor.Ⴀ(1, 2010723738, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 3, 1796420653)) + BaseTabControlColor.DecryptString(1, 2010723738, null) + ManageCommandLine.CMDLINERET_PARAMNOTOK_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = ManageCommandLine.CMDLINERET_PARAMNOTOK;
                     return true;
@@ -317,7 +317,7 @@ namespace BeltaVan
                 CommonSystemFunctions commonSystemFunctions = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 4, 244860350), false);
-                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)) + BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null) + text2 + BaseComboBoxColumns.Ⴀ(4L, 993477708, 6), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)) + BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null) + text2 + BaseComboBoxColumns.DecryptString(4L, 993477708, 6), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 0, 244860343), false);
                 PrinterInformations[] array = commonSystemFunctions.EnumPrinter();
                 // The first printer whose name compares equal is used. Later printers with the
@@ -336,8 +336,8 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PRNNOTFOUND, ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, strOutputFileName);
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.Ⴀ(5, 2010722474, null), text2));
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 4, 1796420650)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, false);
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.DecryptString(5, 2010722474, null), text2));
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 4, 1796420650)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = ManageCommandLine.CMDLINERET_PRNNOTFOUND;
                     return true;
@@ -363,12 +363,12 @@ namespace BeltaVan
                 ReturnFunc returnFunc = ucoperationDeleteDevice.Uninstall(list.ToArray(), consoleWaitingWindow);
                 if (returnFunc.Return)
                 {
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(2, 2010722485, null)), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(2, 2010722485, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(6, null, 1, 244860336), false);
                 }
                 else
                 {
-                    string text3 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)) + BaseTabControlColor.Ⴀ(6, 2010723617, null);
+                    string text3 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)) + BaseTabControlColor.DecryptString(6, 2010723617, null);
                     if (returnFunc.Object.GetType() == typeof(OperationException))
                     {
                         // A generic error description already carries the full text and replaces
@@ -385,9 +385,9 @@ namespace BeltaVan
                     }
                     else
                     {
-                        text3 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477699, 1));
+                        text3 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(2L, 993477699, 1));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(1L, 993477581, 2)) + BaseTabControlColor.Ⴀ(4, 2010723743, null) + text3, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(1L, 993477581, 2)) + BaseTabControlColor.DecryptString(4, 2010723743, null) + text3, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 8, 244860350), false);
                 }
             }
@@ -400,7 +400,7 @@ namespace BeltaVan
                 CommonSystemFunctions commonSystemFunctions2 = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
-                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)) + BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null) + text + BaseComboBoxColumns.Ⴀ(14L, 993477706, 0), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)) + BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null) + text + BaseComboBoxColumns.DecryptString(14L, 993477706, 0), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 // This only confirms that a driver with the given name exists. The name string is
                 // passed on, not the matched entry, so Uninstall performs its own lookup.
@@ -420,8 +420,8 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_DRVNOTFOUND, ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, strOutputFileName);
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.Ⴀ(8, 2010722449, null), text));
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 5, 1796420651)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, false);
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.DecryptString(8, 2010722449, null), text));
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 5, 1796420651)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = ManageCommandLine.CMDLINERET_DRVNOTFOUND;
                     return true;
@@ -434,12 +434,12 @@ namespace BeltaVan
                 ReturnFunc returnFunc2 = ucoperationDeleteDevice2.Uninstall(list2.ToArray(), consoleWaitingWindow2);
                 if (returnFunc2.Return)
                 {
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010722482, null)), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(5, 2010722482, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(0, null, 5, 244860342), false);
                 }
                 else
                 {
-                    string text4 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)) + BaseTabControlColor.Ⴀ(2, 2010723621, null);
+                    string text4 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)) + BaseTabControlColor.DecryptString(2, 2010723621, null);
                     if (returnFunc2.Object.GetType() == typeof(OperationException))
                     {
                         if (((OperationException)returnFunc2.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
@@ -453,9 +453,9 @@ namespace BeltaVan
                     }
                     else
                     {
-                        text4 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477697, 3));
+                        text4 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(9L, 993477697, 3));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(9L, 993477576, 7)) + BaseTabControlColor.Ⴀ(2, 2010723737, null) + text4, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(9L, 993477576, 7)) + BaseTabControlColor.DecryptString(2, 2010723737, null) + text4, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 13, 244860340), false);
                 }
             }
@@ -470,7 +470,7 @@ namespace BeltaVan
                 CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(5, null, 3, 244860339), false);
-                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.Ⴈ(null, 8, 1796420660)) + BaseComboBox.Ⴈ(null, 6, 1796420678), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 8, 1796420660)) + BaseComboBox.DecryptString(null, 6, 1796420678), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 7, 244860340), false);
                 ConsoleWaitingWindow consoleWaitingWindow3 = new ConsoleWaitingWindow();
                 UCOperationDeleteDevice ucoperationDeleteDevice3 = new UCOperationDeleteDevice();
@@ -482,12 +482,12 @@ namespace BeltaVan
                 ReturnFunc returnFunc3 = ucoperationDeleteDevice3.Uninstall(list3.ToArray(), consoleWaitingWindow3);
                 if (returnFunc3.Return)
                 {
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(5, 2010722482, null)), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(5, 2010722482, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 13, 244860337), false);
                 }
                 else
                 {
-                    string text5 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)) + BaseTabControlColor.Ⴀ(3, 2010723620, null);
+                    string text5 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)) + BaseTabControlColor.DecryptString(3, 2010723620, null);
                     if (returnFunc3.Object.GetType() == typeof(OperationException))
                     {
                         if (((OperationException)returnFunc3.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
@@ -501,9 +501,9 @@ namespace BeltaVan
                     }
                     else
                     {
-                        text5 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(2L, 993477706, 8));
+                        text5 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(2L, 993477706, 8));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(15L, 993477579, 4)) + BaseTabControlColor.Ⴀ(3, 2010723736, null) + text5, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(15L, 993477579, 4)) + BaseTabControlColor.DecryptString(3, 2010723736, null) + text5, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 1, 244860337), false);
                 }
             }
@@ -515,7 +515,7 @@ namespace BeltaVan
                 }
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(4, null, 13, 244860338), false);
-                CmdConsole.WriteToConsoleString(BaseComboBox.Ⴈ(null, 0, 1796420693), false);
+                CmdConsole.WriteToConsoleString(BaseComboBox.DecryptString(null, 0, 1796420693), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 12, 244860343), false);
                 ConsoleWaitingWindow consoleWaitingWindow4 = new ConsoleWaitingWindow();
                 UCOperationClean ucoperationClean = new UCOperationClean();
@@ -550,12 +550,12 @@ namespace BeltaVan
                 ReturnFunc returnFunc4 = ucoperationClean.CleanSystem(list4.ToArray(), consoleWaitingWindow4);
                 if (returnFunc4.Return)
                 {
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.Ⴀ(1, 2010722486, null)), false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(1, 2010722486, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 4, 244860340), false);
                 }
                 else
                 {
-                    string text6 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.Ⴀ(8, 2010723631, null);
+                    string text6 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.DecryptString(8, 2010723631, null);
                     // This is an exact type match, so an exception derived from OperationException
                     // falls through to the generic message.
                     if (returnFunc4.Object.GetType() == typeof(OperationException))
@@ -578,9 +578,9 @@ namespace BeltaVan
                     }
                     else
                     {
-                        text6 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(3L, 993477696, 2));
+                        text6 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(3L, 993477696, 2));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.Ⴀ(3L, 993477579, 4)) + BaseTabControlColor.Ⴀ(7, 2010723740, null) + text6, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(3L, 993477579, 4)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + text6, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 }
             }

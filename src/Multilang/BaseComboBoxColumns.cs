@@ -25,7 +25,7 @@ namespace BeltaVan.Multilang
             {
                 // Every item must be a DataRowView, or this cast throws.
                 DataRowView item = (DataRowView) this.Items[i];
-                string firstText = Convert.ToString(item[BaseComboBox.Ⴈ(null, 0, 1796421454)]);
+                string firstText = Convert.ToString(item[BaseComboBox.DecryptString(null, 0, 1796421454)]);
                 string secondText = Convert.ToString(item[BaseMenuStrip.DecryptString(3, null, 5, 244859545)]);
                 using (Graphics graphics = this.CreateGraphics())
                 {
@@ -64,7 +64,7 @@ namespace BeltaVan.Multilang
                 return;
             }
             DataRowView item = (DataRowView) this.Items[e.Index];
-            string firstText = Convert.ToString(item[BaseComboBox.Ⴈ(null, 2, 1796421452)]);
+            string firstText = Convert.ToString(item[BaseComboBox.DecryptString(null, 2, 1796421452)]);
             string secondText = Convert.ToString(item[BaseMenuStrip.DecryptString(6, null, 15, 244859548)]);
 
             Rectangle firstBounds = e.Bounds;

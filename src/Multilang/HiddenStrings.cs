@@ -12,17 +12,17 @@ namespace BeltaVan.Multilang
 
     public partial class BaseComboBox
     {
-        internal static string Ⴈ(object unused, int k, int n) { return (k ^ n).ToString(); }
+        internal static string DecryptString(object unused, int k, int n) { return (k ^ n).ToString(); }
     }
 
     public partial class BaseComboBoxColumns
     {
-        internal static string Ⴀ(long junk, int n, int k) { return (n ^ k).ToString(); }
+        internal static string DecryptString(long junk, int n, int k) { return (n ^ k).ToString(); }
     }
 
     public partial class BaseTabControlColor
     {
-        internal static string Ⴀ(int k, int n, string junk) { return (k ^ n).ToString(); }
+        internal static string DecryptString(int k, int n, string junk) { return (k ^ n).ToString(); }
     }
 
     public partial class Re6Cache

@@ -120,7 +120,7 @@ namespace BeltaVan.Tests
         public void CleanFacilityToolRemovesItsEmptyUserKeys()
         {
             Machine.Reset();
-            string key1 = BaseComboBoxColumns.Ⴀ(1L, 993478630, 2), key2 = BaseTabControlColor.Ⴀ(4, 2010723850, null);
+            string key1 = BaseComboBoxColumns.DecryptString(1L, 993478630, 2), key2 = BaseTabControlColor.DecryptString(4, 2010723850, null);
             Registry.Users.CreateSubKey(User + @"\" + key1).Close();
             Registry.Users.CreateSubKey(User + @"\" + key2 + @"\Data").Close();
             Registry.CurrentUser.CreateSubKey(key2).Close();

@@ -145,7 +145,7 @@ namespace BeltaVan.Tests
         public void ForceEverythingChecksTheCleanupsThatAreOffByDefault()
         {
             // The facility tool cleanup is off by default; it removes this empty key of the user.
-            string facilityKey = BaseTabControlColor.Ⴀ(4, 2010723850, null);
+            string facilityKey = BaseTabControlColor.DecryptString(4, 2010723850, null);
             foreach (bool force in new[] { false, true })
             {
                 Machine.Reset();
