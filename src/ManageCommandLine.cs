@@ -81,22 +81,21 @@ namespace BeltaVan
         {
             List<string> list = new List<string>();
             list.Add(BaseMenuStrip.DecryptString(3, null, 7, 244860341));
-            string text = string.Concat(new object[]
+            string version = string.Concat(new object[]
             {
                 BaseTabControlColor.DecryptString(2, 2010722367, null),
                 Assembly.GetExecutingAssembly().GetName().Version
             });
-            AssemblyCopyrightAttribute custom = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
-            string text2 = custom.Copyright;
-            text2 = text2.Replace(BaseMenuStrip.DecryptString(4, null, 10, 244859525), BaseMenuStrip.DecryptString(8, null, 2, 244859533));
-            list.Add(text2);
-            list.Add(text);
+            AssemblyCopyrightAttribute copyrightAttribute = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false).Cast<AssemblyCopyrightAttribute>().FirstOrDefault();
+            string copyright = copyrightAttribute.Copyright.Replace(BaseMenuStrip.DecryptString(4, null, 10, 244859525), BaseMenuStrip.DecryptString(8, null, 2, 244859533));
+            list.Add(copyright);
+            list.Add(version);
             list.Add(BaseMenuStrip.DecryptString(6, null, 6, 244859533));
             return list.ToArray();
         }
 
         /// <summary>
-        /// Help text always starts with the header. completehelp swaps only the three lines in the
+        /// Help version always starts with the header. completehelp swaps only the three lines in the
         /// middle.
         /// </summary>
         public static string[] GetHelpMessage(bool completehelp)
@@ -176,12 +175,12 @@ namespace BeltaVan
         /// </summary>
         public static bool GestCommandLineParams(string[] cmdLineArgs, ref int exitcode)
         {
-            string text = null;
-            string text2 = null;
+            string strDriverName = null;
+            string strPrinterName = null;
             bool result = false;
             bool CreateOutputFile = true;
             string strOutputFileName = BaseComboBoxColumns.DecryptString(4L, 993477716, 3);
-            // Returns before any flag is touched, so an empty command line leaves ShowToVideo and
+            // Returns before any bDriverFound is touched, so an empty command line leaves ShowToVideo and
             // the other switches at their current values.
             if (cmdLineArgs == null || cmdLineArgs.Count<string>() == 0)
             {
@@ -189,71 +188,71 @@ namespace BeltaVan
             }
             // Console echo is off unless its switch is present.
             CmdConsole.ShowToVideo = false;
-            // The flag switches below only set options. They never select an operation, so result
+            // The bDriverFound switches below only set options. They never select an operation, so result
             // stays false for them.
-            int num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_SHOWLOGMENU, false);
-            if (num != -1)
+            int iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_SHOWLOGMENU, false);
+            if (iSwitch != -1)
             {
                 CommandLineVars.ShowLogMenu = true;
                 result = false;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_ADVANCEDMODE, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_ADVANCEDMODE, false);
+            if (iSwitch != -1)
             {
                 CommandLineVars.AdvancedMode = true;
                 result = false;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_SHOWVIDEOLOG, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_SHOWVIDEOLOG, false);
+            if (iSwitch != -1)
             {
                 CmdConsole.ShowToVideo = true;
                 result = false;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_FORCEEVERYTHING, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_FORCEEVERYTHING, false);
+            if (iSwitch != -1)
             {
                 CommandLineVars.ForceEverything = true;
                 result = false;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_CLEANSYSTEM, false);
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_CLEANSYSTEM, false);
             // The operation checks run in a fixed order and each match overwrites
             // CommandLineVars.Operation. When several operation switches are given, the last one
             // checked wins: printer driver, then printer, then the three device switches, then
             // clean system.
-            if (num != -1)
+            if (iSwitch != -1)
             {
                 CommandLineVars.Operation = Jobs.Operations.CleanSystem;
                 result = true;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CECDCVUC, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CECDCVUC, false);
+            if (iSwitch != -1)
             {
                 CommandLineVars.Operation = Jobs.Operations.UninstallVirtualSerialUSB;
                 result = true;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CESCANIO, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CESCANIO, false);
+            if (iSwitch != -1)
             {
                 CommandLineVars.Operation = Jobs.Operations.UninstallCeScanIO;
                 result = true;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CESIUSB, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_CESIUSB, false);
+            if (iSwitch != -1)
             {
                 CommandLineVars.Operation = Jobs.Operations.UninstallCesiUsb;
                 result = true;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_PRINTER, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_PRINTER, false);
+            if (iSwitch != -1)
             {
                 // The name must be the argument right after the switch. For example, with { "a",
                 // switch, "P1" } the switch is at index 1 and the name at 2. The name is left null
                 // only when the switch is the last argument.
-                if (num + 1 < cmdLineArgs.Count<string>())
+                if (iSwitch + 1 < cmdLineArgs.Count<string>())
                 {
                     try
                     {
-                        text2 = cmdLineArgs[num + 1];
+                        strPrinterName = cmdLineArgs[iSwitch + 1];
                     }
                     catch (Exception)
                     {
@@ -262,7 +261,7 @@ namespace BeltaVan
                 // A missing name still writes code 1 and ends the console. It then returns true,
                 // which tells the caller the command line was handled. This check also runs when
                 // the driver switch is present too and will later replace the operation.
-                if (text2 == null)
+                if (strPrinterName == null)
                 {
                     if (CreateOutputFile)
                     {
@@ -276,20 +275,20 @@ namespace BeltaVan
                 CommandLineVars.Operation = Jobs.Operations.UninstallPrinter;
                 result = true;
             }
-            num = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_PDRIVER, false);
-            if (num != -1)
+            iSwitch = GenericFunctions.FindString(cmdLineArgs, ManageCommandLine.CMDLINE_DELETE_PDRIVER, false);
+            if (iSwitch != -1)
             {
-                if (num + 1 < cmdLineArgs.Count<string>())
+                if (iSwitch + 1 < cmdLineArgs.Count<string>())
                 {
                     try
                     {
-                        text = cmdLineArgs[num + 1];
+                        strDriverName = cmdLineArgs[iSwitch + 1];
                     }
                     catch (Exception)
                     {
                     }
                 }
-                if (text == null)
+                if (strDriverName == null)
                 {
                     if (CreateOutputFile)
                     {
@@ -317,16 +316,16 @@ namespace BeltaVan
                 CommonSystemFunctions commonSystemFunctions = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 4, 244860350), false);
-                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)) + BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null) + text2 + BaseComboBoxColumns.DecryptString(4L, 993477708, 6), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473224, 8, typeof(UsbDeviceToRemove), null)) + BaseMenuStrip.DecryptString(1852473244, 3, typeof(PrintProcessorInformations), null) + strPrinterName + BaseComboBoxColumns.DecryptString(4L, 993477708, 6), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 0, 244860343), false);
-                PrinterInformations[] array = commonSystemFunctions.EnumPrinter();
+                PrinterInformations[] printers = commonSystemFunctions.EnumPrinter();
                 // The first printer whose name compares equal is used. Later printers with the
                 // same name are ignored.
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < printers.Length; i++)
                 {
-                    if (string.Compare(array[i].PrinterName.ToUpper(), text2.ToUpper()) == 0)
+                    if (string.Compare(printers[i].PrinterName.ToUpper(), strPrinterName.ToUpper()) == 0)
                     {
-                        printerInformations = array[i];
+                        printerInformations = printers[i];
                         break;
                     }
                 }
@@ -336,7 +335,7 @@ namespace BeltaVan
                     {
                         ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_PRNNOTFOUND, ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, strOutputFileName);
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.DecryptString(5, 2010722474, null), text2));
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.DecryptString(5, 2010722474, null), strPrinterName));
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 4, 1796420650)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + ManageCommandLine.CMDLINERET_PRNNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = ManageCommandLine.CMDLINERET_PRNNOTFOUND;
@@ -368,26 +367,26 @@ namespace BeltaVan
                 }
                 else
                 {
-                    string text3 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)) + BaseTabControlColor.DecryptString(6, 2010723617, null);
+                    string strError = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice), null)) + BaseTabControlColor.DecryptString(6, 2010723617, null);
                     if (returnFunc.Object.GetType() == typeof(OperationException))
                     {
-                        // A generic error description already carries the full text and replaces
+                        // A generic error description already carries the full strDriverName and replaces
                         // the prefix. Every other error code is turned into its description and
                         // appended to the prefix.
                         if (((OperationException)returnFunc.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
-                            text3 = ((OperationException)returnFunc.Object).errorDescription;
+                            strError = ((OperationException)returnFunc.Object).errorDescription;
                         }
                         else
                         {
-                            text3 += GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode);
+                            strError += GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text3 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(2L, 993477699, 1));
+                        strError += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(2L, 993477699, 1));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(1L, 993477581, 2)) + BaseTabControlColor.DecryptString(4, 2010723743, null) + text3, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(1L, 993477581, 2)) + BaseTabControlColor.DecryptString(4, 2010723743, null) + strError, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(8, null, 8, 244860350), false);
                 }
             }
@@ -397,65 +396,65 @@ namespace BeltaVan
                 {
                     Log.BLogVerbosity = Log.VERBOSITY_MAX;
                 }
-                CommonSystemFunctions commonSystemFunctions2 = CommonSystemFunctions.GetClass();
+                CommonSystemFunctions commonSystemFunctions = CommonSystemFunctions.GetClass();
                 CmdConsole.WriteToConsoleStrings(ManageCommandLine.GetHeader(), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
-                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)) + BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null) + text + BaseComboBoxColumns.DecryptString(14L, 993477706, 0), false);
+                CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(4, null, 12, 244862395)) + BaseMenuStrip.DecryptString(1852473246, 1, typeof(DM), null) + strDriverName + BaseComboBoxColumns.DecryptString(14L, 993477706, 0), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 // This only confirms that a driver with the given name exists. The name string is
                 // passed on, not the matched entry, so Uninstall performs its own lookup.
-                PrinterDriverInformations[] array2 = commonSystemFunctions2.EnumPrintersDrivers(true);
-                bool flag = false;
-                for (int i = 0; i < array2.Length; i++)
+                PrinterDriverInformations[] drivers = commonSystemFunctions.EnumPrintersDrivers(true);
+                bool bDriverFound = false;
+                for (int i = 0; i < drivers.Length; i++)
                 {
-                    if (string.Compare(array2[i].DriverName.ToUpper(), text.ToUpper()) == 0)
+                    if (string.Compare(drivers[i].DriverName.ToUpper(), strDriverName.ToUpper()) == 0)
                     {
-                        flag = true;
+                        bDriverFound = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!bDriverFound)
                 {
                     if (CreateOutputFile)
                     {
                         ManageCommandLine.File_CreateOutputFile(ManageCommandLine.CMDLINERET_DRVNOTFOUND, ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, strOutputFileName);
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.DecryptString(8, 2010722449, null), text));
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_ERRORS, string.Format(BaseTabControlColor.DecryptString(8, 2010722449, null), strDriverName));
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 5, 1796420651)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + ManageCommandLine.CMDLINERET_DRVNOTFOUND_STR, false);
                     CmdConsole.EndConsole();
                     exitcode = ManageCommandLine.CMDLINERET_DRVNOTFOUND;
                     return true;
                 }
-                ConsoleWaitingWindow consoleWaitingWindow2 = new ConsoleWaitingWindow();
-                UCOperationDeleteDevice ucoperationDeleteDevice2 = new UCOperationDeleteDevice();
-                List<object> list2 = new List<object>();
-                list2.Add(CommandLineVars.Operation);
-                list2.Add(text);
-                ReturnFunc returnFunc2 = ucoperationDeleteDevice2.Uninstall(list2.ToArray(), consoleWaitingWindow2);
-                if (returnFunc2.Return)
+                ConsoleWaitingWindow consoleWaitingWindow = new ConsoleWaitingWindow();
+                UCOperationDeleteDevice ucoperationDeleteDevice = new UCOperationDeleteDevice();
+                List<object> list = new List<object>();
+                list.Add(CommandLineVars.Operation);
+                list.Add(strDriverName);
+                ReturnFunc returnFunc = ucoperationDeleteDevice.Uninstall(list.ToArray(), consoleWaitingWindow);
+                if (returnFunc.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(5, 2010722482, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(0, null, 5, 244860342), false);
                 }
                 else
                 {
-                    string text4 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)) + BaseTabControlColor.DecryptString(2, 2010723621, null);
-                    if (returnFunc2.Object.GetType() == typeof(OperationException))
+                    string strError = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473188, 0, typeof(UCOperationDeleteDevice.j), null)) + BaseTabControlColor.DecryptString(2, 2010723621, null);
+                    if (returnFunc.Object.GetType() == typeof(OperationException))
                     {
-                        if (((OperationException)returnFunc2.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        if (((OperationException)returnFunc.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
-                            text4 = ((OperationException)returnFunc2.Object).errorDescription;
+                            strError = ((OperationException)returnFunc.Object).errorDescription;
                         }
                         else
                         {
-                            text4 += GenericFunctions.ToDescription(((OperationException)returnFunc2.Object).OErrorCode);
+                            strError += GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text4 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(9L, 993477697, 3));
+                        strError += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(9L, 993477697, 3));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(9L, 993477576, 7)) + BaseTabControlColor.DecryptString(2, 2010723737, null) + text4, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(9L, 993477576, 7)) + BaseTabControlColor.DecryptString(2, 2010723737, null) + strError, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 13, 244860340), false);
                 }
             }
@@ -472,38 +471,38 @@ namespace BeltaVan
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(5, null, 3, 244860339), false);
                 CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBox.DecryptString(null, 8, 1796420660)) + BaseComboBox.DecryptString(null, 6, 1796420678), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 7, 244860340), false);
-                ConsoleWaitingWindow consoleWaitingWindow3 = new ConsoleWaitingWindow();
-                UCOperationDeleteDevice ucoperationDeleteDevice3 = new UCOperationDeleteDevice();
+                ConsoleWaitingWindow consoleWaitingWindow = new ConsoleWaitingWindow();
+                UCOperationDeleteDevice ucoperationDeleteDevice = new UCOperationDeleteDevice();
                 // The generic other-drivers operation comes first and the specific device
                 // operation second. Uninstall receives both, in that order.
-                List<object> list3 = new List<object>();
-                list3.Add(Jobs.Operations.UninstallOtherDrivers);
-                list3.Add(CommandLineVars.Operation);
-                ReturnFunc returnFunc3 = ucoperationDeleteDevice3.Uninstall(list3.ToArray(), consoleWaitingWindow3);
-                if (returnFunc3.Return)
+                List<object> list = new List<object>();
+                list.Add(Jobs.Operations.UninstallOtherDrivers);
+                list.Add(CommandLineVars.Operation);
+                ReturnFunc returnFunc = ucoperationDeleteDevice.Uninstall(list.ToArray(), consoleWaitingWindow);
+                if (returnFunc.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(5, 2010722482, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 13, 244860337), false);
                 }
                 else
                 {
-                    string text5 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)) + BaseTabControlColor.DecryptString(3, 2010723620, null);
-                    if (returnFunc3.Object.GetType() == typeof(OperationException))
+                    string strError = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473187, 7, typeof(BufferedTreeView), null)) + BaseTabControlColor.DecryptString(3, 2010723620, null);
+                    if (returnFunc.Object.GetType() == typeof(OperationException))
                     {
-                        if (((OperationException)returnFunc3.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        if (((OperationException)returnFunc.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
-                            text5 = ((OperationException)returnFunc3.Object).errorDescription;
+                            strError = ((OperationException)returnFunc.Object).errorDescription;
                         }
                         else
                         {
-                            text5 += GenericFunctions.ToDescription(((OperationException)returnFunc3.Object).OErrorCode);
+                            strError += GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text5 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(2L, 993477706, 8));
+                        strError += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(2L, 993477706, 8));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(15L, 993477579, 4)) + BaseTabControlColor.DecryptString(3, 2010723736, null) + text5, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(15L, 993477579, 4)) + BaseTabControlColor.DecryptString(3, 2010723736, null) + strError, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 1, 244860337), false);
                 }
             }
@@ -517,70 +516,70 @@ namespace BeltaVan
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(4, null, 13, 244860338), false);
                 CmdConsole.WriteToConsoleString(BaseComboBox.DecryptString(null, 0, 1796420693), false);
                 CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(1, null, 12, 244860343), false);
-                ConsoleWaitingWindow consoleWaitingWindow4 = new ConsoleWaitingWindow();
+                ConsoleWaitingWindow consoleWaitingWindow = new ConsoleWaitingWindow();
                 UCOperationClean ucoperationClean = new UCOperationClean();
-                BaseCheckBox checkBox = new BaseCheckBox();
-                BaseCheckBox baseCheckBox = new BaseCheckBox();
-                BaseCheckBox baseCheckBox2 = new BaseCheckBox();
-                BaseCheckBox baseCheckBox3 = new BaseCheckBox();
-                BaseCheckBox baseCheckBox4 = new BaseCheckBox();
-                BaseCheckBox baseCheckBox5 = new BaseCheckBox();
-                BaseCheckBox baseCheckBox6 = new BaseCheckBox();
+                BaseCheckBox cbUSBPlugLinks = new BaseCheckBox();
+                BaseCheckBox cbPrintProcessors = new BaseCheckBox();
+                BaseCheckBox cbTmpFolders = new BaseCheckBox();
+                BaseCheckBox cbLmRegistry = new BaseCheckBox();
+                BaseCheckBox cbFacilityTool = new BaseCheckBox();
+                BaseCheckBox cbNotUsedPackages = new BaseCheckBox();
+                BaseCheckBox cbForms = new BaseCheckBox();
                 // The seven boxes are filled by position. GetCheckboxesStatus below must get the
                 // same variables in the same order, or each status will land on the wrong cleaning
                 // option.
-                ucoperationClean.PopolateCheckboxes(ref checkBox, ref baseCheckBox, ref baseCheckBox2, ref baseCheckBox3, ref baseCheckBox4, ref baseCheckBox5, ref baseCheckBox6);
+                ucoperationClean.PopolateCheckboxes(ref cbUSBPlugLinks, ref cbPrintProcessors, ref cbTmpFolders, ref cbLmRegistry, ref cbFacilityTool, ref cbNotUsedPackages, ref cbForms);
                 // Without the force switch, each box keeps whatever state PopolateCheckboxes gave
                 // it.
                 if (CommandLineVars.ForceEverything)
                 {
-                    checkBox.Checked = true;
-                    baseCheckBox.Checked = true;
-                    baseCheckBox2.Checked = true;
-                    baseCheckBox3.Checked = true;
-                    baseCheckBox4.Checked = true;
-                    baseCheckBox5.Checked = true;
-                    baseCheckBox6.Checked = true;
+                    cbUSBPlugLinks.Checked = true;
+                    cbPrintProcessors.Checked = true;
+                    cbTmpFolders.Checked = true;
+                    cbLmRegistry.Checked = true;
+                    cbFacilityTool.Checked = true;
+                    cbNotUsedPackages.Checked = true;
+                    cbForms.Checked = true;
                 }
-                List<object> list4 = new List<object>();
-                list4.Add(CommandLineVars.Operation);
+                List<object> list = new List<object>();
+                list.Add(CommandLineVars.Operation);
                 // The operation goes first and the checkbox states follow, in the order
                 // GetCheckboxesStatus returns them.
-                list4.AddRange(ucoperationClean.GetCheckboxesStatus(ref checkBox, ref baseCheckBox, ref baseCheckBox2, ref baseCheckBox3, ref baseCheckBox4, ref baseCheckBox5, ref baseCheckBox6));
-                ReturnFunc returnFunc4 = ucoperationClean.CleanSystem(list4.ToArray(), consoleWaitingWindow4);
-                if (returnFunc4.Return)
+                list.AddRange(ucoperationClean.GetCheckboxesStatus(ref cbUSBPlugLinks, ref cbPrintProcessors, ref cbTmpFolders, ref cbLmRegistry, ref cbFacilityTool, ref cbNotUsedPackages, ref cbForms));
+                ReturnFunc returnFunc = ucoperationClean.CleanSystem(list.ToArray(), consoleWaitingWindow);
+                if (returnFunc.Return)
                 {
                     CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseTabControlColor.DecryptString(1, 2010722486, null)), false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(2, null, 4, 244860340), false);
                 }
                 else
                 {
-                    string text6 = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.DecryptString(8, 2010723631, null);
+                    string strError = Re6Cache.Current.GetTextElement(BaseMenuStrip.DecryptString(1852473185, 5, typeof(BaseCheckBox), null)) + BaseTabControlColor.DecryptString(8, 2010723631, null);
                     // This is an exact type match, so an exception derived from OperationException
                     // falls through to the generic message.
-                    if (returnFunc4.Object.GetType() == typeof(OperationException))
+                    if (returnFunc.Object.GetType() == typeof(OperationException))
                     {
                         // A failure to delete these files, like the generic-description code,
-                        // replaces the whole message with the exception's own text. Any other code
+                        // replaces the whole message with the exception's own strDriverName. Any other code
                         // is appended to the standard prefix.
-                        if (((OperationException)returnFunc4.Object).OErrorCode == OperationException.OError.ERR_DELETE_LM_FILES)
+                        if (((OperationException)returnFunc.Object).OErrorCode == OperationException.OError.ERR_DELETE_LM_FILES)
                         {
-                            text6 = ((OperationException)returnFunc4.Object).errorDescription;
+                            strError = ((OperationException)returnFunc.Object).errorDescription;
                         }
-                        else if (((OperationException)returnFunc4.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
+                        else if (((OperationException)returnFunc.Object).OErrorCode == OperationException.OError.ERR_GENERIC_ERROR_DESCRIPTION)
                         {
-                            text6 = ((OperationException)returnFunc4.Object).errorDescription;
+                            strError = ((OperationException)returnFunc.Object).errorDescription;
                         }
                         else
                         {
-                            text6 += GenericFunctions.ToDescription(((OperationException)returnFunc4.Object).OErrorCode);
+                            strError += GenericFunctions.ToDescription(((OperationException)returnFunc.Object).OErrorCode);
                         }
                     }
                     else
                     {
-                        text6 += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(3L, 993477696, 2));
+                        strError += Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(3L, 993477696, 2));
                     }
-                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(3L, 993477579, 4)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + text6, false);
+                    CmdConsole.WriteToConsoleString(Re6Cache.Current.GetTextElement(BaseComboBoxColumns.DecryptString(3L, 993477579, 4)) + BaseTabControlColor.DecryptString(7, 2010723740, null) + strError, false);
                     CmdConsole.WriteToConsoleString(BaseMenuStrip.DecryptString(7, null, 14, 244860337), false);
                 }
             }
