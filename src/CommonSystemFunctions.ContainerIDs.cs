@@ -125,38 +125,38 @@ namespace BeltaVan {
         /// </summary>
         public string[] RemoveUsedContainerIDsByPrinters(string[] strContainerIDs)
         {
-            List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
+            List<string> usedIDs = new List<string>();
+            List<string> containerIDs = new List<string>();
             // A null strContainerIDs makes AddRange throw ArgumentNullException.
-            list2.AddRange(strContainerIDs);
+            containerIDs.AddRange(strContainerIDs);
             PrinterInformations[] printers = this.EnumPrinter();
             for (int num = 0; num < printers.Length; num++)
             {
-                string text = this.GetDeviceInstanceId(printers[num].PrinterName);
-                string text2 = this.GetContainerID(text);
-                if (!string.IsNullOrEmpty(text2))
+                string strInstanceId = this.GetDeviceInstanceId(printers[num].PrinterName);
+                string strContainerID = this.GetContainerID(strInstanceId);
+                if (!string.IsNullOrEmpty(strContainerID))
                 {
-                    list.Add(text2);
+                    usedIDs.Add(strContainerID);
                 }
             }
             if (Consts.CONTAINERSIDTOIGNORE != null)
             {
-                list.AddRange(Consts.CONTAINERSIDTOIGNORE);
+                usedIDs.AddRange(Consts.CONTAINERSIDTOIGNORE);
             }
-            if (list.Count > 0)
+            if (usedIDs.Count > 0)
             {
-                for (int num2 = 0; num2 < list.Count; num2++)
+                for (int num2 = 0; num2 < usedIDs.Count; num2++)
                 {
                     // Array.IndexOf uses default string equality, which is ordinal and
                     // case-sensitive.
-                    int index = Array.IndexOf<string>(list2.ToArray(), list[num2]);
+                    int index = Array.IndexOf<string>(containerIDs.ToArray(), usedIDs[num2]);
                     if (index >= 0)
                     {
-                        list2.RemoveAt(index);
+                        containerIDs.RemoveAt(index);
                     }
                 }
             }
-            return list2.ToArray();
+            return containerIDs.ToArray();
         }
 
         /// <summary>
@@ -164,26 +164,26 @@ namespace BeltaVan {
         /// </summary>
         public string[] RemoveUsedContainerIDsNotPrinters(string[] strContainerIDs)
         {
-            List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
-            list2.AddRange(strContainerIDs);
-            list.AddRange(this.EnumUSBDevicesNotPrinter(true));
+            List<string> usedIDs = new List<string>();
+            List<string> containerIDs = new List<string>();
+            containerIDs.AddRange(strContainerIDs);
+            usedIDs.AddRange(this.EnumUSBDevicesNotPrinter(true));
             if (Consts.CONTAINERSIDTOIGNORE != null)
             {
-                list.AddRange(Consts.CONTAINERSIDTOIGNORE);
+                usedIDs.AddRange(Consts.CONTAINERSIDTOIGNORE);
             }
-            if (list.Count > 0)
+            if (usedIDs.Count > 0)
             {
-                for (int num = 0; num < list.Count; num++)
+                for (int num = 0; num < usedIDs.Count; num++)
                 {
-                    int index = Array.IndexOf<string>(list2.ToArray(), list[num]);
+                    int index = Array.IndexOf<string>(containerIDs.ToArray(), usedIDs[num]);
                     if (index >= 0)
                     {
-                        list2.RemoveAt(index);
+                        containerIDs.RemoveAt(index);
                     }
                 }
             }
-            return list2.ToArray();
+            return containerIDs.ToArray();
         }
 
         /// <summary>

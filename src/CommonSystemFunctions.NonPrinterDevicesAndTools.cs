@@ -20,8 +20,8 @@ namespace BeltaVan
         public string[] EnumUSBDevicesNotPrinter(bool bFilter)
         {
             string enumerator = BaseMenuStrip.DecryptString(1852472246, 6, typeof(UCOperationClean.f), null);
-            string str2 = BaseTabControlColor.DecryptString(3, 2010724139, null);
-            string str = BaseTabControlColor.DecryptString(8, 2010724315, null);
+            string strExcluded = BaseTabControlColor.DecryptString(3, 2010724139, null);
+            string strRequired = BaseTabControlColor.DecryptString(8, 2010724315, null);
             List<string> list = new List<string>();
             IntPtr hDevInfo = IntPtr.Zero;
             IntPtr enumeratorPtr = Marshal.StringToHGlobalAuto(enumerator);
@@ -38,19 +38,19 @@ namespace BeltaVan
                 // false.
                 for (uint index = 0; Win32.SetupDiEnumDeviceInfo(hDevInfo, index, ref devinfoData); index++)
                 {
-                    int num5 = 0;
-                    string str5 = new string('0', 259);
-                    IntPtr bufferPtr = Marshal.StringToHGlobalAuto(str5);
+                    int requiredSize = 0;
+                    string strInstanceId = new string('0', 259);
+                    IntPtr bufferPtr = Marshal.StringToHGlobalAuto(strInstanceId);
                     // A failed instance ID lookup skips only this device. The rest of the
                     // enumeration continues.
-                    if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devinfoData, bufferPtr, str5.Length, ref num5))
+                    if (!Win32.SetupDiGetDeviceInstanceId(hDevInfo, ref devinfoData, bufferPtr, strInstanceId.Length, ref requiredSize))
                     {
                         Marshal.FreeHGlobal(bufferPtr);
                         continue;
                     }
-                    str5 = Marshal.PtrToStringAuto(bufferPtr);
+                    strInstanceId = Marshal.PtrToStringAuto(bufferPtr);
                     Marshal.FreeHGlobal(bufferPtr);
-                    if (string.IsNullOrEmpty(str5))
+                    if (string.IsNullOrEmpty(strInstanceId))
                     {
                         continue;
                     }
@@ -59,11 +59,11 @@ namespace BeltaVan
                     if (bFilter)
                     {
                         bool flag = false;
-                        for (int num6 = 0; num6 < Consts.ENUMCESIGNS.Length; num6++)
+                        for (int iSign = 0; iSign < Consts.ENUMCESIGNS.Length; iSign++)
                         {
-                            if (str5.IndexOf(Consts.ENUMCESIGNS[num6].ToUpper()) != -1)
+                            if (strInstanceId.IndexOf(Consts.ENUMCESIGNS[iSign].ToUpper()) != -1)
                             {
-                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBoxColumns.DecryptString(8L, 993478414, 5), Consts.ENUMCESIGNS[num6], BaseMenuStrip.DecryptString(8, null, 5, 244860597), str5));
+                                Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, string.Concat(BaseComboBoxColumns.DecryptString(8L, 993478414, 5), Consts.ENUMCESIGNS[iSign], BaseMenuStrip.DecryptString(8, null, 5, 244860597), strInstanceId));
                                 flag = true;
                                 break;
                             }
@@ -73,29 +73,29 @@ namespace BeltaVan
                             continue;
                         }
                     }
-                    string deviceId = str5.ToUpper();
-                    // A null str or str2 turns off that test. str must match (a -1 result skips
-                    // the device), while a match on str2 skips it.
-                    if ((str != null) && (deviceId.IndexOf(str.ToUpper()) == -1))
+                    string deviceId = strInstanceId.ToUpper();
+                    // A null strRequired or strExcluded turns off that test. strRequired must match
+                    // (a -1 result skips the device), while a match on strExcluded skips it.
+                    if ((strRequired != null) && (deviceId.IndexOf(strRequired.ToUpper()) == -1))
                     {
                         continue;
                     }
-                    if ((str2 != null) && (deviceId.IndexOf(str2) != -1))
+                    if ((strExcluded != null) && (deviceId.IndexOf(strExcluded) != -1))
                     {
                         continue;
                     }
-                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseMenuStrip.DecryptString(1852472159, 0, typeof(AboutBox), null) + str5);
-                    string str6 = null;
+                    Log.Write(Log.MFNAMECLASS(), Log.VERBOSITY_INFO, BaseMenuStrip.DecryptString(1852472159, 0, typeof(AboutBox), null) + strInstanceId);
+                    string strContainerID = null;
                     try
                     {
-                        // A failed lookup leaves str6 null, and that null is still added to the
-                        // list.
-                        str6 = (string)Registry.GetValue(BaseComboBox.DecryptString(null, 1, 1796419610) + str5, BaseComboBoxColumns.DecryptString(9L, 993478426, 3), null);
+                        // A failed lookup leaves strContainerID null, and that null is still added
+                        // to the list.
+                        strContainerID = (string)Registry.GetValue(BaseComboBox.DecryptString(null, 1, 1796419610) + strInstanceId, BaseComboBoxColumns.DecryptString(9L, 993478426, 3), null);
                     }
                     catch (Exception)
                     {
                     }
-                    list.Add(str6);
+                    list.Add(strContainerID);
                 }
             }
             catch (Exception exception)
